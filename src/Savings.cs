@@ -331,11 +331,7 @@ namespace finance
 		/// </summary>
 		void Recalculate(object sender, System.EventArgs e)
 		{
-			initialBalanceText.Text.Trim();
-			rateText.Text.Trim();
-			monthsText.Text.Trim();
-			monthlySavingsText.Text.Trim();
-			if (monthlySavingsText.Text == "" || initialBalanceText.Text == "" || rateText.Text == "" || monthsText.Text == "")
+			if (monthlySavingsText.Text.Trim() == "" || initialBalanceText.Text.Trim() == "" || rateText.Text.Trim() == "" || monthsText.Text.Trim() == "")
 				return;
 			try
 			{
