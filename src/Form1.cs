@@ -391,6 +391,26 @@ namespace finance
 		}
 
 		/// <summary>
+		/// The date after date on which a schedule of frequency freq falls due (0 once: the same date).
+		/// </summary>
+		public static DateTime GetNextSchedule(DateTime date, int freq)
+		{
+			switch(freq)
+			{
+				case 0: return date;
+				case 1: return date.AddDays(1);
+				case 2: return date.AddDays(7);
+				case 3: return date.AddDays(14);
+				case 5: return date.AddMonths(2);
+				case 6: return date.AddDays(15);
+				case 7: return date.AddMonths(3);
+				case 8: return date.AddMonths(6);
+				case 9: return date.AddYears(1);
+				default: return date.AddMonths(1);
+			}
+		}
+
+		/// <summary>
 		/// Copies a file, as last saved, to its backup file beside it, and gives the backup's name.
 		/// </summary>
 		public static string Backup(string file)
