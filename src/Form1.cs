@@ -33,6 +33,8 @@ namespace finance
 		public OpenFileDialog openFileDialog1;
 		public OpenFileDialog openFileDialog2;
 		public SaveFileDialog saveFileDialog1;
+		public OpenFileDialog openFileDialog3;
+		public SaveFileDialog saveFileDialog2;
 		private MruMenuInline mruMenu;
 		private MainMenu mainMenu1;
 		private MenuItem menuFile;
@@ -43,6 +45,8 @@ namespace finance
 		private MenuItem menuSaveAs;
 		private MenuItem menuItem1;
 		private MenuItem menuOptions;
+		private MenuItem menuExport;
+		private MenuItem menuImport;
 		private MenuItem menuItem2;
 		private MenuItem menuRecent;
 		private MenuItem menuItem3;
@@ -90,6 +94,8 @@ namespace finance
 			menuSaveAs=new MenuItem();
 			menuItem1=new MenuItem();
 			menuOptions=new MenuItem();
+			menuExport=new MenuItem();
+			menuImport=new MenuItem();
 			menuItem2=new MenuItem();
 			menuRecent=new MenuItem();
 			menuItem3=new MenuItem();
@@ -106,11 +112,13 @@ namespace finance
 			openFileDialog1=new OpenFileDialog();
 			openFileDialog2=new OpenFileDialog();
 			saveFileDialog1=new SaveFileDialog();
+			openFileDialog3=new OpenFileDialog();
+			saveFileDialog2=new SaveFileDialog();
 
 			mainMenu1.MenuItems.AddRange(new MenuItem[] {menuFile,menuView,menuTools});
 
 			menuFile.Index=0;
-			menuFile.MenuItems.AddRange(new MenuItem[] {menuNew,menuOpen,menuClose,menuSave,menuSaveAs,menuItem1,menuOptions,menuItem2,menuRecent,menuItem3,menuBackup,menuRestore,menuItem4,menuExit});
+			menuFile.MenuItems.AddRange(new MenuItem[] {menuNew,menuOpen,menuClose,menuSave,menuSaveAs,menuItem1,menuOptions,menuExport,menuImport,menuItem2,menuRecent,menuItem3,menuBackup,menuRestore,menuItem4,menuExit});
 			menuFile.Text="&File";
 			menuFile.Popup+=new EventHandler(FilePopup);
 
@@ -144,27 +152,35 @@ namespace finance
 			menuOptions.Text="O&ptions...";
 			menuOptions.Click+=new EventHandler(OptionsClick);
 
-			menuItem2.Index=7;
+			menuExport.Index=7;
+			menuExport.Text="&Export...";
+			menuExport.Click+=new EventHandler(ExportClick);
+
+			menuImport.Index=8;
+			menuImport.Text="&Import...";
+			menuImport.Click+=new EventHandler(ImportClick);
+
+			menuItem2.Index=9;
 			menuItem2.Text="-";
 
-			menuRecent.Index=8;
+			menuRecent.Index=10;
 			menuRecent.Text="Recent Files";
 
-			menuItem3.Index=9;
+			menuItem3.Index=11;
 			menuItem3.Text="-";
 
-			menuBackup.Index=10;
+			menuBackup.Index=12;
 			menuBackup.Text="&Backup";
 			menuBackup.Click+=new EventHandler(BackupClick);
 
-			menuRestore.Index=11;
+			menuRestore.Index=13;
 			menuRestore.Text="&Restore...";
 			menuRestore.Click+=new EventHandler(RestoreClick);
 
-			menuItem4.Index=12;
+			menuItem4.Index=14;
 			menuItem4.Text="-";
 
-			menuExit.Index=13;
+			menuExit.Index=15;
 			menuExit.Text="E&xit";
 			menuExit.Click+=new EventHandler(ExitClick);
 
@@ -197,6 +213,9 @@ namespace finance
 			saveFileDialog1.Filter="Finance files (*.fin)|*.fin|All files (*.*)|*.*";
 			saveFileDialog1.DefaultExt="fin";
 			openFileDialog2.Filter="Backup files (*.bak)|*.bak|All files (*.*)|*.*";
+			openFileDialog3.Filter="QIF and OFX files (*.qif;*.ofx)|*.qif;*.ofx|All files (*.*)|*.*";
+			saveFileDialog2.Filter="QIF files (*.qif)|*.qif|All files (*.*)|*.*";
+			saveFileDialog2.DefaultExt="qif";
 
 			AutoScaleBaseSize=new Size(5,13);
 			ClientSize=new Size(792,553);
@@ -242,6 +261,8 @@ namespace finance
 			menuSave.Enabled=open;
 			menuSaveAs.Enabled=open;
 			menuOptions.Enabled=open;
+			menuExport.Enabled=open;
+			menuImport.Enabled=open;
 			menuBackup.Enabled=FileName!=null;
 			menuRestore.Enabled=FileName!=null;
 		}
@@ -503,6 +524,148 @@ namespace finance
 			NewFile nf=new NewFile();
 			nf.isnew=false;
 			nf.ShowDialog(this);
+		}
+
+		/// <summary>
+		/// Asks for one of the document's accounts, or -1 when none is chosen.
+		/// </summary>
+		private int PickAccount()
+		{
+			DataRow[] rows=dataSet1.Tables["Accounts"].Select("","Name ASC");
+			SingleSel ssel=new SingleSel();
+			ssel.Text="Select Account";
+			foreach(DataRow r in rows)
+				ssel.listBox1.Items.Add((string)r["Name"]);
+			if(ssel.ShowDialog(this)!=DialogResult.OK || ssel.listBox1.SelectedIndex<0)
+				return -1;
+			return (int)rows[ssel.listBox1.SelectedIndex]["AccID"];
+		}
+
+		private void ExportClick(object sender, EventArgs e)
+		{
+			int acc=PickAccount();
+			if(acc!=-1 && saveFileDialog2.ShowDialog(this)==DialogResult.OK)
+				new parser().Export(acc,saveFileDialog2.FileName);
+		}
+
+		private void ImportClick(object sender, EventArgs e)
+		{
+			if(openFileDialog3.ShowDialog(this)!=DialogResult.OK)
+				return;
+			int acc=PickAccount();
+			if(acc!=-1)
+				Import(openFileDialog3.FileName,acc);
+		}
+
+		/// <summary>
+		/// Reads a .qif or .ofx file and adds its records to the account: the opening balance sets its
+		/// StartBalance, "[Account]" makes a transfer pair, "Cat:Sub" finds or adds the category, S/E/$
+		/// lines make a split. A file that cannot be read changes nothing.
+		/// </summary>
+		public bool Import(string path, int AccID)
+		{
+			parser p=new parser();
+			if((path.ToLower().EndsWith(".ofx") ? p.OFXParse(path,true) : p.QifParse(path))==-1 || p.Error)
+			{
+				if(!p.Error)
+					MessageBox.Show("The file is not a QIF file that can be imported.","Ralnoria",MessageBoxButtons.OK,MessageBoxIcon.Exclamation);
+				return false;
+			}
+			DataTable trans=dataSet1.Tables["Transactions"];
+			DataRow acc=parser.GetRow("Accounts","AccID="+AccID);
+			foreach(Ptrans t in p.list)
+			{
+				if(t.First && t.Payee=="Opening Balance")
+				{
+					acc["StartBalance"]=t.TAmount;
+					continue;
+				}
+				DataRow to=t.Category.StartsWith("[") ? parser.GetRow("Accounts","Name='"+t.Category.Trim('[',']').Replace("'","''")+"'") : null;
+				if(trans.Select("AccID="+AccID).Length>40 || to!=null && trans.Select("AccID="+to["AccID"]).Length>40)
+				{
+					MessageBox.Show("Sorry! In demo version you cannot have more than 40 transactions per account");
+					break;
+				}
+				int sub;
+				DataRow r=ImportRow(t,AccID,t.TAmount,t.Payee,to!=null ? (t.TAmount<0 ? 2 : 3) : (t.TAmount<0 ? 0 : 1));
+				if(to!=null)
+				{
+					DataRow r2=ImportRow(t,(int)to["AccID"],-t.TAmount,(t.TAmount<0 ? "Transfer From: " : "Transfer To: ")+acc["Name"],t.TAmount<0 ? 3 : 2);
+					r["TransAcct"]=r2["AccID"];
+					r2["TransAcct"]=AccID;
+					r["TransLink"]=r2["TransID"];
+					r2["TransLink"]=r["TransID"];
+				}
+				else if(t.SplitC.Count>0)
+				{
+					r["SubID"]=-5;
+					for(int i=0;i<t.SplitC.Count;i++)
+					{
+						DataRow s=dataSet1.Tables["SplitTable"].NewRow();
+						s["TransID"]=r["TransID"];
+						s["Text"]=t.SplitC[i];
+						s["Description"]=i<t.SplitD.Count ? t.SplitD[i] : "";
+						s["Amount"]=t.SplitA[i];
+						s["CatID"]=ImportCategory((string)t.SplitC[i],(decimal)t.SplitA[i]<0 ? 0 : 1,out sub);
+						s["SubID"]=sub;
+						dataSet1.Tables["SplitTable"].Rows.Add(s);
+					}
+				}
+				else if(t.Category!="")
+				{
+					r["CatID"]=ImportCategory(t.Category,(int)r["Type"],out sub);
+					r["SubID"]=sub;
+				}
+			}
+			dataSet1.AcceptChanges();
+			foreach(DataRow a in dataSet1.Tables["Accounts"].Select())
+				UpdateBalance((int)a["AccID"],0);
+			return true;
+		}
+
+		/// <summary>
+		/// Adds one imported Transactions row, with its payee found in or added to the Payee table.
+		/// </summary>
+		private DataRow ImportRow(Ptrans t, int AccID, decimal amount, string payee, int type)
+		{
+			DataTable payees=dataSet1.Tables["Payee"];
+			DataRow py=parser.GetRow("Payee","Name='"+payee.Replace("'","''")+"'");
+			if(py==null && payee!="" && type<2)
+			{
+				py=payees.NewRow();
+				py["Name"]=payee;
+				py["Address"]=py["Notes"]=py["Phone"]="";
+				payees.Rows.Add(py);
+			}
+			DataRow r=dataSet1.Tables["Transactions"].NewRow();
+			r["AccID"]=AccID;
+			r["Date"]=t.date;
+			r["Amount"]=amount;
+			r["Num"]=t.CheckNum;
+			r["Payee"]=payee;
+			r["PayeeID"]=py==null ? -1 : py["PayeeID"];
+			r["Comment"]=t.Memo;
+			r["State"]=t.Cleared;
+			r["Type"]=type;
+			dataSet1.Tables["Transactions"].Rows.Add(r);
+			return r;
+		}
+
+		/// <summary>
+		/// The CatID of "Category" or "Category:Subcategory", found by name or added through
+		/// TransDiag.InsertCategory; SubID is -1 for the category alone.
+		/// </summary>
+		private int ImportCategory(string text, int type, out int SubID)
+		{
+			int CatID=-1;
+			int i=text.IndexOf(':');
+			DataRow c=parser.GetRow("Category","Name='"+(i<0 ? text : text.Substring(0,i)).Trim().Replace("'","''")+"'");
+			DataRow s=c==null || i<0 ? null : parser.GetRow("Subcats","CatID="+c["CatID"]+" AND Name='"+text.Substring(i+1).Trim().Replace("'","''")+"'");
+			SubID=s==null ? -1 : (int)s["SubID"];
+			if(c!=null && (i<0 || s!=null))
+				return (int)c["CatID"];
+			TransDiag.InsertCategory(ref CatID,ref SubID,text,type);
+			return CatID;
 		}
 
 		private void BackupClick(object sender, EventArgs e)

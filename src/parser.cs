@@ -69,9 +69,9 @@ namespace finance
 			sr.WriteLine("P"+(string) B["Payee"]);
 			sr.WriteLine("M"+(string) B["Comment"]);
 			DataRow[] dd;
-			// Type 2 is a transfer, so the L line names the other account in brackets instead of a
-			// category.
-			if((int)B["Type"] == 2) {
+			// Type 2 and 3 are the two halves of a transfer, so the L line names the other account in
+			// brackets instead of a category.
+			if((int)B["Type"] == 2 || (int)B["Type"] == 3) {
 				sr.WriteLine("L["+GetAcctName((int)B["TransAcct"])+"]");
 			}
 			else if(B["SubID"] != DBNull.Value) {
@@ -179,6 +179,7 @@ namespace finance
 					case 1: Header+="CCard"; break;
 					case 2: Header+="Cash"; break;
 					case 3: Header+="Invst"; break;
+					case 4: Header+="Oth L"; break;
 				}
 				sr.WriteLine(Header);
 				
