@@ -45,13 +45,13 @@ namespace finance
 		private MenuItem menuSaveAs;
 		private MenuItem menuItem1;
 		private MenuItem menuOptions;
-		private MenuItem menuExport;
-		private MenuItem menuImport;
 		private MenuItem menuItem2;
 		private MenuItem menuRecent;
 		private MenuItem menuItem3;
 		private MenuItem menuBackup;
 		private MenuItem menuRestore;
+		private MenuItem menuExport;
+		private MenuItem menuImport;
 		private MenuItem menuItem4;
 		private MenuItem menuExit;
 		private MenuItem menuView;
@@ -94,13 +94,13 @@ namespace finance
 			menuSaveAs=new MenuItem();
 			menuItem1=new MenuItem();
 			menuOptions=new MenuItem();
-			menuExport=new MenuItem();
-			menuImport=new MenuItem();
 			menuItem2=new MenuItem();
 			menuRecent=new MenuItem();
 			menuItem3=new MenuItem();
 			menuBackup=new MenuItem();
 			menuRestore=new MenuItem();
+			menuExport=new MenuItem();
+			menuImport=new MenuItem();
 			menuItem4=new MenuItem();
 			menuExit=new MenuItem();
 			menuView=new MenuItem();
@@ -118,7 +118,7 @@ namespace finance
 			mainMenu1.MenuItems.AddRange(new MenuItem[] {menuFile,menuView,menuTools});
 
 			menuFile.Index=0;
-			menuFile.MenuItems.AddRange(new MenuItem[] {menuNew,menuOpen,menuClose,menuSave,menuSaveAs,menuItem1,menuOptions,menuExport,menuImport,menuItem2,menuRecent,menuItem3,menuBackup,menuRestore,menuItem4,menuExit});
+			menuFile.MenuItems.AddRange(new MenuItem[] {menuNew,menuOpen,menuClose,menuSave,menuSaveAs,menuItem1,menuOptions,menuItem2,menuRecent,menuItem3,menuBackup,menuRestore,menuExport,menuImport,menuItem4,menuExit});
 			menuFile.Text="&File";
 			menuFile.Popup+=new EventHandler(FilePopup);
 
@@ -152,30 +152,30 @@ namespace finance
 			menuOptions.Text="O&ptions...";
 			menuOptions.Click+=new EventHandler(OptionsClick);
 
-			menuExport.Index=7;
-			menuExport.Text="&Export...";
-			menuExport.Click+=new EventHandler(ExportClick);
-
-			menuImport.Index=8;
-			menuImport.Text="&Import...";
-			menuImport.Click+=new EventHandler(ImportClick);
-
-			menuItem2.Index=9;
+			menuItem2.Index=7;
 			menuItem2.Text="-";
 
-			menuRecent.Index=10;
+			menuRecent.Index=8;
 			menuRecent.Text="Recent Files";
 
-			menuItem3.Index=11;
+			menuItem3.Index=9;
 			menuItem3.Text="-";
 
-			menuBackup.Index=12;
+			menuBackup.Index=10;
 			menuBackup.Text="&Backup";
 			menuBackup.Click+=new EventHandler(BackupClick);
 
-			menuRestore.Index=13;
+			menuRestore.Index=11;
 			menuRestore.Text="&Restore...";
 			menuRestore.Click+=new EventHandler(RestoreClick);
+
+			menuExport.Index=12;
+			menuExport.Text="&Export...";
+			menuExport.Click+=new EventHandler(ExportClick);
+
+			menuImport.Index=13;
+			menuImport.Text="&Import...";
+			menuImport.Click+=new EventHandler(ImportClick);
 
 			menuItem4.Index=14;
 			menuItem4.Text="-";
