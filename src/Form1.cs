@@ -611,7 +611,7 @@ namespace finance
 						dataSet1.Tables["SplitTable"].Rows.Add(s);
 					}
 				}
-				else if(t.Category!="")
+				else if(t.Category!="" && !t.Category.StartsWith("["))
 				{
 					r["CatID"]=ImportCategory(t.Category,(int)r["Type"],out sub);
 					r["SubID"]=sub;
@@ -664,7 +664,7 @@ namespace finance
 			SubID=s==null ? -1 : (int)s["SubID"];
 			if(c!=null && (i<0 || s!=null))
 				return (int)c["CatID"];
-			TransDiag.InsertCategory(ref CatID,ref SubID,text,type);
+			TransDiag.InsertCategory(ref CatID,ref SubID,text.Trim(),type);
 			return CatID;
 		}
 
