@@ -54,6 +54,7 @@ namespace finance
 		private MenuItem menuAccounts;
 		private MenuItem menuBudget;
 		private MenuItem menuRates;
+		private MenuItem menuReports;
 		private Home home;
 		private MenuItem menuTools;
 		private MenuItem menuSavings;
@@ -101,6 +102,7 @@ namespace finance
 			menuAccounts=new MenuItem();
 			menuBudget=new MenuItem();
 			menuRates=new MenuItem();
+			menuReports=new MenuItem();
 			menuTools=new MenuItem();
 			menuSavings=new MenuItem();
 			openFileDialog1=new OpenFileDialog();
@@ -169,7 +171,7 @@ namespace finance
 			menuExit.Click+=new EventHandler(ExitClick);
 
 			menuView.Index=1;
-			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates});
+			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuReports});
 			menuView.Text="&View";
 			menuView.Popup+=new EventHandler(ViewPopup);
 
@@ -184,6 +186,10 @@ namespace finance
 			menuRates.Index=2;
 			menuRates.Text="&Exchange Rates...";
 			menuRates.Click+=new EventHandler(RatesClick);
+
+			menuReports.Index=3;
+			menuReports.Text="&Reports";
+			menuReports.Click+=new EventHandler(ReportsClick);
 
 			menuTools.Index=2;
 			menuTools.MenuItems.AddRange(new MenuItem[] {menuSavings});
@@ -545,6 +551,13 @@ namespace finance
 			BudgetScreen b=new BudgetScreen();
 			b.MdiParent=this;
 			b.Show();
+		}
+
+		private void ReportsClick(object sender, EventArgs e)
+		{
+			viewer v=new viewer();
+			v.MdiParent=this;
+			v.Show();
 		}
 
 		private void RatesClick(object sender, EventArgs e)
