@@ -54,6 +54,7 @@ namespace finance
 		private MenuItem menuAccounts;
 		private MenuItem menuBudget;
 		private MenuItem menuRates;
+		private MenuItem menuBills;
 		private Home home;
 		private MenuItem menuTools;
 		private MenuItem menuSavings;
@@ -101,6 +102,7 @@ namespace finance
 			menuAccounts=new MenuItem();
 			menuBudget=new MenuItem();
 			menuRates=new MenuItem();
+			menuBills=new MenuItem();
 			menuTools=new MenuItem();
 			menuSavings=new MenuItem();
 			openFileDialog1=new OpenFileDialog();
@@ -169,7 +171,7 @@ namespace finance
 			menuExit.Click+=new EventHandler(ExitClick);
 
 			menuView.Index=1;
-			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates});
+			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuBills});
 			menuView.Text="&View";
 			menuView.Popup+=new EventHandler(ViewPopup);
 
@@ -184,6 +186,10 @@ namespace finance
 			menuRates.Index=2;
 			menuRates.Text="&Exchange Rates...";
 			menuRates.Click+=new EventHandler(RatesClick);
+
+			menuBills.Index=3;
+			menuBills.Text="B&ills";
+			menuBills.Click+=new EventHandler(BillsClick);
 
 			menuTools.Index=2;
 			menuTools.MenuItems.AddRange(new MenuItem[] {menuSavings});
@@ -313,6 +319,9 @@ namespace finance
 			Modified=false;
 			mruMenu.AddFile(path);
 			ShowDoc();
+			// Schedules marked "Enter bill automatically" are posted until their date is in the future.
+			foreach(DataRow sch in d.Tables["Schedules"].Select("Auto=true"))
+				while(sch.RowState!=DataRowState.Detached && ((DateTime)sch["Date"]).Date<=DateTime.Today && ProcessSchedule((int)sch["SchID"]));
 			return true;
 		}
 
@@ -408,6 +417,95 @@ namespace finance
 				case 9: return date.AddYears(1);
 				default: return date.AddMonths(1);
 			}
+		}
+
+		/// <summary>
+		/// Posts one occurrence of a schedule into Transactions as TransDiag writes them, then moves the
+		/// schedule to its next date, or deletes a one-off schedule and its split lines. False when refused.
+		/// </summary>
+		public bool ProcessSchedule(int SchID)
+		{
+			DataTable trans=dataSet1.Tables["Transactions"];
+			DataRow s=dataSet1.Tables["Schedules"].Select("SchID="+SchID)[0];
+			int acc=(int)s["AccID"];
+			int type=(int)s["Type"];
+			// The demo limit, as Register's New checks it, for each account that gets a row.
+			if(trans.Select("AccID="+acc).Length>40 || (type>1 && trans.Select("AccID="+s["TransAcct"]).Length>40))
+			{
+				MessageBox.Show("Sorry! In demo version you cannot have more than 40 transactions per account");
+				return false;
+			}
+			DateTime date=(DateTime)s["Date"];
+			DataRow r=trans.NewRow();
+			r["AccID"]=acc;
+			r["Date"]=date;
+			r["Num"]=s["Num"];
+			r["Comment"]=s["Comment"];
+			r["State"]=s["State"];
+			if(type>1)
+			{
+				// A transfer: the From row takes the amount out, the To row puts CAmount, in its own currency, in.
+				int to=(int)s["TransAcct"];
+				DataTable accts=dataSet1.Tables["Accounts"];
+				r["TransAcct"]=to;
+				r["Payee"]="Transfer To: "+accts.Select("AccID="+to)[0]["Name"];
+				r["Amount"]=-(decimal)s["Amount"];
+				r["Type"]=2;
+				trans.Rows.Add(r);
+				DataRow r2=trans.NewRow();
+				r2["AccID"]=to;
+				r2["Date"]=date;
+				r2["Num"]=s["Num"];
+				r2["Comment"]=s["Comment"];
+				r2["State"]=s["State"];
+				r2["TransAcct"]=acc;
+				r2["TransLink"]=r["TransID"];
+				r2["Payee"]="Transfer From: "+accts.Select("AccID="+acc)[0]["Name"];
+				r2["Amount"]=(decimal)s["CAmount"];
+				r2["Type"]=3;
+				trans.Rows.Add(r2);
+				r["TransLink"]=r2["TransID"];
+				UpdateBalance(to,(decimal)r2["Amount"]);
+			}
+			else
+			{
+				r["CatID"]=s["CatID"];
+				r["SubID"]=s["SubID"];
+				r["PayeeID"]=s["PayeeID"];
+				r["Payee"]=s["Payee"];
+				r["Amount"]=s["Amount"];
+				r["Type"]=type;
+				trans.Rows.Add(r);
+				if((int)s["SubID"]!=-5)
+					BudgetScreen.CheckNotify((int)s["CatID"],(int)s["SubID"],date);
+				// Split lines are stored unsigned in Schsplit but negative for a withdrawal in SplitTable.
+				foreach(DataRow l in dataSet1.Tables["Schsplit"].Select("SchID="+SchID))
+				{
+					DataRow nr=dataSet1.Tables["SplitTable"].NewRow();
+					nr["TransID"]=r["TransID"];
+					nr["CatID"]=l["CatID"];
+					nr["SubID"]=l["SubID"];
+					nr["Text"]=l["Text"];
+					nr["Description"]=l["Description"];
+					nr["Amount"]=type==0 ? -(decimal)l["Amount"] : (decimal)l["Amount"];
+					dataSet1.Tables["SplitTable"].Rows.Add(nr);
+					BudgetScreen.CheckNotify((int)l["CatID"],(int)l["SubID"],date);
+				}
+			}
+			UpdateBalance(acc,(decimal)r["Amount"]);
+			if((int)s["Frequency"]==0)
+			{
+				foreach(DataRow l in dataSet1.Tables["Schsplit"].Select("SchID="+SchID))
+					l.Delete();
+				s.Delete();
+			}
+			else
+				s["Date"]=GetNextSchedule(date,(int)s["Frequency"]);
+			dataSet1.AcceptChanges();
+			Modified=true;
+			if(myreg!=null && !myreg.IsDisposed)
+				myreg.RegisterFill();
+			return true;
 		}
 
 		/// <summary>
@@ -551,6 +649,13 @@ namespace finance
 		{
 			FExRate f=new FExRate();
 			f.ShowDialog(this);
+		}
+
+		private void BillsClick(object sender, EventArgs e)
+		{
+			Schedule s=new Schedule();
+			s.MdiParent=this;
+			s.Show();
 		}
 
 		private void ExitClick(object sender, EventArgs e)

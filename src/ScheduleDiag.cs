@@ -912,6 +912,8 @@ namespace finance
       rw["SubID"]=sub;
      }
      rw["PayeeID"]=PID;
+     // Saving as a withdrawal or deposit clears TransAcct, so the row no longer reads as a transfer.
+     rw["TransAcct"]=System.Convert.DBNull;
      rw["Payee"]=comboBox4.Text;
      rw["Amount"]=amount;
      rw["Date"]=dateTimePicker1.Value;
@@ -1315,6 +1317,7 @@ namespace finance
    textBox1.Visible=false;
    button5.Visible=false;
    ISO=1;
+   textBox5_TextChanged(sender,e);
    return;
   }
   DataTable cur=Form1.FMain.dataSet1.Tables["Currency"];
@@ -1350,6 +1353,8 @@ namespace finance
   // precision for textBox5_TextChanged.
   decimal ISOrate=Math.Round(ISO,6);
   label11.Text=ISOrate.ToString();
+  // As in TransDiag, the converted amount follows the accounts chosen.
+  textBox5_TextChanged(sender,e);
  }
  
  private void textBox5_TextChanged(object sender, System.EventArgs e)
