@@ -22,6 +22,7 @@ namespace Finance.Tests
 		public static List<string> Unanswered = new List<string>();
 		static Queue<DialogResult> replies = new Queue<DialogResult>();
 		static List<KeyValuePair<Type, Action<Form>>> answers = new List<KeyValuePair<Type, Action<Form>>>();
+		static List<Form> busy = new List<Form>();
 		static Form host;
 
 		static Ui()
@@ -95,13 +96,17 @@ namespace Finance.Tests
 				top.DialogResult = replies.Count > 0 ? replies.Dequeue() : DialogResult.OK;
 				return;
 			}
+			if (busy.Contains(top))
+				return;
 			for (int i = 0; i < answers.Count; i++)
 			{
 				if (answers[i].Key.IsInstanceOfType(top))
 				{
 					Action<Form> act = answers[i].Value;
 					answers.RemoveAt(i);
-					act(top);
+					busy.Add(top);
+					// Run outside the tick, so that a dialog the answer opens is answered too.
+					top.BeginInvoke((MethodInvoker)delegate { try { act(top); } finally { busy.Remove(top); } });
 					return;
 				}
 			}
