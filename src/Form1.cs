@@ -54,6 +54,7 @@ namespace finance
 		private MenuItem menuAccounts;
 		private MenuItem menuBudget;
 		private MenuItem menuRates;
+		private MenuItem menuSavCenter;
 		private Home home;
 		private MenuItem menuTools;
 		private MenuItem menuSavings;
@@ -101,6 +102,7 @@ namespace finance
 			menuAccounts=new MenuItem();
 			menuBudget=new MenuItem();
 			menuRates=new MenuItem();
+			menuSavCenter=new MenuItem();
 			menuTools=new MenuItem();
 			menuSavings=new MenuItem();
 			openFileDialog1=new OpenFileDialog();
@@ -169,7 +171,7 @@ namespace finance
 			menuExit.Click+=new EventHandler(ExitClick);
 
 			menuView.Index=1;
-			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates});
+			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuSavCenter});
 			menuView.Text="&View";
 			menuView.Popup+=new EventHandler(ViewPopup);
 
@@ -184,6 +186,10 @@ namespace finance
 			menuRates.Index=2;
 			menuRates.Text="&Exchange Rates...";
 			menuRates.Click+=new EventHandler(RatesClick);
+
+			menuSavCenter.Index=3;
+			menuSavCenter.Text="&Saving Center";
+			menuSavCenter.Click+=new EventHandler(SavCenterClick);
 
 			menuTools.Index=2;
 			menuTools.MenuItems.AddRange(new MenuItem[] {menuSavings});
@@ -313,6 +319,7 @@ namespace finance
 			Modified=false;
 			mruMenu.AddFile(path);
 			ShowDoc();
+			SavCenter.ProcessAuto();
 			return true;
 		}
 
@@ -551,6 +558,14 @@ namespace finance
 		{
 			FExRate f=new FExRate();
 			f.ShowDialog(this);
+		}
+
+		private void SavCenterClick(object sender, EventArgs e)
+		{
+			SavCenter s=new SavCenter();
+			s.MdiParent=this;
+			s.WindowState=FormWindowState.Maximized;
+			s.Show();
 		}
 
 		private void ExitClick(object sender, EventArgs e)

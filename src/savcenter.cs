@@ -599,7 +599,7 @@ namespace finance
 			if (glacialList1.SelectedItems.Count==0)
 			{
 				progressBar1.Visible=false;
-				label1.Visible=true;
+				label1.Visible=false;
 				return;
 			}
 			GlacialComponents.Controls.GLItem item=(GlacialComponents.Controls.GLItem)glacialList1.Items.SelectedItems[0];
