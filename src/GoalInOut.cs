@@ -53,9 +53,9 @@ namespace finance
 			label1.Name="label1";
 			label1.Size=new Size(288,16);
 
-			label2.Location=new Point(8,51);
+			label2.Location=new Point(8,49);
 			label2.Name="label2";
-			label2.Size=new Size(72,13);
+			label2.Size=new Size(72,16);
 			label2.Text="Amount";
 			label2.TextAlign=ContentAlignment.MiddleRight;
 
@@ -66,9 +66,9 @@ namespace finance
 			textBox1.Text="0.00";
 			textBox1.TextAlign=HorizontalAlignment.Right;
 
-			label3.Location=new Point(8,83);
+			label3.Location=new Point(8,81);
 			label3.Name="label3";
-			label3.Size=new Size(72,13);
+			label3.Size=new Size(72,16);
 			label3.Text="Date";
 			label3.TextAlign=ContentAlignment.MiddleRight;
 

@@ -67,9 +67,9 @@ namespace finance
 			button2=new Button();
 			SuspendLayout();
 
-			label1.Location=new Point(8,19);
+			label1.Location=new Point(8,17);
 			label1.Name="label1";
-			label1.Size=new Size(72,13);
+			label1.Size=new Size(72,16);
 			label1.Text="Goal";
 			label1.TextAlign=ContentAlignment.MiddleRight;
 
@@ -78,9 +78,9 @@ namespace finance
 			textBox1.Size=new Size(208,20);
 			textBox1.TabIndex=0;
 
-			label2.Location=new Point(8,51);
+			label2.Location=new Point(8,49);
 			label2.Name="label2";
-			label2.Size=new Size(72,13);
+			label2.Size=new Size(72,16);
 			label2.Text="Amount";
 			label2.TextAlign=ContentAlignment.MiddleRight;
 
@@ -91,9 +91,9 @@ namespace finance
 			textBox2.Text="0.00";
 			textBox2.TextAlign=HorizontalAlignment.Right;
 
-			label3.Location=new Point(8,83);
+			label3.Location=new Point(8,81);
 			label3.Name="label3";
-			label3.Size=new Size(72,13);
+			label3.Size=new Size(72,16);
 			label3.Text="Deadline";
 			label3.TextAlign=ContentAlignment.MiddleRight;
 
@@ -103,9 +103,9 @@ namespace finance
 			dateTimePicker1.Size=new Size(208,20);
 			dateTimePicker1.TabIndex=2;
 
-			label4.Location=new Point(8,115);
+			label4.Location=new Point(8,113);
 			label4.Name="label4";
-			label4.Size=new Size(72,13);
+			label4.Size=new Size(72,16);
 			label4.Text="Account";
 			label4.TextAlign=ContentAlignment.MiddleRight;
 
@@ -123,9 +123,9 @@ namespace finance
 			checkBox1.Text="Automatic contributions";
 			checkBox1.CheckedChanged+=new EventHandler(AutoChanged);
 
-			label5.Location=new Point(8,179);
+			label5.Location=new Point(8,177);
 			label5.Name="label5";
-			label5.Size=new Size(72,13);
+			label5.Size=new Size(72,16);
 			label5.Text="Amount";
 			label5.TextAlign=ContentAlignment.MiddleRight;
 
@@ -137,9 +137,9 @@ namespace finance
 			textBox3.Text="0.00";
 			textBox3.TextAlign=HorizontalAlignment.Right;
 
-			label6.Location=new Point(8,211);
+			label6.Location=new Point(8,209);
 			label6.Name="label6";
-			label6.Size=new Size(72,13);
+			label6.Size=new Size(72,16);
 			label6.Text="Frequency";
 			label6.TextAlign=ContentAlignment.MiddleRight;
 
@@ -151,9 +151,9 @@ namespace finance
 			comboBox1.Size=new Size(208,21);
 			comboBox1.TabIndex=6;
 
-			label7.Location=new Point(8,243);
+			label7.Location=new Point(8,241);
 			label7.Name="label7";
-			label7.Size=new Size(72,13);
+			label7.Size=new Size(72,16);
 			label7.Text="Next date";
 			label7.TextAlign=ContentAlignment.MiddleRight;
 
