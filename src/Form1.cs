@@ -60,6 +60,7 @@ namespace finance
 		private MenuItem menuRates;
 		private MenuItem menuBills;
 		private MenuItem menuReports;
+		private MenuItem menuSavCenter;
 		private Home home;
 		private MenuItem menuTools;
 		private MenuItem menuSavings;
@@ -111,6 +112,7 @@ namespace finance
 			menuRates=new MenuItem();
 			menuBills=new MenuItem();
 			menuReports=new MenuItem();
+			menuSavCenter=new MenuItem();
 			menuTools=new MenuItem();
 			menuSavings=new MenuItem();
 			openFileDialog1=new OpenFileDialog();
@@ -189,7 +191,7 @@ namespace finance
 			menuExit.Click+=new EventHandler(ExitClick);
 
 			menuView.Index=1;
-			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuBills,menuReports});
+			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuBills,menuSavCenter,menuReports});
 			menuView.Text="&View";
 			menuView.Popup+=new EventHandler(ViewPopup);
 
@@ -209,7 +211,11 @@ namespace finance
 			menuBills.Text="B&ills";
 			menuBills.Click+=new EventHandler(BillsClick);
 
-			menuReports.Index=4;
+			menuSavCenter.Index=4;
+			menuSavCenter.Text="&Saving Center";
+			menuSavCenter.Click+=new EventHandler(SavCenterClick);
+
+			menuReports.Index=5;
 			menuReports.Text="&Reports";
 			menuReports.Click+=new EventHandler(ReportsClick);
 
@@ -347,8 +353,12 @@ namespace finance
 			mruMenu.AddFile(path);
 			ShowDoc();
 			// Schedules marked "Enter bill automatically" are posted until their date is in the future.
+			int posted=d.Tables["Transactions"].Rows.Count;
 			foreach(DataRow sch in d.Tables["Schedules"].Select("Auto=true"))
 				while(sch.RowState!=DataRowState.Detached && ((DateTime)sch["Date"]).Date<=DateTime.Today && ProcessSchedule((int)sch["SchID"]));
+			SavCenter.ProcessAuto();
+			// The balances are recomputed on the way; the file has changed only if something was posted.
+			Modified=d.Tables["Transactions"].Rows.Count!=posted;
 			return true;
 		}
 
@@ -831,6 +841,14 @@ namespace finance
 		{
 			Schedule s=new Schedule();
 			s.MdiParent=this;
+			s.Show();
+		}
+
+		private void SavCenterClick(object sender, EventArgs e)
+		{
+			SavCenter s=new SavCenter();
+			s.MdiParent=this;
+			s.WindowState=FormWindowState.Maximized;
 			s.Show();
 		}
 
