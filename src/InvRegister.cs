@@ -90,15 +90,16 @@ namespace finance
 			if (firsttime)
 			{
 				if (listView1.SelectedItems.Count > 0)
-					OldFindItem = (int) listView1.Items.SelectedIndicies[0];
-				else
 				{
-					// With no selection, an upward search starts from item 1 so that its first
-					// step looks at item 0.
-					if (up) OldFindItem = 1; else OldFindItem = 0;
+					OldFindItem = (int) listView1.Items.SelectedIndicies[0];
+					firsttime = false;
 				}
+				else
+					OldFindItem = 0; // firsttime stays set, so item 0 is examined too
 				FoundItem = OldFindItem;
-				firsttime = false;
+				// With no selection, an upward search starts from item 1 so that its first
+				// step looks at item 0.
+				if (up && firsttime) FoundItem = 1;
 			}
 
 			if (!up)
@@ -590,6 +591,7 @@ namespace finance
 				return;
 
 			DeleteTrans(Int32.Parse(number));
+			Form1.FMain.Modified = true;
 
 			RegisterFill();
 		} // button4_Click
@@ -611,14 +613,15 @@ namespace finance
 				DataRow[] rows2 = trans.Select("TransID="+((int) rows[0]["LinkID"]).ToString());
 				if (rows2.Length > 0)
 				{
-					// The linked cash transaction is reversed in the account balance before its
-					// row is deleted, because its Amount and AccID are read from that row.
-					Form1.FMain.UpdateBalance( (int) rows2[0]["AccID"],
-						- (decimal) rows2[0]["Amount"]);
+					// Its Amount and AccID are read before the row is deleted; the balance is
+					// updated after, since UpdateBalance sums the account's remaining rows.
+					int acc = (int) rows2[0]["AccID"];
+					decimal amount = (decimal) rows2[0]["Amount"];
+					rows2[0].Delete();
+					Form1.FMain.UpdateBalance(acc, -amount);
                // Recomputes the cash account's Value after its balance change; UpdateBal returns
                // at once unless that account has Type=3.
-               UpdateBal((int) rows2[0]["AccID"]);
-					rows2[0].Delete();
+               UpdateBal(acc);
 					trans.AcceptChanges();
 				}
 			}
