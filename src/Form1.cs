@@ -244,6 +244,11 @@ namespace finance
 			menuOptions.Enabled=open;
 			menuBackup.Enabled=FileName!=null;
 			menuRestore.Enabled=FileName!=null;
+			// Beside a maximized MDI child Mono shows a copy of this menu: its items take the state set above.
+			foreach(MenuItem m in ((MenuItem)sender).MenuItems)
+				foreach(MenuItem o in menuFile.MenuItems)
+					if(m.Text==o.Text)
+						m.Enabled=o.Enabled;
 		}
 
 		private void ViewPopup(object sender, EventArgs e)

@@ -238,6 +238,14 @@ namespace Finance.Tests
 				f.FileName = file;
 				AddInvAccount(f);
 				Assert.True(f.Save());
+				// Beside the maximized Accounts window Mono shows a copy of the File menu: Backup is enabled there too.
+				MenuItem shown = Ui.Field<MenuItem>(f, "menuFile").CloneMenu();
+				foreach (MenuItem m in shown.MenuItems)
+					m.Enabled = false;
+				typeof(Form1).GetMethod("FilePopup", Any).Invoke(f, new object[] { shown, EventArgs.Empty });
+				foreach (MenuItem m in shown.MenuItems)
+					if (m.Text == "&Backup" || m.Text == "&Restore...")
+						Assert.True(m.Enabled);
 				Ui.Field<MenuItem>(f, "menuBackup").PerformClick();
 				Assert.True(File.Exists(bak));
 				Assert.Contains("Your file has been backed up to " + bak, Ui.Messages);
