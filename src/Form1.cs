@@ -292,7 +292,7 @@ namespace finance
 
 		private void ViewPopup(object sender, EventArgs e)
 		{
-			foreach(MenuItem m in menuView.MenuItems)
+			foreach(MenuItem m in ((MenuItem)sender).MenuItems)
 				m.Enabled=dataSet1!=null;
 		}
 

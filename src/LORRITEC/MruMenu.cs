@@ -147,8 +147,13 @@ namespace LORRITEC
 
 		private void OnClick(object sender, EventArgs e)
 		{
-			MenuItem item=(MenuItem)sender;
-			clickedHandler(item.Index-StartIndex+1,(string)item.Tag);
+			// Beside a maximized MDI child the menu shown holds copies of the entries, without their Tag.
+			for(int i=StartIndex;i<EndIndex;i++)
+				if(MenuItems[i].Text==((MenuItem)sender).Text)
+				{
+					clickedHandler(i-StartIndex+1,(string)MenuItems[i].Tag);
+					return;
+				}
 		}
 	}
 }
