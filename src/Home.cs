@@ -575,6 +575,54 @@ namespace finance
             // AccID is matched as a quoted value in the Select filter.
             DataRow[] array = Form1.FMain.dataSet1.Tables["Accounts"].Select(new StringBuilder().Append("AccID='").Append(text).Append("'").ToString(), "");
             array[0].Delete();
+            // The account's records go with it: transactions and their split lines, investments
+            // with their transactions and prices, schedules with their split lines, savings goals.
+            // Rows of other accounts that were linked to them stay, unlinked.
+            DataSet ds = Form1.FMain.dataSet1;
+            foreach (DataRow dataRow in ds.Tables["Transactions"].Select("AccID=" + text))
+            {
+                foreach (DataRow r in ds.Tables["SplitTable"].Select("TransID=" + dataRow["TransID"]))
+                    r.Delete();
+                if (dataRow["TransLink"] != Convert.DBNull && !dataRow["Flag"].Equals(10))
+                    foreach (DataRow r in ds.Tables["Transactions"].Select("TransID=" + dataRow["TransLink"] + " AND AccID<>" + text))
+                    {
+                        r["Type"] = (int)r["Type"] - 2;
+                        r["TransLink"] = Convert.DBNull;
+                        r["TransAcct"] = Convert.DBNull;
+                    }
+                foreach (DataRow r in ds.Tables["InvTrans"].Select("LinkID=" + dataRow["TransID"]))
+                {
+                    r["LinkID"] = Convert.DBNull;
+                    r["LinkAcct"] = Convert.DBNull;
+                }
+                dataRow.Delete();
+            }
+            foreach (DataRow dataRow in ds.Tables["InvTrans"].Select("AccID=" + text))
+            {
+                if (dataRow["LinkID"] != Convert.DBNull)
+                    foreach (DataRow r in ds.Tables["Transactions"].Select("TransID=" + dataRow["LinkID"]))
+                        r["Flag"] = 0;
+                dataRow.Delete();
+            }
+            foreach (DataRow dataRow in ds.Tables["Investments"].Select("AccID=" + text))
+            {
+                foreach (DataRow r in ds.Tables["PriceHistory"].Select("InvID=" + dataRow["InvID"]))
+                    r.Delete();
+                dataRow.Delete();
+            }
+            foreach (DataRow dataRow in ds.Tables["Schedules"].Select("AccID=" + text + " OR TransAcct=" + text))
+            {
+                foreach (DataRow r in ds.Tables["Schsplit"].Select("SchID=" + dataRow["SchID"]))
+                    r.Delete();
+                dataRow.Delete();
+            }
+            foreach (DataRow dataRow in ds.Tables["SGoals"].Select("AccID=" + text))
+                dataRow.Delete();
+            ds.AcceptChanges();
+            if (Form1.FMain.myreg != null && Form1.FMain.myreg.CurrentAcct == int.Parse(text))
+                Form1.FMain.myreg.Close();
+            if (Form1.FMain.ireg != null && Form1.FMain.ireg.CurrentAcct == int.Parse(text))
+                Form1.FMain.ireg.Close();
             // AcceptChanges commits the delete at once, so the row leaves the table instead of
             // staying marked as deleted.
             Form1.FMain.dataSet1.Tables["Accounts"].AcceptChanges();

@@ -101,13 +101,20 @@ namespace finance
 			if (findRestart)
 			{
 				if (Transview.SelectedItems.Count>0)
+				{
 					StartRow=(int)Transview.SelectedIndicies[0];
-				else if (up)
-					StartRow=1;
+					mFoundrec=StartRow;
+					findRestart=false;
+				}
 				else
-					StartRow=0;
-				mFoundrec=StartRow;
-				findRestart=false;
+				{
+					// With nothing selected every row is searched: findRestart stays set so that
+					// the first pass over StartRow searches it, the second one ends the search.
+					StartRow=up ? Transview.Items.Count-1 : 0;
+					mFoundrec=up ? StartRow+step : StartRow-step;
+					if (Transview.Items.Count==0)
+						findRestart=false;
+				}
 			}
 			if (!up)
 			{
@@ -669,9 +676,9 @@ namespace finance
 
 				if (Rows[0]["SubID"]!=System.Convert.DBNull)
 				{
-					// SubID -6 marks a transaction whose split lines live in SplitTable. They are
+					// SubID -5 marks a transaction whose split lines live in SplitTable. They are
 					// removed so no orphan splits remain.
-					if ((int)Rows[0]["SubID"]==-6)
+					if ((int)Rows[0]["SubID"]==-5)
 					{
 						DataTable split=Form1.FMain.dataSet1.Tables["SplitTable"];
 						int i=(int)Rows[0]["TransID"];

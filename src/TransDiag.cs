@@ -103,6 +103,7 @@ namespace finance
 		{
 			DataTable dt = Form1.FMain.dataSet1.Tables["Payee"];
 			comboBox4.DropDownStyle = ComboBoxStyle.DropDown;
+			this.comboBox4.Items.Clear();
 			DataRow[] d;
 			d = dt.Select("PayeeID>-1", "Name ASC");
 			foreach(DataRow dr in d)
@@ -1046,7 +1047,7 @@ namespace finance
 			
 					// Text that matches no list entry exactly is taken as a new category. "Cat :
 					// Sub" also creates a subcategory.
-					if(damindex == -1)
+					if(damindex == -1 && Splitting == false)
 					{
 						string temper = comboBox3.Text.Trim();
 						InsertCategory(ref CatID, ref SubID, temper, type);
@@ -1302,12 +1303,12 @@ namespace finance
 		/// </summary>
 		private void comboBox4_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			accdata id = (accdata)comboBox2.SelectedItem;
+			accdata id = comboBox2.SelectedItem as accdata;
 			if(id == null)
 				return;
 			int c1 = id.Currency;
 
-			id = (accdata)comboBox4.SelectedItem;
+			id = comboBox4.SelectedItem as accdata;
 			if(id == null)
 				return;
 			int c2 = id.Currency;
