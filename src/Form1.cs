@@ -54,6 +54,7 @@ namespace finance
 		private MenuItem menuAccounts;
 		private MenuItem menuBudget;
 		private MenuItem menuRates;
+		private MenuItem menuPortfolio;
 		private Home home;
 		private MenuItem menuTools;
 		private MenuItem menuSavings;
@@ -101,6 +102,7 @@ namespace finance
 			menuAccounts=new MenuItem();
 			menuBudget=new MenuItem();
 			menuRates=new MenuItem();
+			menuPortfolio=new MenuItem();
 			menuTools=new MenuItem();
 			menuSavings=new MenuItem();
 			openFileDialog1=new OpenFileDialog();
@@ -169,7 +171,7 @@ namespace finance
 			menuExit.Click+=new EventHandler(ExitClick);
 
 			menuView.Index=1;
-			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates});
+			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuPortfolio});
 			menuView.Text="&View";
 			menuView.Popup+=new EventHandler(ViewPopup);
 
@@ -184,6 +186,10 @@ namespace finance
 			menuRates.Index=2;
 			menuRates.Text="&Exchange Rates...";
 			menuRates.Click+=new EventHandler(RatesClick);
+
+			menuPortfolio.Index=3;
+			menuPortfolio.Text="&Portfolio";
+			menuPortfolio.Click+=new EventHandler(PortfolioClick);
 
 			menuTools.Index=2;
 			menuTools.MenuItems.AddRange(new MenuItem[] {menuSavings});
@@ -551,6 +557,14 @@ namespace finance
 		{
 			FExRate f=new FExRate();
 			f.ShowDialog(this);
+		}
+
+		private void PortfolioClick(object sender, EventArgs e)
+		{
+			Portfolio p=new Portfolio();
+			p.MdiParent=this;
+			p.WindowState=FormWindowState.Maximized;
+			p.Show();
 		}
 
 		private void ExitClick(object sender, EventArgs e)

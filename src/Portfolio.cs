@@ -807,17 +807,16 @@ namespace finance
 			DataTable lt = finance.Form1.FMain.dataSet1.Tables["InvTrans"];
 
 			DataRow [] rows = lt.Select("InvID=" + id.ToString());
-			foreach(DataRow jk in rows) jk.Delete();
-			// AcceptChanges removes the deleted transaction rows from the table at once, instead
-			// of leaving them in the Deleted state.
-			lt.AcceptChanges();	//Apply changes
+			// DeleteTrans also removes each transaction's linked cash row and its price.
+			foreach(DataRow jk in rows) InvRegister.DeleteTrans((int)jk["ITransID"]);
 
 			rows = finance.Form1.FMain.dataSet1.Tables["Investments"].Select("InvID=" + id.ToString());
 			// The AccID is read before the row is deleted, because a deleted DataRow's fields can
 			// no longer be read. rows[0] assumes the InvID still exists.
-			InvRegister.UpdateBal((int)rows[0]["AccID"]);
+			int acc = (int)rows[0]["AccID"];
 			foreach(DataRow jk in rows) jk.Delete();
 			finance.Form1.FMain.dataSet1.Tables["Investments"].AcceptChanges();	//Apply changes
+			InvRegister.UpdateBal(acc);
 			FillPList();
 		}
 
