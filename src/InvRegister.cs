@@ -611,15 +611,16 @@ namespace finance
 				DataRow[] rows2 = trans.Select("TransID="+((int) rows[0]["LinkID"]).ToString());
 				if (rows2.Length > 0)
 				{
-					// The linked cash transaction is reversed in the account balance before its
-					// row is deleted, because its Amount and AccID are read from that row.
-					Form1.FMain.UpdateBalance( (int) rows2[0]["AccID"],
-						- (decimal) rows2[0]["Amount"]);
-               // Recomputes the cash account's Value after its balance change; UpdateBal returns
-               // at once unless that account has Type=3.
-               UpdateBal((int) rows2[0]["AccID"]);
+					// The balance is recomputed from the account's remaining rows, so the linked
+					// cash row is deleted first; its AccID and Amount are read before that.
+					int acc = (int) rows2[0]["AccID"];
+					decimal amount = (decimal) rows2[0]["Amount"];
 					rows2[0].Delete();
 					trans.AcceptChanges();
+					Form1.FMain.UpdateBalance(acc, - amount);
+               // Recomputes the cash account's Value after its balance change; UpdateBal returns
+               // at once unless that account has Type=3.
+               UpdateBal(acc);
 				}
 			}
 
