@@ -197,8 +197,8 @@ namespace finance
       }
 
       // Spending is compared as a magnitude, so an expense stored as a negative amount still
-      // counts against a positive limit.
-      spent = Math.Abs(GetCatTotal( pCatID , pSubID , from , to , false ));
+      // counts against a positive limit. The window ends on its last day; GetCatTotal's end is exclusive.
+      spent = Math.Abs(GetCatTotal( pCatID , pSubID , from , to.AddDays(1) , false ));
 
       if(spent > limit)
       {
@@ -254,7 +254,7 @@ namespace finance
         case 0:  //This week
           DOW = (int) DateTime.Today.DayOfWeek;
           from = from.AddDays( - DOW);
-          to = from.AddDays(6);
+          to = from.AddDays(7);
           break;
         case 1:   // This month
           // Month ranges end on the first day of the following month. GetCatTotal treats to as
@@ -264,14 +264,14 @@ namespace finance
           from = new DateTime( from.Year , from.Month , 1);
           break;
         case 2: // This year
-          to = new DateTime( from.Year , 12 , 31);
+          to = new DateTime( from.Year + 1 , 1 , 1);
           from = new DateTime( from.Year , 1 , 1);
           break;
         case 3: // Next week
           from = from.AddDays(7);
           DOW = (int) DateTime.Today.DayOfWeek;
           from = from.AddDays( - DOW);
-          to = from.AddDays(6);
+          to = from.AddDays(7);
           break;
         case 4: // Next month
           from = from.AddMonths(1);
@@ -281,14 +281,14 @@ namespace finance
           break;
         case 5: // Next year
           from = from.AddYears(1);
-          to = new DateTime( from.Year , 12 , 31);
+          to = new DateTime( from.Year + 1 , 1 , 1);
           from = new DateTime( from.Year , 1 , 1);
           break;
         case 6:  // Last week
           from = from.AddDays( -7 );
           DOW = (int) DateTime.Today.DayOfWeek;
           from = from.AddDays( - DOW);
-          to = from.AddDays(6);
+          to = from.AddDays(7);
           break;
         case 7:   // Last month
           from = from.AddMonths(-1);
@@ -298,7 +298,7 @@ namespace finance
           break;
         case 8: // last year
           from = from.AddYears(-1);
-          to = new DateTime( from.Year , 12 , 31);
+          to = new DateTime( from.Year + 1 , 1 , 1);
           from = new DateTime( from.Year , 1 , 1);
           break;
       }  // End of switch
@@ -345,7 +345,7 @@ namespace finance
         if ( (decimal) row["Amount"] < 0 )
           isneg = true;
 
-        string  spfilter = "CatID=" + CatID.ToString("");
+        string  spfilter = "TransID=" + ((int) row["TransID"]).ToString() + " AND CatID=" + CatID.ToString("");
         if ( ! ignore)
           spfilter = spfilter + " AND SubID=" + SubID.ToString();
         DataRow [] sprows = sptable.Select(spfilter);
@@ -611,10 +611,10 @@ namespace finance
             Budget = Budget + (decimal) row[5 + DateTime.Today.Month];
           else
           if ( val == 5)
-            Budget = Budget + (decimal) row[6 + DateTime.Today.Month];
+            Budget = Budget + (decimal) row[5 + DateTime.Today.AddMonths(1).Month];
           else
           if ( val == 8)
-            Budget = Budget + (decimal) row[4 + DateTime.Today.Month];
+            Budget = Budget + (decimal) row[5 + DateTime.Today.AddMonths(-1).Month];
           else
           {
             // Week views prorate the monthly column across a month boundary. On day 28 of a 30-day
@@ -629,12 +629,12 @@ namespace finance
 
             int DOM = frm.Day;
             int DIM = DateTime.DaysInMonth( frm.Year , frm.Month);
-            int this_month = DIM - DOM;
+            int this_month = Math.Min( 7 , DIM - DOM );
             int next_month = DOM + 7 - DIM;
             if ( next_month < 0 )
               next_month = 0;
             decimal this_amt =  (decimal) row[5 + frm.Month]/(decimal) DIM*(decimal) this_month;
-            decimal next_amt =  (decimal) row[6 + frm.Month]/(decimal) DIM*(decimal) next_month;
+            decimal next_amt =  (decimal) row[5 + frm.AddMonths(1).Month]/(decimal) DIM*(decimal) next_month;
             Budget = Budget + this_amt + next_amt;
           }
 

@@ -127,7 +127,7 @@ namespace finance
             string[] sa;
             // The symbol is the base code, then the row's Code, then "=X". The f=sl1 parameter
             // asks for symbol and price, so the price is the second comma field.
-            string url = "http://quote.yahoo.com/d/quotes.txt?s=" + Form1.FMain.BaseCode;
+            string url = System.Configuration.ConfigurationManager.AppSettings["QuoteServer"] + "d/quotes.txt?s=" + Form1.FMain.BaseCode;
 			try
 			{
 				for(c=0;c<List.Count;c++)
@@ -193,7 +193,7 @@ namespace finance
             System.DateTime dt;
             string str;
             string[] sa;
-            string url = "http://quote.yahoo.com/d/quotes.txt?s=";
+            string url = System.Configuration.ConfigurationManager.AppSettings["QuoteServer"] + "d/quotes.txt?s=";
             try
             {
                 for (int c = 0; c < List.Count; c++)

@@ -130,7 +130,7 @@ namespace finance
 			this.comboBox1.Name = "comboBox1";
 			this.comboBox1.Size = new System.Drawing.Size(224, 21);
 			this.comboBox1.TabIndex = 2;
-			this.comboBox1.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged);
+			this.comboBox1.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged2);
 			// 
 			// button3
 			// 
@@ -225,11 +225,6 @@ namespace finance
 		}
 		#endregion
 
-		private void comboBox1_SelectedIndexChanged(object sender, System.EventArgs e)
-		{
-		
-		}
-
 		private void FExRate_Load(object sender, System.EventArgs e)
 		{
 			this.CList.Items.Clear();
@@ -252,9 +247,9 @@ namespace finance
 				{
 					type=(int)row["Type"];
 				}
-				// Type 1 rows store the rate in the reverse direction, so column 2 shows the
-				// reciprocal, rounded to 5 places.
-				if (type==1 && rate!=0)
+				// The reverse-direction rate, rounded to 5 places: column 2 of Type 1 rows, column 5
+				// of Type 0 rows.
+				if (rate!=0)
 				{
 					opprate=(decimal)System.Math.Pow((double)rate,-1);
 				}
@@ -367,6 +362,7 @@ namespace finance
 				x++;
 			}
 			tbl.AcceptChanges();
+			Form1.FMain.Modified=true;
 			this.DialogResult=DialogResult.OK;
 		}
 		/// <summary>
