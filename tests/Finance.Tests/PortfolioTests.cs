@@ -1,6 +1,11 @@
 using System;
+using System.Configuration;
 using System.Data;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using finance;
 using GlacialComponents.Controls;
@@ -227,6 +232,160 @@ namespace Finance.Tests
 				Portfolio p = (Portfolio)Array.Find(main.MdiChildren, f => f is Portfolio);
 				Click(p, "button1");
 				Assert.Equal(new[] { "No investment accounts available!" }, Ui.Messages.ToArray());
+				Assert.Empty(Ui.Unanswered);
+			});
+		}
+			[Fact]
+		public void NewAndEditInvestment()
+		{
+			Ui.Run(() =>
+			{
+				Form1 main;
+				Portfolio p = Open(out main);
+				Ui.Answer<Stock>(s =>
+				{
+					s.textBox1.Text = "Intel"; s.textBox2.Text = "intc"; s.comboBox1.SelectedIndex = 2;
+					s.comboBox2.SelectedIndex = s.comboBox2.Items.IndexOf("Broker USD");
+					Ui.Ok(s);
+				});
+				Click(p, "button1");
+				Assert.Contains("||||||", Rows(p));
+				Assert.Contains("INTC|Intel|0.00|0.000|0|0.00|0.00", Rows(p));
+				Assert.Equal("Broker USD", main.dataSet1.Tables["Accounts"].Select("AccID=" + main.dataSet1.Tables["Investments"].Select("Symbol='INTC'")[0]["AccID"])[0]["Name"]);
+
+				Pick(p, "INTC");
+				string name = null;
+				Ui.Answer<Stock>(s => { name = s.textBox1.Text; s.textBox1.Text = "Intel Corp"; s.comboBox1.SelectedIndex = 0; Ui.Ok(s); });
+				Click(p, "button2");
+				Assert.Equal("Intel", name);
+				Ui.Field<ComboBox>(p, "comboBox1").SelectedIndex = 1;
+				string[] rows = Rows(p);
+				int i = Array.IndexOf(rows, "INTC|Intel Corp|0.00|0.000|0|0.00|0.00");
+				Assert.True(i > 0 && Array.IndexOf(rows, "|Stocks|||||") < i && i < Array.IndexOf(rows, "|Mutual Fund|||||"));
+				Assert.Empty(Ui.Unanswered);
+			});
+		}
+
+		[Fact]
+		public void PriceEnteredByHand()
+		{
+			Ui.Run(() =>
+			{
+				Form1 main;
+				Portfolio p = Open(out main);
+				main.Modified = false;
+				// No holding selected: the investment must be picked, and the price must be a number.
+				FUpdatePrice f = new FUpdatePrice();
+				f.Show();
+				Assert.Equal(-1, f.comboBox1.SelectedIndex);
+				f.textBox1.Text = "22.50";
+				Ui.Ok(f);
+				f.comboBox1.SelectedIndex = f.comboBox1.Items.IndexOf("SAP (SAP)");
+				f.textBox1.Text = "22,5x";
+				Ui.Ok(f);
+				f.Close();
+				Assert.Equal(new[] { "No investment has been selected!", "Invalid number" }, Ui.Messages.ToArray());
+				Assert.False(main.Modified);
+
+				Pick(p, "SAP");
+				string chosen = null;
+				Ui.Answer<DownP>(d => Ui.Ok(d));
+				Ui.Answer<FUpdatePrice>(u =>
+				{
+					chosen = u.comboBox1.Text;
+					u.textBox1.Text = "22.50";
+					u.dateTimePicker1.Value = DateTime.Today.AddDays(-1);
+					Ui.Ok(u);
+				});
+				Click(p, "button5");
+				Assert.Equal("SAP (SAP)", chosen);
+				Assert.Contains("SAP|SAP|22.50|0.000|5|112.50|112.50", Rows(p));
+				DataRow h = main.dataSet1.Tables["PriceHistory"].Select("Amount=22.50")[0];
+				Assert.Equal(DateTime.Today.AddDays(-1), (DateTime)h["Date"]);
+				Assert.Equal(112.50m, (decimal)main.dataSet1.Tables["Accounts"].Select("Name='Broker EUR'")[0]["Value"]);
+				Assert.True(main.Modified);
+
+				Assert.Empty(Ui.Unanswered);
+			});
+		}
+
+		/// <summary>Runs the quote-service stand-in on a free port and points the program at it.</summary>
+		static void QuoteServer()
+		{
+			string file = Path.GetTempFileName();
+			File.WriteAllText(file, "\"MSFT\",\"1/15/2010\",30.10\n");
+			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			Thread t = new Thread(() => finance.QuoteServer.Program.Main(new[] { file, port.ToString() }));
+			t.IsBackground = true;
+			t.Start();
+			Thread.Sleep(500);
+			Configuration c = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+			c.AppSettings.Settings.Remove("QuoteServer");
+			c.AppSettings.Settings.Add("QuoteServer", "http://127.0.0.1:" + port + "/");
+			c.Save(ConfigurationSaveMode.Modified);
+			ConfigurationManager.RefreshSection("appSettings");
+			// Mono's RefreshSection keeps its cached configuration: drop it so the file is read again.
+			object sys = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			FieldInfo cached = sys.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance);
+			if (cached != null) cached.SetValue(sys, null);
+		}
+
+		/// <summary>Runs the download as the dialog's activation does (Xvfb has no window manager to activate it), then closes it.</summary>
+		static void Fetch(Downloader d)
+		{
+			typeof(Downloader).GetMethod("Downloader_Activated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(d, new object[] { d, EventArgs.Empty });
+			Ui.Field<Button>(d, "closeButton").PerformClick();
+		}
+
+		[Fact]
+		public void PricesDownloadedWithReport()
+		{
+			Ui.Run(() =>
+			{
+				QuoteServer();
+				Form1 main;
+				Portfolio p = Open(out main);
+				string[] offered = null, report = null;
+				string title = null;
+				Ui.Answer<DownP>(d => { Ui.Field<RadioButton>(d, "radioButton2").Checked = true; Ui.Ok(d); });
+				Ui.Answer<AccSel>(a =>
+				{
+					title = a.Text;
+					offered = new string[a.checkedListBox1.Items.Count];
+					for (int i = 0; i < offered.Length; i++)
+						offered[i] = a.checkedListBox1.Items[i] + (a.checkedListBox1.GetItemChecked(i) ? " +" : "");
+					a.checkedListBox1.SetItemChecked(2, false);
+					Ui.Ok(a);
+				});
+				Ui.Answer<Downloader>(Fetch);
+				Ui.Answer<DReport>(r =>
+				{
+					report = new string[r.rep1.Items.Count];
+					for (int i = 0; i < report.Length; i++)
+						report[i] = r.rep1.Items[i].Text + " " + r.rep1.Items[i].SubItems[1].Text;
+					Ui.Ok(r);
+				});
+				Click(p, "button5");
+				Assert.Equal("Select Investments to Download", title);
+				Assert.Equal(new[] { "Microsoft (MSFT) +", "SAP (SAP) +", "Vanguard 500 (VFIAX) +" }, offered);
+				Assert.Empty(Ui.Messages);
+				// SAP is unknown to the service, VFIAX was not ticked.
+				Assert.Equal(new[] { "Microsoft 30.10" }, report);
+				string m = Array.Find(Rows(p), r => r.StartsWith("MSFT|"));
+				Assert.StartsWith("MSFT|Microsoft|30.10|", m);
+				Assert.EndsWith("|10|301.00|51.00", m);
+				Assert.Equal(20m, (decimal)main.dataSet1.Tables["Investments"].Select("Symbol='SAP'")[0]["Price"]);
+				Assert.Equal(100m, (decimal)main.dataSet1.Tables["Investments"].Select("Symbol='VFIAX'")[0]["Price"]);
+
+				// Nothing the service knows: no report, a message.
+				Ui.Answer<DownP>(d => { Ui.Field<RadioButton>(d, "radioButton2").Checked = true; Ui.Ok(d); });
+				Ui.Answer<AccSel>(a => { a.checkedListBox1.SetItemChecked(0, false); a.checkedListBox1.SetItemChecked(2, false); Ui.Ok(a); });
+				Ui.Answer<Downloader>(Fetch);
+				Click(p, "button5");
+				Assert.Equal(new[] { "No item updated!" }, Ui.Messages.ToArray());
 				Assert.Empty(Ui.Unanswered);
 			});
 		}
