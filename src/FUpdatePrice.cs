@@ -41,10 +41,9 @@ namespace finance
 
 			label1.Location=new Point(8,19);
 			label1.Name="label1";
-			label1.Size=new Size(64,13);
+			label1.Size=new Size(64,16);
 			label1.TabIndex=0;
 			label1.Text="Investment";
-			label1.TextAlign=ContentAlignment.MiddleRight;
 
 			comboBox1.DropDownStyle=ComboBoxStyle.DropDownList;
 			comboBox1.Location=new Point(80,16);
@@ -54,10 +53,9 @@ namespace finance
 
 			label2.Location=new Point(8,51);
 			label2.Name="label2";
-			label2.Size=new Size(64,13);
+			label2.Size=new Size(64,16);
 			label2.TabIndex=2;
 			label2.Text="Price";
-			label2.TextAlign=ContentAlignment.MiddleRight;
 
 			textBox1.Location=new Point(80,48);
 			textBox1.Name="textBox1";
@@ -68,10 +66,9 @@ namespace finance
 
 			label3.Location=new Point(8,83);
 			label3.Name="label3";
-			label3.Size=new Size(64,13);
+			label3.Size=new Size(64,16);
 			label3.TabIndex=4;
 			label3.Text="Date";
-			label3.TextAlign=ContentAlignment.MiddleRight;
 
 			dateTimePicker1.Format=DateTimePickerFormat.Short;
 			dateTimePicker1.Location=new Point(80,80);
