@@ -61,6 +61,7 @@ namespace finance
 		private MenuItem menuBills;
 		private MenuItem menuReports;
 		private MenuItem menuSavCenter;
+		private MenuItem menuPortfolio;
 		private Home home;
 		private MenuItem menuTools;
 		private MenuItem menuSavings;
@@ -113,6 +114,7 @@ namespace finance
 			menuBills=new MenuItem();
 			menuReports=new MenuItem();
 			menuSavCenter=new MenuItem();
+			menuPortfolio=new MenuItem();
 			menuTools=new MenuItem();
 			menuSavings=new MenuItem();
 			openFileDialog1=new OpenFileDialog();
@@ -191,7 +193,7 @@ namespace finance
 			menuExit.Click+=new EventHandler(ExitClick);
 
 			menuView.Index=1;
-			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuBills,menuSavCenter,menuReports});
+			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuPortfolio,menuBills,menuSavCenter,menuReports});
 			menuView.Text="&View";
 			menuView.Popup+=new EventHandler(ViewPopup);
 
@@ -207,15 +209,19 @@ namespace finance
 			menuRates.Text="&Exchange Rates...";
 			menuRates.Click+=new EventHandler(RatesClick);
 
-			menuBills.Index=3;
+			menuPortfolio.Index=3;
+			menuPortfolio.Text="&Portfolio";
+			menuPortfolio.Click+=new EventHandler(PortfolioClick);
+
+			menuBills.Index=4;
 			menuBills.Text="B&ills";
 			menuBills.Click+=new EventHandler(BillsClick);
 
-			menuSavCenter.Index=4;
+			menuSavCenter.Index=5;
 			menuSavCenter.Text="&Saving Center";
 			menuSavCenter.Click+=new EventHandler(SavCenterClick);
 
-			menuReports.Index=5;
+			menuReports.Index=6;
 			menuReports.Text="&Reports";
 			menuReports.Click+=new EventHandler(ReportsClick);
 
@@ -855,6 +861,14 @@ namespace finance
 			s.MdiParent=this;
 			s.WindowState=FormWindowState.Maximized;
 			s.Show();
+		}
+
+		private void PortfolioClick(object sender, EventArgs e)
+		{
+			Portfolio p=new Portfolio();
+			p.MdiParent=this;
+			p.WindowState=FormWindowState.Maximized;
+			p.Show();
 		}
 
 		private void ExitClick(object sender, EventArgs e)
