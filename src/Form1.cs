@@ -679,7 +679,8 @@ namespace finance
 		/// <summary>
 		/// Reads a .qif or .ofx file and adds its records to the account: the opening balance sets its
 		/// StartBalance, "[Account]" makes a transfer pair, "Cat:Sub" finds or adds the category, S/E/$
-		/// lines make a split. A file that cannot be read changes nothing.
+		/// lines make a split, an investment record (Activity set) in an investment account is saved as StockTrans
+		/// saves one, with its investment found by name or symbol, or added. A file that cannot be read changes nothing.
 		/// </summary>
 		public bool Import(string path, int AccID)
 		{
@@ -704,6 +705,24 @@ namespace finance
 				{
 					MessageBox.Show("Sorry! In demo version you cannot have more than 40 transactions per account");
 					break;
+				}
+				if(t.Activity!=-1 && (int)acc["Type"]==3)
+				{
+					string n=t.SecName.Replace("'","''");
+					DataRow inv=parser.GetRow("Investments","AccID="+AccID+" AND (Name='"+n+"' OR Symbol='"+n+"')");
+					if(inv==null)
+					{
+						inv=dataSet1.Tables["Investments"].NewRow();
+						inv["AccID"]=AccID;
+						inv["Name"]=inv["Symbol"]=t.SecName;
+						inv["Type"]=inv["Qty"]=0;
+						inv["Price"]=0m;
+						dataSet1.Tables["Investments"].Rows.Add(inv);
+					}
+					StockTrans st=new StockTrans();
+					st.AccID=AccID;
+					st.Save((int)inv["InvID"],t.date,t.Activity,t.Qty,t.SharePrice,t.Comm,t.TAmount,t.Memo);
+					continue;
 				}
 				int sub;
 				DataRow r=ImportRow(t,AccID,t.TAmount,t.Payee,to!=null ? (t.TAmount<0 ? 2 : 3) : (t.TAmount<0 ? 0 : 1));

@@ -343,11 +343,20 @@ namespace finance
 				return;
 			}
 
+			Save((int)invids[comboBox1.SelectedIndex],dateTimePicker1.Value.Date,a,qty,price,comm,amount,textBox5.Text);
+			DialogResult=DialogResult.OK;
+		}
+
+		/// <summary>
+		/// Writes the investment transaction (a new one, or TransID's in place of the old): the InvTrans row, the
+		/// linked Flag 9 cash row of an activity that moves cash, the investment's quantity and price, the balances.
+		/// </summary>
+		public void Save(int invID, DateTime date, int a, int qty, decimal price, decimal comm, decimal amount, string comment)
+		{
 			DataSet ds=Form1.FMain.dataSet1;
 			DataTable invtrans=ds.Tables["InvTrans"];
 			DataTable trans=ds.Tables["Transactions"];
-			int invID=(int)invids[comboBox1.SelectedIndex];
-			DateTime date=dateTimePicker1.Value.Date;
+			DataRow inv=ds.Tables["Investments"].Select("InvID="+invID)[0];
 			// An edit takes the old transaction out everywhere, then enters it again under the same id.
 			if(TransID!=-1)
 				InvRegister.DeleteTrans(TransID);
@@ -362,18 +371,18 @@ namespace finance
 			r["Price"]=price;
 			r["Commission"]=comm;
 			r["Amount"]=amount;
-			r["Comment"]=textBox5.Text;
+			r["Comment"]=comment;
 			if(Cash(a)!=0)
 			{
 				DataRow c=trans.NewRow();
 				c["AccID"]=AccID;
 				c["Date"]=date;
 				c["Num"]="";
-				c["Payee"]=comboBox2.Text+": "+comboBox1.Text;
+				c["Payee"]=comboBox2.Items[a]+": "+inv["Name"];
 				c["Amount"]=Cash(a)*amount;
 				c["Type"]=Cash(a)<0 ? 0 : 1;
 				c["State"]=0;
-				c["Comment"]=textBox5.Text;
+				c["Comment"]=comment;
 				c["Flag"]=9;
 				trans.Rows.Add(c);
 				trans.AcceptChanges();
@@ -384,7 +393,6 @@ namespace finance
 			invtrans.AcceptChanges();
 
 			// Sell and Remove shares take shares away, every other activity adds its quantity.
-			DataRow inv=ds.Tables["Investments"].Select("InvID="+invID)[0];
 			inv["Qty"]=(int)inv["Qty"]+(a==1 || a==5 ? -qty : qty);
 			if(HasPrice(a))
 				Stock.UpdatePrice(price,invID,date,a);
@@ -392,7 +400,6 @@ namespace finance
 				Form1.FMain.UpdateBalance(AccID,Cash(a)*amount);
 			InvRegister.UpdateBal(AccID);
 			Form1.FMain.Modified=true;
-			DialogResult=DialogResult.OK;
 		}
 	}
 }

@@ -48,9 +48,9 @@ namespace finance
 		}
 		public void WriteTrans(StreamWriter sr, DataRow B) {
 			DataTable st = Form1.FMain.dataSet1.Tables["SplitTable"];
-			// Rows flagged 10 are never exported.
+			// Rows flagged 10 are never exported, nor the cash rows of investment transactions (9), which WriteInv writes.
 			if(B["Flag"] != DBNull.Value) {
-				if((int)B["Flag"] == 10)
+				if((int)B["Flag"] == 10 || (int)B["Flag"] == 9)
 					return;
 			}
 			sr.WriteLine("D"+((DateTime) B["Date"]).ToShortDateString());

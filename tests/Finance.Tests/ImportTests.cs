@@ -107,6 +107,62 @@ namespace Finance.Tests
 			});
 		}
 
+		// An investment account as text: its investments, investment transactions, cash rows and balances.
+		static string Holdings(int acc)
+		{
+			string s = "";
+			foreach (DataRow r in Table("Investments").Select("AccID=" + acc))
+				s += r["Symbol"] + " " + r["Qty"] + " " + r["Price"] + "\n";
+			foreach (DataRow r in Table("InvTrans").Select("AccID=" + acc, "Date ASC"))
+				s += string.Join(" ", r["Date"], r["Activity"], r["Qty"], r["Price"], r["Commission"], r["Amount"], r["Comment"], r["LinkAcct"],
+					Table("Transactions").Select("TransID=" + r["LinkID"]).Length) + "\n";
+			foreach (DataRow r in Rows(acc))
+				s += string.Join(" ", r["Date"], r["Amount"], r["Payee"], r["Flag"], r["Type"], r["Comment"]) + "\n";
+			DataRow a = Table("Accounts").Select("AccID=" + acc)[0];
+			return s + a["EndBalance"] + " " + a["Value"];
+		}
+
+		[Fact]
+		public void InvestmentAccountExportedAndImportedIntoAnotherFile()
+		{
+			Ui.Run(() =>
+			{
+				Ui.NewDoc();
+				int brk = Acc("Broker", 3, 1000m);
+				Table("Investments").Rows.Add(null, brk, 0, "ACM", "Acme", 0m, 0);
+				Trans(brk, 1, 50m, "Deposit", 1, 0);
+				// Buy 10 at 20.00 + 5.00, sell 4 at 25.00 - 5.00, a dividend of 12.00, each through the dialog's OK.
+				foreach (string[] e in new[] { new[] { "0", "10", "20", "5" }, new[] { "1", "4", "25", "5" }, new[] { "2", "", "", "12" } })
+				{
+					StockTrans st = new StockTrans();
+					st.AccID = brk;
+					st.Show();
+					st.comboBox2.SelectedIndex = int.Parse(e[0]);
+					st.dateTimePicker1.Value = new DateTime(2024, 3, 2 + int.Parse(e[0]));
+					if (e[1] != "") { st.textBox1.Text = e[1]; st.textBox2.Text = e[2]; st.textBox3.Text = e[3]; }
+					else st.textBox4.Text = e[3];
+					st.textBox5.Text = "note " + e[0];
+					Ui.Ok(st);
+					st.Close();
+				}
+				string before = Holdings(brk);
+				Assert.EndsWith("\n952 1102", before);
+				string file = Temp(".qif");
+				new parser().Export(brk, file);
+
+				// Into a file whose account holds the investment (found by its symbol), and into one that has none.
+				Ui.NewDoc();
+				int brk2 = Acc("Broker", 3, 0m), empty = Acc("Other", 3, 0m);
+				Table("Investments").Rows.Add(null, brk2, 0, "ACM", "Acme", 0m, 0);
+				Assert.True(Form1.FMain.Import(file, brk2));
+				Assert.True(Form1.FMain.Import(file, empty));
+				Assert.Empty(Ui.Messages);
+				Assert.Equal(before, Holdings(brk2));
+				Assert.Single(Table("Investments").Select("AccID=" + empty + " AND Name='ACM' AND Symbol='ACM' AND Qty=6"));
+				Assert.Equal(1102m, (decimal)Table("Accounts").Select("AccID=" + empty)[0]["Value"]);
+			});
+		}
+
 		[Fact]
 		public void LiabilityAccountRoundTrips()
 		{
