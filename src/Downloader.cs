@@ -21,8 +21,8 @@ namespace finance
 
         public Downloader()
         {
-            // Activated fires every time the form regains focus. This flag makes the download run
-            // only once.
+            // Activated fires every time the form regains focus, and Shown once (Mono raises no
+            // Activated without a window manager). This flag makes the download run only once.
             first = true;
             type = 0;
             InitializeComponent();
@@ -98,6 +98,7 @@ namespace finance
             this.Text = "Ralnoria Finance";
             this.Load += new System.EventHandler(this.Downloader_Load);
             this.Activated += new System.EventHandler(this.Downloader_Activated);
+            this.Shown += new System.EventHandler(this.Downloader_Activated);
             this.ResumeLayout(false);
         }
 
