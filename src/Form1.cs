@@ -60,6 +60,7 @@ namespace finance
 		private MenuItem menuRates;
 		private MenuItem menuReports;
 		private MenuItem menuBills;
+		private MenuItem menuPortfolio;
 		private Home home;
 		private MenuItem menuTools;
 		private MenuItem menuSavings;
@@ -111,6 +112,7 @@ namespace finance
 			menuRates=new MenuItem();
 			menuReports=new MenuItem();
 			menuBills=new MenuItem();
+			menuPortfolio=new MenuItem();
 			menuTools=new MenuItem();
 			menuSavings=new MenuItem();
 			openFileDialog1=new OpenFileDialog();
@@ -189,7 +191,7 @@ namespace finance
 			menuExit.Click+=new EventHandler(ExitClick);
 
 			menuView.Index=1;
-			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuReports,menuBills});
+			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuReports,menuBills,menuPortfolio});
 			menuView.Text="&View";
 			menuView.Popup+=new EventHandler(ViewPopup);
 
@@ -212,6 +214,10 @@ namespace finance
 			menuBills.Index=4;
 			menuBills.Text="B&ills";
 			menuBills.Click+=new EventHandler(BillsClick);
+
+			menuPortfolio.Index=5;
+			menuPortfolio.Text="&Portfolio";
+			menuPortfolio.Click+=new EventHandler(PortfolioClick);
 
 			menuTools.Index=2;
 			menuTools.MenuItems.AddRange(new MenuItem[] {menuSavings});
@@ -832,6 +838,14 @@ namespace finance
 			Schedule s=new Schedule();
 			s.MdiParent=this;
 			s.Show();
+		}
+
+		private void PortfolioClick(object sender, EventArgs e)
+		{
+			Portfolio p=new Portfolio();
+			p.MdiParent=this;
+			p.WindowState=FormWindowState.Maximized;
+			p.Show();
 		}
 
 		private void ExitClick(object sender, EventArgs e)
