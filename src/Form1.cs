@@ -28,6 +28,9 @@ namespace finance
 		public string FileName;
 		public DateTime LastTransDate=DateTime.Today;
 		public bool BalanceChanged;
+		public bool WithSch=true;
+		public bool WithBud=true;
+		public bool WithTrend;
 		public Register myreg;
 		public InvRegister ireg;
 		public OpenFileDialog openFileDialog1;
@@ -61,6 +64,7 @@ namespace finance
 		private MenuItem menuReports;
 		private MenuItem menuBills;
 		private MenuItem menuPortfolio;
+		private MenuItem menuForecast;
 		private Home home;
 		private MenuItem menuTools;
 		private MenuItem menuSavings;
@@ -113,6 +117,7 @@ namespace finance
 			menuReports=new MenuItem();
 			menuBills=new MenuItem();
 			menuPortfolio=new MenuItem();
+			menuForecast=new MenuItem();
 			menuTools=new MenuItem();
 			menuSavings=new MenuItem();
 			openFileDialog1=new OpenFileDialog();
@@ -191,7 +196,7 @@ namespace finance
 			menuExit.Click+=new EventHandler(ExitClick);
 
 			menuView.Index=1;
-			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuReports,menuBills,menuPortfolio});
+			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuReports,menuBills,menuPortfolio,menuForecast});
 			menuView.Text="&View";
 			menuView.Popup+=new EventHandler(ViewPopup);
 
@@ -218,6 +223,10 @@ namespace finance
 			menuPortfolio.Index=5;
 			menuPortfolio.Text="&Portfolio";
 			menuPortfolio.Click+=new EventHandler(PortfolioClick);
+
+			menuForecast.Index=6;
+			menuForecast.Text="&Forecast";
+			menuForecast.Click+=new EventHandler(ForecastClick);
 
 			menuTools.Index=2;
 			menuTools.MenuItems.AddRange(new MenuItem[] {menuSavings});
@@ -846,6 +855,13 @@ namespace finance
 			p.MdiParent=this;
 			p.WindowState=FormWindowState.Maximized;
 			p.Show();
+		}
+
+		private void ForecastClick(object sender, EventArgs e)
+		{
+			Forecast f=new Forecast();
+			f.MdiParent=this;
+			f.Show();
 		}
 
 		private void ExitClick(object sender, EventArgs e)

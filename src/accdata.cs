@@ -9,6 +9,10 @@ namespace finance
 		public string Text;
 		public int AccID;
 		public int Currency;
+		public decimal Rate;
+		public int Type;
+		public decimal Balance;
+		public bool Active;
 
 		public override string ToString()
 		{
