@@ -190,7 +190,7 @@ namespace finance {
                                                                                           this.menuItem8});
             this.menuItem3.Index = 0;
             this.menuItem3.Text = "&Add...";
-            this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+            this.menuItem3.Click += new System.EventHandler(this.ForeAdd);
             this.menuItem4.Index = 1;
             this.menuItem4.Text = "&Edit...";
             this.menuItem4.Click += new System.EventHandler(this.ForeEdit);
@@ -414,7 +414,7 @@ namespace finance {
             FEday = new FormEndDate();
             eday = false;
             FEday.dateTimePicker1.Value = DateTime.Today;
-            FEday.dateTimePicker1.Value = DateTime.Today;
+            FEday.dateTimePicker2.Value = DateTime.Today;
             bud1 = new Hashtable();
             DateTime bd2 = DateTime.Today.AddDays(-1);
             defsd = bd2.AddYears(-1);
@@ -464,8 +464,8 @@ namespace finance {
             }
         }
         /// <summary>
-        /// Rebuilds FCast from scratch using the sources switched on in the customize dialog:
-        /// schedules, budgets and trends. Row Type marks the source: 0 schedule, 1 budget, 2
+        /// Adds to FCast the rows of the sources switched on in the customize dialog: schedules,
+        /// budgets and trends. Callers first delete the rows being replaced; user events stay. Row Type marks the source: 0 schedule, 1 budget, 2
         /// user-entered event, 3 posted transaction, 4 trend.
         /// </summary>
         private void ForeHelper() {
@@ -474,7 +474,6 @@ namespace finance {
             DataTable category = Form1.FMain.dataSet1.Tables["Category"];
             DataTable subcats = Form1.FMain.dataSet1.Tables["Subcats"];
             FCast = Form1.FMain.dataSet2.Tables[0];
-            FCast.Clear();
             FCast.AcceptChanges();
             if (Form1.FMain.WithSch) {
                 DataTable sched = Form1.FMain.dataSet1.Tables["Schedules"];
@@ -819,14 +818,14 @@ namespace finance {
                 // The colour table has 10 entries. Beyond that, a series keeps the chart's default
                 // colour.
                 if (len < 10) {
-                    chart2.Series[len].Color = C9[j];
+                    chart2.Series[len].Color = C9[len];
                 }
                 index = j;
                 someagain();
             }
             DateTime day9 = sdate.AddDays(-1);
             if (len < 10) {
-                chart2.Series[len].Color = C9[j];
+                chart2.Series[len].Color = C9[len];
             }
             chart2.Series[len].Gallery = SoftwareFX.ChartFX.Lite.Gallery.Lines;
             chart2.SerLeg[len] = "Total of Accounts";
@@ -993,9 +992,9 @@ namespace finance {
                 string filter = "AccID=" + acc.AccID.ToString() + " AND Date>='" + sdate.ToShortDateString() + "' AND Date<='" + edate.ToShortDateString() + "'";
                 DataRow[] found = trans.Select(filter);
                 foreach (DataRow transrow in found) {
-                    // Transaction Type 2 is a transfer. Both legs are added together as a pair
-                    // linked through TheOther.
-                    if ((int)transrow["Type"] != 2) {
+                    // Transaction Types 2 (out) and 3 (in) are the legs of a transfer. Both legs
+                    // are added together as a pair linked through TheOther.
+                    if ((int)transrow["Type"] < 2) {
                         decimal amount = (decimal)transrow["Amount"];
                         DataRow newrow = FCast.NewRow();
                         newrow["AccID"] = acc.AccID;
@@ -1023,10 +1022,9 @@ namespace finance {
                         firstrow["SubID"] = transrow["SubID"];
                         firstrow["DumPayee"] = transrow["Payee"];
                         firstrow["Payee"] = transrow["Payee"];
-                        // The first leg's stored amount is negated. The linked leg keeps its
-                        // stored sign.
-                        firstrow["Amount"] = -amount;
-                        firstrow["Amount2"] = viewer.mConvert(acc.AccID, -amount);
+                        // Both legs keep their stored sign.
+                        firstrow["Amount"] = amount;
+                        firstrow["Amount2"] = viewer.mConvert(acc.AccID, amount);
                         firstrow["Date"] = transrow["Date"];
                         firstrow["TransType"] = 2;
                         firstrow["Type"] = 3;
@@ -1094,6 +1092,7 @@ namespace finance {
             if (accs.Length > 0) {
                 accs[0].Active = true;
             }
+            Form1.FMain.dataSet2.Tables[0].Clear();
             ForeHelper();
             if (b && this.comboBox1.SelectedIndex != 0) {
                 if (this.comboBox1.SelectedIndex != 1) {
@@ -1170,8 +1169,6 @@ namespace finance {
                 }
             }
         }
-        private void menuItem3_Click(object sender, System.EventArgs e) {
-        }
         private void ForeAdd(Object sender, System.EventArgs eventArgs) {
             ScheduleDiag sd = new ScheduleDiag();
             sd.Mode = 1;
@@ -1197,6 +1194,9 @@ namespace finance {
                 return;
             myListItem item = (myListItem)FList.SelectedItems[0];
             DataRow[] rows = FCast.Select("ID=" + item.ID.ToString());
+            // A transfer's two legs are deleted together, so that neither points at a missing row.
+            if (rows[0]["TheOther"] != System.Convert.DBNull)
+                FCast.Select("ID=" + rows[0]["TheOther"].ToString())[0].Delete();
             rows[0].Delete();
             FCast.AcceptChanges();
             if (comboBox1.SelectedIndex > 1) one();
@@ -1299,6 +1299,7 @@ namespace finance {
             // order.
             if (eventArgs.Column == 4) return;
             mycomp.col = eventArgs.Column;
+            FList.Sort();
         }
         private void ForeCustom(Object sender, System.EventArgs eventArgs) {
             ForcCustom forc = new ForcCustom();

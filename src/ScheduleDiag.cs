@@ -667,7 +667,7 @@ namespace finance
     textBox5.Text=Math.Abs((decimal)rs[0]["Amount"]).ToString();
     comboBox5.SelectedIndex=(int)rs[0]["Freq"];
     int type=(int)rs[0]["TransType"];
-    if(type>1) //Transfer
+    if(type>1 && rs[0]["TheOther"]!=System.Convert.DBNull) //Transfer
     {
      label1.Text="From"; //Change 'Account' 'From'
      label3.Text="To"; //Change 'Payee' to 'To'
@@ -995,7 +995,7 @@ namespace finance
       DataRow[] rr=trans.Select("ID="+ForcID.ToString());
       rr[0].Delete();
       rr=trans.Select("ID="+TheOther.ToString());
-      rr[0].Delete();
+      if(rr.Length>0) rr[0].Delete();
      }
 
      DataRow newdr=trans.NewRow();
