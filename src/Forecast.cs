@@ -465,8 +465,9 @@ namespace finance {
         }
         /// <summary>
         /// Adds to FCast the rows of the sources switched on in the customize dialog: schedules,
-        /// budgets and trends. Callers first delete the rows being replaced; user events stay. Row Type marks the source: 0 schedule, 1 budget, 2
-        /// user-entered event, 3 posted transaction, 4 trend.
+        /// budgets and trends. Callers first delete the rows being replaced; user events stay.
+        /// Row Type marks the source: 0 schedule, 1 budget, 2 user-entered event, 3 posted
+        /// transaction, 4 trend.
         /// </summary>
         private void ForeHelper() {
             bud1.Clear();
