@@ -28,6 +28,9 @@ namespace finance
 		public string FileName;
 		public DateTime LastTransDate=DateTime.Today;
 		public bool BalanceChanged;
+		public bool WithSch=true;
+		public bool WithBud=true;
+		public bool WithTrend;
 		public Register myreg;
 		public InvRegister ireg;
 		public OpenFileDialog openFileDialog1;
@@ -62,6 +65,7 @@ namespace finance
 		private MenuItem menuReports;
 		private MenuItem menuSavCenter;
 		private MenuItem menuPortfolio;
+		private MenuItem menuForecast;
 		private Home home;
 		private MenuItem menuTools;
 		private MenuItem menuSavings;
@@ -115,6 +119,7 @@ namespace finance
 			menuReports=new MenuItem();
 			menuSavCenter=new MenuItem();
 			menuPortfolio=new MenuItem();
+			menuForecast=new MenuItem();
 			menuTools=new MenuItem();
 			menuSavings=new MenuItem();
 			openFileDialog1=new OpenFileDialog();
@@ -193,7 +198,7 @@ namespace finance
 			menuExit.Click+=new EventHandler(ExitClick);
 
 			menuView.Index=1;
-			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuPortfolio,menuBills,menuSavCenter,menuReports});
+			menuView.MenuItems.AddRange(new MenuItem[] {menuAccounts,menuBudget,menuRates,menuPortfolio,menuBills,menuSavCenter,menuReports,menuForecast});
 			menuView.Text="&View";
 			menuView.Popup+=new EventHandler(ViewPopup);
 
@@ -224,6 +229,10 @@ namespace finance
 			menuReports.Index=6;
 			menuReports.Text="&Reports";
 			menuReports.Click+=new EventHandler(ReportsClick);
+
+			menuForecast.Index=7;
+			menuForecast.Text="&Forecast";
+			menuForecast.Click+=new EventHandler(ForecastClick);
 
 			menuTools.Index=2;
 			menuTools.MenuItems.AddRange(new MenuItem[] {menuSavings});
@@ -888,6 +897,13 @@ namespace finance
 			p.MdiParent=this;
 			p.WindowState=FormWindowState.Maximized;
 			p.Show();
+		}
+
+		private void ForecastClick(object sender, EventArgs e)
+		{
+			Forecast f=new Forecast();
+			f.MdiParent=this;
+			f.Show();
 		}
 
 		private void ExitClick(object sender, EventArgs e)
