@@ -550,7 +550,8 @@ namespace finance
 		private void RatesClick(object sender, EventArgs e)
 		{
 			FExRate f=new FExRate();
-			f.ShowDialog(this);
+			if(f.ShowDialog(this)==DialogResult.OK && home!=null && !home.IsDisposed)
+				home.Fill();
 		}
 
 		private void ExitClick(object sender, EventArgs e)
