@@ -1114,13 +1114,13 @@ namespace finance
       glColumn3.Name = "Column3";
       glColumn3.SortType = GlacialComponents.Controls.Common.SortTypes.SortString;
       glColumn3.Text = "Payee";
-      glColumn3.Visible = false;
-      glColumn3.Width = 0;
+      glColumn3.TextAlignment = System.Drawing.ContentAlignment.MiddleRight;
+      glColumn3.Width = 150;
       glColumn4.Name = "Column4";
       glColumn4.SortType = GlacialComponents.Controls.Common.SortTypes.SortString;
       glColumn4.Text = "Frequency";
-      glColumn4.Visible = false;
-      glColumn4.Width = 0;
+      glColumn4.TextAlignment = System.Drawing.ContentAlignment.MiddleRight;
+      glColumn4.Width = 150;
       glColumn5.Name = "Column5";
       glColumn5.SortType = GlacialComponents.Controls.Common.SortTypes.SortString;
       glColumn5.Text = "Amount";
