@@ -1,8 +1,6 @@
 using System;
-using System.Configuration;
 using System.Data;
 using System.Diagnostics;
-using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using finance;
@@ -284,13 +282,7 @@ namespace Finance.Tests
 		[Fact]
 		public void RatesDownloadedFromTheStandIn()
 		{
-			string prices = Path.GetTempFileName();
-			File.WriteAllText(prices, "\"USDEUR=X\",0.5\n\"USDGBP=X\",0.8\n");
-			string exe = Path.Combine(Path.GetDirectoryName(typeof(BudgetTests).Assembly.Location), "QuoteServer.exe");
-			// The stand-in at the address the test project's App.config gives the setting QuoteServer.
-			Uri address = new Uri(ConfigurationManager.AppSettings["QuoteServer"]);
-			Process server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" \"" + prices + "\" " + address.Port) { UseShellExecute = false, RedirectStandardOutput = true });
-			Assert.Contains("listening", server.StandardOutput.ReadLine() ?? "port " + address.Port + " is taken");
+			Process server = Ui.QuoteServer("\"USDEUR=X\",0.5\n\"USDGBP=X\",0.8\n");
 			try
 			{
 				Ui.Run(() =>
@@ -304,8 +296,7 @@ namespace Finance.Tests
 					int updated = -1;
 					Ui.Answer<Downloader>(d =>
 					{
-						// Under Xvfb without a window manager the dialog may not be activated, which starts the download.
-						if (d.first) { d.first = false; d.Download2(); }
+						Assert.False(d.first);
 						updated = d.report.rep1.Items.Count;
 						d.DialogResult = DialogResult.Cancel;
 					});
@@ -324,7 +315,6 @@ namespace Finance.Tests
 			finally
 			{
 				server.Kill();
-				File.Delete(prices);
 			}
 		}
 	}

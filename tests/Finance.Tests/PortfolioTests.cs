@@ -1,11 +1,6 @@
 using System;
-using System.Configuration;
 using System.Data;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using finance;
 using GlacialComponents.Controls;
@@ -309,85 +304,68 @@ namespace Finance.Tests
 			});
 		}
 
-		/// <summary>Runs the quote-service stand-in on a free port and points the program at it.</summary>
-		static void QuoteServer()
-		{
-			string file = Path.GetTempFileName();
-			File.WriteAllText(file, "\"MSFT\",\"1/15/2010\",30.10\n");
-			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-			l.Start();
-			int port = ((IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop();
-			Thread t = new Thread(() => finance.QuoteServer.Program.Main(new[] { file, port.ToString() }));
-			t.IsBackground = true;
-			t.Start();
-			Thread.Sleep(500);
-			Configuration c = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-			c.AppSettings.Settings.Remove("QuoteServer");
-			c.AppSettings.Settings.Add("QuoteServer", "http://127.0.0.1:" + port + "/");
-			c.Save(ConfigurationSaveMode.Modified);
-			ConfigurationManager.RefreshSection("appSettings");
-			// Mono's RefreshSection keeps its cached configuration: drop it so the file is read again.
-			object sys = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-			FieldInfo cached = sys.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance);
-			if (cached != null) cached.SetValue(sys, null);
-		}
-
-		/// <summary>Runs the download as the dialog's activation does (Xvfb has no window manager to activate it), then closes it.</summary>
+		/// <summary>Closes the downloader once it has run the download on being shown.</summary>
 		static void Fetch(Downloader d)
 		{
-			typeof(Downloader).GetMethod("Downloader_Activated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(d, new object[] { d, EventArgs.Empty });
+			Assert.False(d.first);
 			Ui.Field<Button>(d, "closeButton").PerformClick();
 		}
 
 		[Fact]
 		public void PricesDownloadedWithReport()
 		{
-			Ui.Run(() =>
+			System.Diagnostics.Process server = Ui.QuoteServer("\"MSFT\",\"1/15/2010\",30.10\n");
+			try
 			{
-				QuoteServer();
-				Form1 main;
-				Portfolio p = Open(out main);
-				string[] offered = null, report = null;
-				string title = null;
-				Ui.Answer<DownP>(d => { Ui.Field<RadioButton>(d, "radioButton2").Checked = true; Ui.Ok(d); });
-				Ui.Answer<AccSel>(a =>
+				Ui.Run(() =>
 				{
-					title = a.Text;
-					offered = new string[a.checkedListBox1.Items.Count];
-					for (int i = 0; i < offered.Length; i++)
-						offered[i] = a.checkedListBox1.Items[i] + (a.checkedListBox1.GetItemChecked(i) ? " +" : "");
-					a.checkedListBox1.SetItemChecked(2, false);
-					Ui.Ok(a);
-				});
-				Ui.Answer<Downloader>(Fetch);
-				Ui.Answer<DReport>(r =>
-				{
-					report = new string[r.rep1.Items.Count];
-					for (int i = 0; i < report.Length; i++)
-						report[i] = r.rep1.Items[i].Text + " " + r.rep1.Items[i].SubItems[1].Text;
-					Ui.Ok(r);
-				});
-				Click(p, "button5");
-				Assert.Equal("Select Investments to Download", title);
-				Assert.Equal(new[] { "Microsoft (MSFT) +", "SAP (SAP) +", "Vanguard 500 (VFIAX) +" }, offered);
-				Assert.Empty(Ui.Messages);
-				// SAP is unknown to the service, VFIAX was not ticked.
-				Assert.Equal(new[] { "Microsoft 30.10" }, report);
-				string m = Array.Find(Rows(p), r => r.StartsWith("MSFT|"));
-				Assert.StartsWith("MSFT|Microsoft|30.10|", m);
-				Assert.EndsWith("|10|301.00|51.00", m);
-				Assert.Equal(20m, (decimal)main.dataSet1.Tables["Investments"].Select("Symbol='SAP'")[0]["Price"]);
-				Assert.Equal(100m, (decimal)main.dataSet1.Tables["Investments"].Select("Symbol='VFIAX'")[0]["Price"]);
+					Form1 main;
+					Portfolio p = Open(out main);
+					string[] offered = null, report = null;
+					string title = null;
+					Ui.Answer<DownP>(d => { Ui.Field<RadioButton>(d, "radioButton2").Checked = true; Ui.Ok(d); });
+					Ui.Answer<AccSel>(a =>
+					{
+						title = a.Text;
+						offered = new string[a.checkedListBox1.Items.Count];
+						for (int i = 0; i < offered.Length; i++)
+							offered[i] = a.checkedListBox1.Items[i] + (a.checkedListBox1.GetItemChecked(i) ? " +" : "");
+						a.checkedListBox1.SetItemChecked(2, false);
+						Ui.Ok(a);
+					});
+					Ui.Answer<Downloader>(Fetch);
+					Ui.Answer<DReport>(r =>
+					{
+						report = new string[r.rep1.Items.Count];
+						for (int i = 0; i < report.Length; i++)
+							report[i] = r.rep1.Items[i].Text + " " + r.rep1.Items[i].SubItems[1].Text;
+						Ui.Ok(r);
+					});
+					Click(p, "button5");
+					Assert.Equal("Select Investments to Download", title);
+					Assert.Equal(new[] { "Microsoft (MSFT) +", "SAP (SAP) +", "Vanguard 500 (VFIAX) +" }, offered);
+					Assert.Empty(Ui.Messages);
+					// SAP is unknown to the service, VFIAX was not ticked.
+					Assert.Equal(new[] { "Microsoft 30.10" }, report);
+					string m = Array.Find(Rows(p), r => r.StartsWith("MSFT|"));
+					Assert.StartsWith("MSFT|Microsoft|30.10|", m);
+					Assert.EndsWith("|10|301.00|51.00", m);
+					Assert.Equal(20m, (decimal)main.dataSet1.Tables["Investments"].Select("Symbol='SAP'")[0]["Price"]);
+					Assert.Equal(100m, (decimal)main.dataSet1.Tables["Investments"].Select("Symbol='VFIAX'")[0]["Price"]);
 
-				// Nothing the service knows: no report, a message.
-				Ui.Answer<DownP>(d => { Ui.Field<RadioButton>(d, "radioButton2").Checked = true; Ui.Ok(d); });
-				Ui.Answer<AccSel>(a => { a.checkedListBox1.SetItemChecked(0, false); a.checkedListBox1.SetItemChecked(2, false); Ui.Ok(a); });
-				Ui.Answer<Downloader>(Fetch);
-				Click(p, "button5");
-				Assert.Equal(new[] { "No item updated!" }, Ui.Messages.ToArray());
-				Assert.Empty(Ui.Unanswered);
-			});
+					// Nothing the service knows: no report, a message.
+					Ui.Answer<DownP>(d => { Ui.Field<RadioButton>(d, "radioButton2").Checked = true; Ui.Ok(d); });
+					Ui.Answer<AccSel>(a => { a.checkedListBox1.SetItemChecked(0, false); a.checkedListBox1.SetItemChecked(2, false); Ui.Ok(a); });
+					Ui.Answer<Downloader>(Fetch);
+					Click(p, "button5");
+					Assert.Equal(new[] { "No item updated!" }, Ui.Messages.ToArray());
+					Assert.Empty(Ui.Unanswered);
+				});
+			}
+			finally
+			{
+				server.Kill();
+			}
 		}
 	}
 }

@@ -126,6 +126,21 @@ namespace Finance.Tests
 			f.AcceptButton.PerformClick();
 		}
 
+		/// <summary>
+		/// Starts the quote-service stand-in with these prices at the address the test project's App.config
+		/// gives the setting QuoteServer; the caller kills it.
+		/// </summary>
+		public static System.Diagnostics.Process QuoteServer(string prices)
+		{
+			string file = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText(file, prices);
+			string exe = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Ui).Assembly.Location), "QuoteServer.exe");
+			int port = new Uri(System.Configuration.ConfigurationManager.AppSettings["QuoteServer"]).Port;
+			System.Diagnostics.Process server = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" \"" + file + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true });
+			Xunit.Assert.Contains("listening", server.StandardOutput.ReadLine() ?? "port " + port + " is taken");
+			return server;
+		}
+
 		/// <summary>A new document through File > New, with the default currency and the given password.</summary>
 		public static Form1 NewDoc(string password = "")
 		{
