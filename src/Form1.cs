@@ -403,7 +403,9 @@ namespace finance
 			else
 			{
 				home.Fill();
-				home.BringToFront();
+				// Under Mono a maximized MDI child must be activated before it is maximized again.
+				home.Activate();
+				home.WindowState=FormWindowState.Maximized;
 			}
 			BalanceChanged=false;
 		}

@@ -668,8 +668,8 @@ namespace finance
                             Form1.FMain.myreg.CurrentAcct = this.AcctNum;
                             Form1.FMain.myreg.theAcctName = this.acctname;
                             Form1.FMain.myreg.RegisterFill();
+                            Form1.FMain.myreg.Activate();
                             Form1.FMain.myreg.WindowState = FormWindowState.Maximized;
-                            Form1.FMain.myreg.BringToFront();
                         }
                         // Column 5 and 6 captions follow the account type: credit card (1), type
                         // 4, and all other ordinary types.
@@ -709,8 +709,8 @@ namespace finance
                             Form1.FMain.ireg.theAcctName = this.acctname;
                             Form1.FMain.ireg.Specific = -1;
                             Form1.FMain.ireg.RegisterFill();
+                            Form1.FMain.ireg.Activate();
                             Form1.FMain.ireg.WindowState = FormWindowState.Maximized;
-                            Form1.FMain.ireg.BringToFront();
                         }
                     }
                 }

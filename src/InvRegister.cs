@@ -745,8 +745,8 @@ namespace finance
 				Form1.FMain.myreg.RegisterFill();
             // An existing cash register is maximized and brought to the front rather than
             // recreated.
+            Form1.FMain.myreg.Activate();
             Form1.FMain.myreg.WindowState = FormWindowState.Maximized;
-            Form1.FMain.myreg.BringToFront();
 			}
 			// The cash register is reused across accounts, so its column headings are set again
 			// each time.

@@ -854,8 +854,8 @@ namespace finance
 				Form1.FMain.ireg.theAcctName = accname;
 				Form1.FMain.ireg.Specific = id;	//specific for a certain investment
 				Form1.FMain.ireg.RegisterFill();
+				Form1.FMain.ireg.Activate();
 				Form1.FMain.ireg.WindowState = FormWindowState.Maximized;
-				Form1.FMain.ireg.BringToFront();
 			}
 		}
 
