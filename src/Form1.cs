@@ -853,6 +853,16 @@ namespace finance
 			OpenFile(file);
 		}
 
+		/// <summary>
+		/// Opens a window inside the main one, maximized like the Accounts window.
+		/// </summary>
+		private void ShowChild(Form f)
+		{
+			f.MdiParent=this;
+			f.WindowState=FormWindowState.Maximized;
+			f.Show();
+		}
+
 		private void AccountsClick(object sender, EventArgs e)
 		{
 			ShowAccounts();
@@ -860,16 +870,12 @@ namespace finance
 
 		private void BudgetClick(object sender, EventArgs e)
 		{
-			BudgetScreen b=new BudgetScreen();
-			b.MdiParent=this;
-			b.Show();
+			ShowChild(new BudgetScreen());
 		}
 
 		private void ReportsClick(object sender, EventArgs e)
 		{
-			viewer v=new viewer();
-			v.MdiParent=this;
-			v.Show();
+			ShowChild(new viewer());
 		}
 
 		private void RatesClick(object sender, EventArgs e)
@@ -881,32 +887,22 @@ namespace finance
 
 		private void BillsClick(object sender, EventArgs e)
 		{
-			Schedule s=new Schedule();
-			s.MdiParent=this;
-			s.Show();
+			ShowChild(new Schedule());
 		}
 
 		private void SavCenterClick(object sender, EventArgs e)
 		{
-			SavCenter s=new SavCenter();
-			s.MdiParent=this;
-			s.WindowState=FormWindowState.Maximized;
-			s.Show();
+			ShowChild(new SavCenter());
 		}
 
 		private void PortfolioClick(object sender, EventArgs e)
 		{
-			Portfolio p=new Portfolio();
-			p.MdiParent=this;
-			p.WindowState=FormWindowState.Maximized;
-			p.Show();
+			ShowChild(new Portfolio());
 		}
 
 		private void ForecastClick(object sender, EventArgs e)
 		{
-			Forecast f=new Forecast();
-			f.MdiParent=this;
-			f.Show();
+			ShowChild(new Forecast());
 		}
 
 		private void ExitClick(object sender, EventArgs e)
