@@ -479,6 +479,18 @@ namespace finance
 		}
 
 		/// <summary>
+		/// The demo limit that Register and InvRegister keep: true, with their message, when the account
+		/// already has more than 40 transactions.
+		/// </summary>
+		public bool DemoFull(int AccID)
+		{
+			if(dataSet1.Tables["Transactions"].Select("AccID="+AccID).Length<=40)
+				return false;
+			MessageBox.Show("Sorry! In demo version you cannot have more than 40 transactions per account");
+			return true;
+		}
+
+		/// <summary>
 		/// Posts one occurrence of a schedule into Transactions as TransDiag writes them, then moves the
 		/// schedule to its next date, or deletes a one-off schedule and its split lines. False when refused.
 		/// </summary>
@@ -488,12 +500,8 @@ namespace finance
 			DataRow s=dataSet1.Tables["Schedules"].Select("SchID="+SchID)[0];
 			int acc=(int)s["AccID"];
 			int type=(int)s["Type"];
-			// The demo limit, as Register's New checks it, for each account that gets a row.
-			if(trans.Select("AccID="+acc).Length>40 || (type>1 && trans.Select("AccID="+s["TransAcct"]).Length>40))
-			{
-				MessageBox.Show("Sorry! In demo version you cannot have more than 40 transactions per account");
+			if(DemoFull(acc) || (type>1 && DemoFull((int)s["TransAcct"])))
 				return false;
-			}
 			DateTime date=(DateTime)s["Date"];
 			DataRow r=trans.NewRow();
 			r["AccID"]=acc;
@@ -718,11 +726,8 @@ namespace finance
 					continue;
 				}
 				DataRow to=t.Category.StartsWith("[") ? parser.GetRow("Accounts","Name='"+t.Category.Trim('[',']').Replace("'","''")+"'") : null;
-				if(trans.Select("AccID="+AccID).Length>40 || to!=null && trans.Select("AccID="+to["AccID"]).Length>40)
-				{
-					MessageBox.Show("Sorry! In demo version you cannot have more than 40 transactions per account");
+				if(DemoFull(AccID) || to!=null && DemoFull((int)to["AccID"]))
 					break;
-				}
 				if(t.Activity!=-1 && (int)acc["Type"]==3)
 				{
 					string n=t.SecName.Replace("'","''");

@@ -154,12 +154,9 @@ namespace finance
 				MessageBox.Show("Enter an amount greater than zero and not above "+most.ToString("N")+".","Ralnoria",MessageBoxButtons.OK,MessageBoxIcon.Warning);
 				return;
 			}
-			DataTable t=Form1.FMain.dataSet1.Tables["Transactions"];
-			if(t.Select("AccID="+AccID).Length>40)
-			{
-				MessageBox.Show("Sorry! In demo version you cannot have more than 40 transactions per account");
+			if(Form1.FMain.DemoFull(AccID))
 				return;
-			}
+			DataTable t=Form1.FMain.dataSet1.Tables["Transactions"];
 			// Money going into the goal leaves the account, as in SavCenter.ProcessAuto; a withdrawal brings it back.
 			DataRow n=t.NewRow();
 			n["Date"]=dateTimePicker1.Value.Date;
