@@ -396,7 +396,7 @@ namespace GlacialComponents.Controls
 			return string.CompareOrdinal(a, b);
 		}
 
-		// Selection by mouse or keyboard: select, scroll to it, then tell the listeners.
+		// Selection by mouse: select, scroll to it, then tell the listeners.
 		void UserSelect(int index)
 		{
 			GLItem item = Items[index];
@@ -434,46 +434,6 @@ namespace GlacialComponents.Controls
 				}
 			}
 			base.OnMouseDown(e);
-		}
-
-		protected override void OnMouseWheel(MouseEventArgs e)
-		{
-			if (vbar.Visible)
-			{
-				int max = Math.Max(0, Items.Count - FullRows);
-				vbar.Value = Math.Max(0, Math.Min(max, vbar.Value - e.Delta / 120 * 3));
-			}
-			base.OnMouseWheel(e);
-		}
-
-		protected override bool IsInputKey(Keys keyData)
-		{
-			switch (keyData & Keys.KeyCode)
-			{
-				case Keys.Up: case Keys.Down: case Keys.PageUp: case Keys.PageDown: case Keys.Home: case Keys.End:
-					return true;
-			}
-			return base.IsInputKey(keyData);
-		}
-
-		protected override void OnKeyDown(KeyEventArgs e)
-		{
-			base.OnKeyDown(e);
-			if (e.Handled || Items.Count == 0) return;
-			ArrayList sel = SelectedIndicies;
-			int cur = sel.Count > 0 ? (int)sel[0] : -1, next;
-			switch (e.KeyCode)
-			{
-				case Keys.Up: next = cur - 1; break;
-				case Keys.Down: next = cur + 1; break;
-				case Keys.PageUp: next = cur - FullRows; break;
-				case Keys.PageDown: next = cur + FullRows; break;
-				case Keys.Home: next = 0; break;
-				case Keys.End: next = Items.Count - 1; break;
-				default: return;
-			}
-			UserSelect(Math.Max(0, Math.Min(Items.Count - 1, next)));
-			e.Handled = true;
 		}
 
 		protected override void OnGotFocus(EventArgs e) { Invalidate(); base.OnGotFocus(e); }

@@ -135,7 +135,6 @@ namespace SteepValley.Windows.Forms.ThemedControls
 	// A panel filled with a vertical gradient from ThemeFormat.TopColor to ThemeFormat.BottomColor.
 	public class XPTaskPanel : Panel
 	{
-		ThemeStyle theme;
 		TaskPanelFormat format;
 
 		public XPTaskPanel()
@@ -144,23 +143,12 @@ namespace SteepValley.Windows.Forms.ThemedControls
 				| ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint, true);
 			AutoScroll = true;
 			DockPadding.All = 8;
-			Theme = ThemeStyle.Silver;
+			format = new TaskPanelFormat(SystemColors.ControlLight, SystemColors.ControlLight);
+			format.Owner = this;
 		}
 
-		// Choosing a theme swaps in that theme's colours.
-		public ThemeStyle Theme
-		{
-			get { return theme; }
-			set
-			{
-				theme = value;
-				format = value == ThemeStyle.Silver
-					? new TaskPanelFormat(Color.FromArgb(196, 200, 212), Color.FromArgb(177, 179, 200))
-					: new TaskPanelFormat(Color.FromArgb(221, 236, 254), Color.FromArgb(129, 169, 226));
-				format.Owner = this;
-				Invalidate();
-			}
-		}
+		// Both callers set the colours through ThemeFormat just after the theme.
+		public ThemeStyle Theme { get; set; }
 
 		public TaskPanelFormat ThemeFormat { get { return format; } }
 

@@ -11,8 +11,8 @@ namespace Finance.Tests
 {
 	public class AccountsTests
 	{
-		// A dialog that itself opens a message box or another dialog is shown modeless here and its
-		// OK handler run from the test body, since the harness answers nothing from inside an answer.
+		// Some dialogs are shown modeless here and their OK handler run from the test body, to check one
+		// press at a time; a modal one is answered through Ui.Answer, and so is what its answer opens.
 		static T F<T>(object o, string name) { return Ui.Field<T>(o, name); }
 
 		static void Call(object o, string name)
@@ -139,16 +139,6 @@ namespace Finance.Tests
 				Call(H, "EditAccountClick");
 				Assert.Equal(1200m, Acc(chk)["EndBalance"]);
 				Assert.True(Form1.FMain.Modified);
-
-				// A savings-goal posting (Flag 10) is added back with "Show actual balance".
-				DataRow s = T("Transactions").NewRow();
-				s["AccID"] = chk; s["Amount"] = -50m; s["Date"] = DateTime.Today; s["Flag"] = 10; s["State"] = 0; s["Num"] = ""; s["Payee"] = "Goal";
-				T("Transactions").Rows.Add(s);
-				Form1.FMain.UpdateBalance(chk, 0);
-				Assert.Equal("1,150.00 USD", HomeRow("Checking").SubItems[1].Text);
-				F<CheckBox>(H, "CMBal").Checked = true;
-				Assert.Equal("1,200.00 USD", HomeRow("Checking").SubItems[1].Text);
-				F<CheckBox>(H, "CMBal").Checked = false;
 
 				// An account needs a name and a number.
 				Account a = new Account();

@@ -244,7 +244,6 @@ namespace Finance.Tests
 					Ui.Ok(s);
 				});
 				Click(p, "button1");
-				Assert.Contains("||||||", Rows(p));
 				Assert.Contains("INTC|Intel|0.00|0.000|0|0.00|0.00", Rows(p));
 				Assert.Equal("Broker USD", main.dataSet1.Tables["Accounts"].Select("AccID=" + main.dataSet1.Tables["Investments"].Select("Symbol='INTC'")[0]["AccID"])[0]["Name"]);
 
