@@ -775,11 +775,14 @@ namespace finance {
         }
         /// <summary>
         /// Adds one account's daily closing balances to the chart series at position len and to the
-        /// per-day totals. It also adds the account's opening balance to sd, the combined starting
-        /// balance.
+        /// per-day totals. It also adds the account's opening balance, its balance before sdate, to
+        /// sd, the combined starting balance.
         /// </summary>
         private void someagain() {
             decimal budbal = accs[index].Balance;
+            // The rows dated from sdate on are listed by print(); those before it make the opening balance.
+            object before = Form1.FMain.dataSet1.Tables["Transactions"].Compute("Sum(Amount)", "AccID=" + accs[index].AccID.ToString() + " AND Date<'" + sdate.ToShortDateString() + "'");
+            if (before != System.Convert.DBNull) budbal += (decimal)before;
             if (timeperiod) {
                 budbal = mconvert(budbal);
             }
@@ -1078,7 +1081,7 @@ namespace finance {
                 comboBox1.Items.Add((string)datarow["Name"]);
                 accs[counter] = new accdata();
                 string name = (string)datarow["Name"];
-                decimal balance = (decimal)datarow["CurrBalance"];
+                decimal balance = (decimal)datarow["StartBalance"];
                 accs[counter].Balance = balance;
                 accs[counter].AccID = (int)datarow["AccID"];
                 accs[counter].Text = name;

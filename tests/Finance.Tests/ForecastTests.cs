@@ -30,7 +30,7 @@ namespace Finance.Tests
 		}
 
 		/// <summary>
-		/// Checking (1000) and Savings (500); today a -30 Food withdrawal and a 100 transfer Checking to Savings;
+		/// Checking (1060, 1000 before today) and Savings (500); today a -30 Food withdrawal and a 100 transfer Checking to Savings;
 		/// three -20 Bakery withdrawals over the last 30 days; a monthly -200 Landlord schedule in two days;
 		/// a weekly Food budget of 50.
 		/// </summary>
@@ -38,7 +38,7 @@ namespace Finance.Tests
 		{
 			Form1 f = Ui.NewDoc();
 			f.WithSch = true; f.WithBud = true; f.WithTrend = false;
-			int chk = Account(f, "Checking", 1000m);
+			int chk = Account(f, "Checking", 1060m);
 			int sav = Account(f, "Savings", 500m);
 			DataRow c = f.dataSet1.Tables["Category"].NewRow();
 			c["Name"] = "Food"; c["Type"] = 0; c["Comment"] = "";
@@ -218,6 +218,30 @@ namespace Finance.Tests
 				Assert.Equal("Z9", chart.SerLeg[1]);
 				Assert.Equal("610.00", Ending(fc));
 				Assert.Null(Line(fc, "Landlord"));
+				fc.Close();
+			});
+		}
+
+		[Fact]
+		public void StartingBalanceIsTheBalanceBeforeTheFirstDay()
+		{
+			Ui.Run(() =>
+			{
+				Form1 f = Ui.NewDoc();
+				int chk = Account(f, "Checking", 1500m);
+				// -40 on 31 December of last year and -120 today: the balance today is 1,340.00.
+				Trans(f, chk, -DateTime.Today.DayOfYear, "Shop", DBNull.Value, -40m, 0);
+				Trans(f, chk, 0, "Market", DBNull.Value, -120m, 0);
+				f.UpdateBalance(chk, 0m);
+				Forecast fc = Open(f);
+				Label totals = Ui.Field<Label>(fc, "label4");
+				// Next 7 Days starts from the balance before today and counts today's -120 once.
+				Assert.StartsWith("  Starting Balance:    1,460.00", totals.Text);
+				Assert.Equal("(120.00)", Line(fc, "Market").SubItems[3].Text);
+				Assert.Equal("1,340.00", Ending(fc));
+				// Year to Date starts from the balance on 1 January.
+				Ui.Field<ComboBox>(fc, "comboBox2").SelectedIndex = 7;
+				Assert.StartsWith("  Starting Balance:    1,460.00", totals.Text);
 				fc.Close();
 			});
 		}
