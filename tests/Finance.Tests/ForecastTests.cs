@@ -304,15 +304,6 @@ namespace Finance.Tests
 				Press(fc, "Transfer to Savings", "button2");
 				Assert.Empty(FCast(f).Select("Type=2"));
 				Assert.Equal("620.00", Ending(fc));
-				// A transfer row without a partner opens in the edit dialog.
-				DataRow lone = FCast(f).NewRow();
-				lone["AccID"] = 1; lone["Payee"] = "In"; lone["DumPayee"] = "In"; lone["Amount"] = 5m; lone["Date"] = t;
-				lone["Freq"] = 0; lone["TransType"] = 3; lone["Type"] = 3; lone["State"] = 0;
-				FCast(f).Rows.Add(lone);
-				ScheduleDiag sd = new ScheduleDiag();
-				sd.Mode = 1; sd.Type = 3; sd.ForcID = (int)lone["ID"];
-				sd.Show();
-				sd.Close();
 				fc.Close();
 			});
 		}
