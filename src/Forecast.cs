@@ -304,7 +304,7 @@ namespace finance {
             this.comboBox1.TabIndex = 9;
             this.comboBox1.SelectedIndexChanged += new System.EventHandler(this.AccounsChange);
             this.label2.BackColor = System.Drawing.Color.FloralWhite;
-            this.label2.Location = new System.Drawing.Point(16, 127);
+            this.label2.Location = new System.Drawing.Point(16, 43);
             this.label2.Name = "label2";
             this.label2.Size = new System.Drawing.Size(48, 16);
             this.label2.TabIndex = 8;
