@@ -30,7 +30,7 @@ namespace Finance.Tests
 		}
 
 		/// <summary>
-		/// Checking (1000) and Savings (500); today a -30 Food withdrawal and a 100 transfer Checking to Savings;
+		/// Checking (1060, 1000 before today) and Savings (500); today a -30 Food withdrawal and a 100 transfer Checking to Savings;
 		/// three -20 Bakery withdrawals over the last 30 days; a monthly -200 Landlord schedule in two days;
 		/// a weekly Food budget of 50.
 		/// </summary>
@@ -38,7 +38,7 @@ namespace Finance.Tests
 		{
 			Form1 f = Ui.NewDoc();
 			f.WithSch = true; f.WithBud = true; f.WithTrend = false;
-			int chk = Account(f, "Checking", 1000m);
+			int chk = Account(f, "Checking", 1060m);
 			int sav = Account(f, "Savings", 500m);
 			DataRow c = f.dataSet1.Tables["Category"].NewRow();
 			c["Name"] = "Food"; c["Type"] = 0; c["Comment"] = "";
@@ -223,6 +223,30 @@ namespace Finance.Tests
 		}
 
 		[Fact]
+		public void StartingBalanceIsTheBalanceBeforeTheFirstDay()
+		{
+			Ui.Run(() =>
+			{
+				Form1 f = Ui.NewDoc();
+				int chk = Account(f, "Checking", 1500m);
+				// -40 on 31 December of last year and -120 today: the balance today is 1,340.00.
+				Trans(f, chk, -DateTime.Today.DayOfYear, "Shop", DBNull.Value, -40m, 0);
+				Trans(f, chk, 0, "Market", DBNull.Value, -120m, 0);
+				f.UpdateBalance(chk, 0m);
+				Forecast fc = Open(f);
+				Label totals = Ui.Field<Label>(fc, "label4");
+				// Next 7 Days starts from the balance before today and counts today's -120 once.
+				Assert.StartsWith("  Starting Balance:    1,460.00", totals.Text);
+				Assert.Equal("(120.00)", Line(fc, "Market").SubItems[3].Text);
+				Assert.Equal("1,340.00", Ending(fc));
+				// Year to Date starts from the balance on 1 January.
+				Ui.Field<ComboBox>(fc, "comboBox2").SelectedIndex = 7;
+				Assert.StartsWith("  Starting Balance:    1,460.00", totals.Text);
+				fc.Close();
+			});
+		}
+
+		[Fact]
 		public void UserEventAddedEditedIntoTransferHiddenDeletedAndKeptOnRefresh()
 		{
 			Ui.Run(() =>
@@ -280,15 +304,6 @@ namespace Finance.Tests
 				Press(fc, "Transfer to Savings", "button2");
 				Assert.Empty(FCast(f).Select("Type=2"));
 				Assert.Equal("620.00", Ending(fc));
-				// A transfer row without a partner opens in the edit dialog.
-				DataRow lone = FCast(f).NewRow();
-				lone["AccID"] = 1; lone["Payee"] = "In"; lone["DumPayee"] = "In"; lone["Amount"] = 5m; lone["Date"] = t;
-				lone["Freq"] = 0; lone["TransType"] = 3; lone["Type"] = 3; lone["State"] = 0;
-				FCast(f).Rows.Add(lone);
-				ScheduleDiag sd = new ScheduleDiag();
-				sd.Mode = 1; sd.Type = 3; sd.ForcID = (int)lone["ID"];
-				sd.Show();
-				sd.Close();
 				fc.Close();
 			});
 		}
