@@ -14,7 +14,6 @@ namespace finance
 	public class Stock : Form
 	{
 		public int InvID=-1;
-		public int AccID=-1; // account preselected for a new investment
 		private ArrayList accids=new ArrayList();
 		private Label label1;
 		private Label label2;
@@ -145,7 +144,7 @@ namespace finance
 			comboBox1.SelectedIndex=0;
 			if(InvID==-1)
 			{
-				comboBox2.SelectedIndex=accids.Count>0 ? Math.Max(accids.IndexOf(AccID),0) : -1;
+				comboBox2.SelectedIndex=accids.Count>0 ? 0 : -1;
 				return;
 			}
 			// An investment keeps its account: its transactions are filed under it.

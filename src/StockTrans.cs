@@ -32,7 +32,6 @@ namespace finance
 		public TextBox textBox3;
 		public TextBox textBox4;
 		public TextBox textBox5;
-		public Button button3;
 		private Button button1;
 		private Button button2;
 
@@ -59,7 +58,6 @@ namespace finance
 			textBox3=new TextBox();
 			textBox4=new TextBox();
 			textBox5=new TextBox();
-			button3=new Button();
 			button1=new Button();
 			button2=new Button();
 			SuspendLayout();
@@ -87,14 +85,6 @@ namespace finance
 			comboBox1.Name="comboBox1";
 			comboBox1.Size=new Size(176,21);
 			comboBox1.TabIndex=1;
-
-			button3.FlatStyle=FlatStyle.System;
-			button3.Location=new Point(268,47);
-			button3.Name="button3";
-			button3.Size=new Size(48,23);
-			button3.TabIndex=2;
-			button3.Text="New...";
-			button3.Click+=new EventHandler(button3_Click);
 
 			label3.Location=new Point(8,83);
 			label3.Name="label3";
@@ -201,7 +191,6 @@ namespace finance
 			Controls.Add(dateTimePicker1);
 			Controls.Add(label2);
 			Controls.Add(comboBox1);
-			Controls.Add(button3);
 			Controls.Add(label3);
 			Controls.Add(comboBox2);
 			Controls.Add(label4);
@@ -301,14 +290,6 @@ namespace finance
 			{
 				return -1;
 			}
-		}
-
-		private void button3_Click(object sender, EventArgs e)
-		{
-			Stock s=new Stock();
-			s.AccID=AccID;
-			if(s.ShowDialog()==DialogResult.OK && Specific==-1)
-				FillInvestments(s.InvID);
 		}
 
 		private void button1_Click(object sender, EventArgs e)

@@ -61,6 +61,15 @@ namespace Finance.Tests
 			});
 		}
 
+		// Makes the investment Acme in the investment account, as the Portfolio's New Investment dialog does.
+		static void AddInvestment(string symbol)
+		{
+			Stock s = new Stock();
+			s.Show();
+			s.textBox1.Text = "Acme"; s.textBox2.Text = symbol;
+			Ui.Ok(s);
+		}
+
 		static decimal Acc(Form1 f, int acc, string col)
 		{
 			return (decimal)f.dataSet1.Tables["Accounts"].Select("AccID=" + acc)[0][col];
@@ -80,12 +89,11 @@ namespace Finance.Tests
 				DataTable cash = f.dataSet1.Tables["Transactions"];
 				DataTable it = f.dataSet1.Tables["InvTrans"];
 
-				// A new user makes the investment from the transaction dialog, then buys 10 at 20.00 + 5.00.
+				// A new user makes the investment (as the Portfolio does), then buys 10 at 20.00 + 5.00.
+				AddInvestment("acm");
 				StockTrans st = new StockTrans();
 				st.AccID = acc;
 				st.Show();
-				Ui.Answer<Stock>(s => { s.textBox1.Text = "Acme"; s.textBox2.Text = "acm"; Ui.Ok(s); });
-				st.button3.PerformClick();
 				Assert.Equal("Acme", st.comboBox1.Text);
 				st.dateTimePicker1.Value = DateTime.Today.AddDays(-10);
 				st.textBox1.Text = "10"; st.textBox2.Text = "20"; st.textBox3.Text = "5";
@@ -165,8 +173,11 @@ namespace Finance.Tests
 				st.Show();
 				Ui.Ok(st);
 				Assert.Contains("Please choose an investment.", Ui.Messages);
-				Ui.Answer<Stock>(s => { s.textBox1.Text = "Acme"; Ui.Ok(s); });
-				st.button3.PerformClick();
+				st.Close();
+				AddInvestment("");
+				st = new StockTrans();
+				st.AccID = acc;
+				st.Show();
 				st.textBox1.Text = "ten";
 				Ui.Ok(st);
 				Assert.Contains("Invalid number", Ui.Messages);
@@ -195,11 +206,7 @@ namespace Finance.Tests
 				Form1 f = Ui.NewDoc();
 				int acc = AddInvAccount(f);
 				InvRegister reg = OpenFromAccounts(f, acc);
-				Stock s = new Stock();
-				s.AccID = acc;
-				s.Show();
-				s.textBox1.Text = "Acme";
-				Ui.Ok(s);
+				AddInvestment("");
 				Enter(4, "1", "1", "0", 0);	// add shares: no cash leg
 				Click(reg, "button3");
 				GlacialList list = Ui.Field<GlacialList>(reg, "listView1");
