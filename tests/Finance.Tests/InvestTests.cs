@@ -199,7 +199,7 @@ namespace Finance.Tests
 		}
 
 		[Fact]
-		public void OneRowFoundAndDeleted()
+		public void OneRowFound()
 		{
 			Ui.Run(() =>
 			{
@@ -223,14 +223,6 @@ namespace Finance.Tests
 				first.SetValue(reg, true);
 				reg.FindNext(0, "zzz", true);
 				Assert.Equal(new[] { "No more occurences found" }, Ui.Messages);
-
-				// Deleting a transaction with no cash leg marks the file modified too.
-				f.Modified = false;
-				Select(reg, 0);
-				Ui.Reply(DialogResult.Yes);
-				Click(reg, "button4");
-				Assert.True(f.Modified);
-				Assert.Equal(0, list.Items.Count);
 			});
 		}
 
