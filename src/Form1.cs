@@ -705,7 +705,8 @@ namespace finance
 		/// Reads a .qif or .ofx file and adds its records to the account: the opening balance sets its
 		/// StartBalance, "[Account]" makes a transfer pair, "Cat:Sub" finds or adds the category, S/E/$
 		/// lines make a split, an investment record (Activity set) in an investment account is saved as StockTrans
-		/// saves one, with its investment found by name or symbol, or added. A file that cannot be read changes nothing.
+		/// saves one, with its investment found by name or symbol, or added, and its cash in the account that "|[Account]"
+		/// names. A file that cannot be read changes nothing.
 		/// </summary>
 		public bool Import(string path, int AccID)
 		{
@@ -725,7 +726,8 @@ namespace finance
 					acc["StartBalance"]=t.TAmount;
 					continue;
 				}
-				DataRow to=t.Category.StartsWith("[") ? parser.GetRow("Accounts","Name='"+t.Category.Trim('[',']').Replace("'","''")+"'") : null;
+				string link=t.Category.Substring(t.Category.IndexOf('|')+1);	// an investment record's "Category|[Account]" names the cash account
+				DataRow to=link.StartsWith("[") ? parser.GetRow("Accounts","Name='"+link.Trim('[',']').Replace("'","''")+"'") : null;
 				if(DemoFull(AccID) || to!=null && DemoFull((int)to["AccID"]))
 					break;
 				if(t.Activity!=-1 && (int)acc["Type"]==3)
@@ -743,7 +745,7 @@ namespace finance
 					}
 					StockTrans st=new StockTrans();
 					st.AccID=AccID;
-					st.Save((int)inv["InvID"],t.date,t.Activity,t.Qty,t.SharePrice,t.Comm,t.TAmount,t.Memo);
+					st.Save((int)inv["InvID"],t.date,t.Activity,t.Qty,t.SharePrice,t.Comm,t.TAmount,t.Memo,to!=null ? (int)to["AccID"] : AccID);
 					continue;
 				}
 				int sub;

@@ -16,6 +16,7 @@ namespace finance
 		public int Specific=-1;
 		public int TransID=-1;
 		private ArrayList invids=new ArrayList();
+		private ArrayList accids=new ArrayList();
 		private Label label1;
 		private Label label2;
 		private Label label3;
@@ -24,9 +25,11 @@ namespace finance
 		private Label label6;
 		private Label label7;
 		private Label label8;
+		private Label label9;
 		public DateTimePicker dateTimePicker1;
 		public ComboBox comboBox1;
 		public ComboBox comboBox2;
+		public ComboBox comboBox3;
 		public TextBox textBox1;
 		public TextBox textBox2;
 		public TextBox textBox3;
@@ -50,9 +53,11 @@ namespace finance
 			label6=new Label();
 			label7=new Label();
 			label8=new Label();
+			label9=new Label();
 			dateTimePicker1=new DateTimePicker();
 			comboBox1=new ComboBox();
 			comboBox2=new ComboBox();
+			comboBox3=new ComboBox();
 			textBox1=new TextBox();
 			textBox2=new TextBox();
 			textBox3=new TextBox();
@@ -167,26 +172,38 @@ namespace finance
 			textBox5.Size=new Size(228,20);
 			textBox5.TabIndex=8;
 
+			label9.Location=new Point(8,275);
+			label9.Name="label9";
+			label9.Size=new Size(72,16);
+			label9.Text="Cash account";
+			label9.TextAlign=ContentAlignment.MiddleRight;
+
+			comboBox3.DropDownStyle=ComboBoxStyle.DropDownList;
+			comboBox3.Location=new Point(88,272);
+			comboBox3.Name="comboBox3";
+			comboBox3.Size=new Size(228,21);
+			comboBox3.TabIndex=9;
+
 			button1.FlatStyle=FlatStyle.System;
-			button1.Location=new Point(160,280);
+			button1.Location=new Point(160,312);
 			button1.Name="button1";
 			button1.Size=new Size(75,23);
-			button1.TabIndex=9;
+			button1.TabIndex=10;
 			button1.Text="OK";
 			button1.Click+=new EventHandler(button1_Click);
 
 			button2.DialogResult=DialogResult.Cancel;
 			button2.FlatStyle=FlatStyle.System;
-			button2.Location=new Point(241,280);
+			button2.Location=new Point(241,312);
 			button2.Name="button2";
 			button2.Size=new Size(75,23);
-			button2.TabIndex=10;
+			button2.TabIndex=11;
 			button2.Text="Cancel";
 
 			AcceptButton=button1;
 			AutoScaleBaseSize=new Size(5,13);
 			CancelButton=button2;
-			ClientSize=new Size(332,316);
+			ClientSize=new Size(332,348);
 			Controls.Add(label1);
 			Controls.Add(dateTimePicker1);
 			Controls.Add(label2);
@@ -203,6 +220,8 @@ namespace finance
 			Controls.Add(textBox4);
 			Controls.Add(label8);
 			Controls.Add(textBox5);
+			Controls.Add(label9);
+			Controls.Add(comboBox3);
 			Controls.Add(button1);
 			Controls.Add(button2);
 			FormBorderStyle=FormBorderStyle.FixedDialog;
@@ -246,6 +265,13 @@ namespace finance
 		private void StockTrans_Load(object sender, EventArgs e)
 		{
 			comboBox2.SelectedIndex=0;
+			// The account that pays or receives the cash: the investment account unless another is chosen.
+			foreach(DataRow a in Form1.FMain.dataSet1.Tables["Accounts"].Select("","Name ASC"))
+			{
+				comboBox3.Items.Add((string)a["Name"]);
+				accids.Add((int)a["AccID"]);
+			}
+			comboBox3.SelectedIndex=accids.IndexOf(AccID);
 			if(TransID==-1)
 			{
 				FillInvestments(Specific);
@@ -260,6 +286,8 @@ namespace finance
 			textBox3.Text=r["Commission"]==DBNull.Value ? "0.00" : ((decimal)r["Commission"]).ToString("N");
 			textBox4.Text=((decimal)r["Amount"]).ToString("N");
 			textBox5.Text=r["Comment"].ToString();
+			if(r["LinkAcct"]!=DBNull.Value)
+				comboBox3.SelectedIndex=accids.IndexOf((int)r["LinkAcct"]);
 		}
 
 		// Shows only the figures the activity takes, and the total of quantity, price and commission.
@@ -270,6 +298,7 @@ namespace finance
 			textBox2.Enabled=HasPrice(a);
 			textBox3.Enabled=a==0 || a==1;
 			textBox4.Enabled=!HasQty(a);
+			comboBox3.Enabled=Cash(a)!=0;
 			decimal total;
 			if(HasQty(a) && (total=Total(a))>=0)
 				textBox4.Text=total.ToString("N");
@@ -323,16 +352,20 @@ namespace finance
 				MessageBox.Show("Invalid number","Ralnoria",MessageBoxButtons.OK,MessageBoxIcon.Error);
 				return;
 			}
+			// The demo limit holds in another account that takes the cash row, as it does in the investment account.
+			int cash=(int)accids[comboBox3.SelectedIndex];
+			if(Cash(a)!=0 && cash!=AccID && Form1.FMain.DemoFull(cash))
+				return;
 
-			Save((int)invids[comboBox1.SelectedIndex],dateTimePicker1.Value.Date,a,qty,price,comm,amount,textBox5.Text);
+			Save((int)invids[comboBox1.SelectedIndex],dateTimePicker1.Value.Date,a,qty,price,comm,amount,textBox5.Text,cash);
 			DialogResult=DialogResult.OK;
 		}
 
 		/// <summary>
 		/// Writes the investment transaction (a new one, or TransID's in place of the old): the InvTrans row, the
-		/// linked Flag 9 cash row of an activity that moves cash, the investment's quantity and price, the balances.
+		/// linked Flag 9 cash row of an activity that moves cash (in account cash), the investment's quantity and price, the balances.
 		/// </summary>
-		public void Save(int invID, DateTime date, int a, int qty, decimal price, decimal comm, decimal amount, string comment)
+		public void Save(int invID, DateTime date, int a, int qty, decimal price, decimal comm, decimal amount, string comment, int cash)
 		{
 			DataSet ds=Form1.FMain.dataSet1;
 			DataTable invtrans=ds.Tables["InvTrans"];
@@ -356,7 +389,7 @@ namespace finance
 			if(Cash(a)!=0)
 			{
 				DataRow c=trans.NewRow();
-				c["AccID"]=AccID;
+				c["AccID"]=cash;
 				c["Date"]=date;
 				c["Num"]="";
 				c["Payee"]=comboBox2.Items[a]+": "+inv["Name"];
@@ -367,7 +400,7 @@ namespace finance
 				c["Flag"]=9;
 				trans.Rows.Add(c);
 				trans.AcceptChanges();
-				r["LinkAcct"]=AccID;
+				r["LinkAcct"]=cash;
 				r["LinkID"]=c["TransID"];
 			}
 			invtrans.Rows.Add(r);
@@ -378,8 +411,9 @@ namespace finance
 			if(HasPrice(a))
 				Stock.UpdatePrice(price,invID,date,a);
 			if(Cash(a)!=0)
-				Form1.FMain.UpdateBalance(AccID,Cash(a)*amount);
+				Form1.FMain.UpdateBalance(cash,Cash(a)*amount);
 			InvRegister.UpdateBal(AccID);
+			InvRegister.UpdateBal(cash);
 			Form1.FMain.Modified=true;
 		}
 	}

@@ -48,9 +48,10 @@ namespace finance
 		}
 		public void WriteTrans(StreamWriter sr, DataRow B) {
 			DataTable st = Form1.FMain.dataSet1.Tables["SplitTable"];
-			// Rows flagged 10 are never exported, nor the cash rows of investment transactions (9), which WriteInv writes.
+			// Rows flagged 10 are never exported, nor the cash rows of investment transactions (9) in their investment
+			// account, which WriteInv writes; a cash row paid from or into another account is written as it stands.
 			if(B["Flag"] != DBNull.Value) {
-				if((int)B["Flag"] == 10 || (int)B["Flag"] == 9)
+				if((int)B["Flag"] == 10 || (int)B["Flag"] == 9 && GetRow("InvTrans", "LinkID="+B["TransID"]+" AND AccID="+B["AccID"]) != null)
 					return;
 			}
 			sr.WriteLine("D"+((DateTime) B["Date"]).ToShortDateString());
@@ -153,6 +154,9 @@ namespace finance
 								sr.WriteLine(s);
 							}
 						}
+						// With no category, a transfer's L line names the account alone.
+						else if(xfer == true)
+							sr.WriteLine("L|["+GetAcctName((int)B["LinkAcct"])+"]");
 					}
 				}
 			}

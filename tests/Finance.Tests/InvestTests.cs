@@ -160,6 +160,47 @@ namespace Finance.Tests
 		}
 
 		[Fact]
+		public void BuyPaidFromCashAccountExportedImportedDeleted()
+		{
+			Ui.Run(() =>
+			{
+				Form1 f = Ui.NewDoc();
+				int chk = AddInvAccount(f), acc = AddInvAccount(f);
+				DataRow c = f.dataSet1.Tables["Accounts"].Select("AccID=" + chk)[0];
+				c["Name"] = "Checking"; c["Type"] = 0;
+				InvRegister reg = OpenFromAccounts(f, acc);
+				AddInvestment("acm");
+				Ui.Answer<StockTrans>(d => { d.textBox1.Text = "10"; d.textBox2.Text = "20"; d.comboBox3.SelectedIndex = d.comboBox3.Items.IndexOf("Checking"); Ui.Ok(d); });
+				Click(reg, "button3");
+				Assert.Equal(800m, Acc(f, chk, "EndBalance"));
+				Assert.Equal(1000m, Acc(f, acc, "EndBalance"));
+				Assert.Equal(1200m, Acc(f, acc, "Value"));
+				Select(reg, 0);
+				Ui.Answer<StockTrans>(d => { Assert.Equal("Checking", d.comboBox3.Text); Ui.Ok(d); });
+				Click(reg, "button5");
+				string file = Path.GetTempFileName(), bank = Path.GetTempFileName();
+				new parser().Export(acc, file);
+				new parser().Export(chk, bank);
+				Assert.Contains("NBuyX", File.ReadAllLines(file));
+				Assert.Contains("L|[Checking]", File.ReadAllLines(file));
+				Assert.Contains("T-200.00", File.ReadAllLines(bank));
+
+				Select(reg, 0);
+				Ui.Reply(DialogResult.Yes);
+				Click(reg, "button4");
+				Assert.Equal(1000m, Acc(f, chk, "EndBalance"));
+				Assert.Equal(1000m, Acc(f, acc, "EndBalance"));
+				Assert.Equal(1000m, Acc(f, acc, "Value"));
+
+				// Imported into the same account, the buy's cash comes out of Checking again.
+				Assert.True(f.Import(file, acc));
+				Assert.Equal(800m, Acc(f, chk, "EndBalance"));
+				Assert.Equal(1000m, Acc(f, acc, "EndBalance"));
+				Assert.Empty(Ui.Unanswered);
+			});
+		}
+
+		[Fact]
 		public void DemoLimitAndBadFiguresRefused()
 		{
 			Ui.Run(() =>
