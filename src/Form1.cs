@@ -888,7 +888,9 @@ namespace finance
 		private void RatesClick(object sender, EventArgs e)
 		{
 			FExRate f=new FExRate();
-			if(f.ShowDialog(this)==DialogResult.OK && home!=null && !home.IsDisposed)
+			// A download in the dialog stores its rates at once, so the Accounts window is refilled after Cancel too.
+			f.ShowDialog(this);
+			if(home!=null && !home.IsDisposed)
 				home.Fill();
 		}
 

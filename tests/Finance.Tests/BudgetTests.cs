@@ -310,6 +310,17 @@ namespace Finance.Tests
 					Assert.Equal(0.8m, FExRate.GetRate(1, 139));
 					Assert.Equal(1m, FExRate.GetRate(0, 1));
 					Assert.Equal("525.00 USD", Ui.Field<Label>(home, "label1").Text);
+
+					// From View > Exchange Rates...: the download is stored at once, so Cancel still refills the Accounts window.
+					T("Currency").Select("CurrID=45")[0]["Rate"] = 1m;
+					home.Fill();
+					Assert.Equal("425.00 USD", Ui.Field<Label>(home, "label1").Text);
+					Ui.Answer<FExRate>(d => { Ui.Field<Button>(d, "button3").PerformClick(); d.DialogResult = DialogResult.Cancel; });
+					Ui.Answer<Downloader>(d => d.DialogResult = DialogResult.Cancel);
+					Ui.Answer<DReport>(r => r.DialogResult = DialogResult.OK);
+					Ui.Field<MenuItem>(f, "menuRates").PerformClick();
+					Assert.Empty(Ui.Unanswered);
+					Assert.Equal("525.00 USD", Ui.Field<Label>(home, "label1").Text);
 				});
 			}
 			finally
