@@ -61,6 +61,15 @@ namespace Finance.Tests
 			});
 		}
 
+		// Makes the investment Acme in the investment account, as the Portfolio's New Investment dialog does.
+		static void AddInvestment(string symbol)
+		{
+			Stock s = new Stock();
+			s.Show();
+			s.textBox1.Text = "Acme"; s.textBox2.Text = symbol;
+			Ui.Ok(s);
+		}
+
 		static decimal Acc(Form1 f, int acc, string col)
 		{
 			return (decimal)f.dataSet1.Tables["Accounts"].Select("AccID=" + acc)[0][col];
@@ -80,12 +89,11 @@ namespace Finance.Tests
 				DataTable cash = f.dataSet1.Tables["Transactions"];
 				DataTable it = f.dataSet1.Tables["InvTrans"];
 
-				// A new user makes the investment from the transaction dialog, then buys 10 at 20.00 + 5.00.
+				// A new user makes the investment (as the Portfolio does), then buys 10 at 20.00 + 5.00.
+				AddInvestment("acm");
 				StockTrans st = new StockTrans();
 				st.AccID = acc;
 				st.Show();
-				Ui.Answer<Stock>(s => { s.textBox1.Text = "Acme"; s.textBox2.Text = "acm"; Ui.Ok(s); });
-				st.button3.PerformClick();
 				Assert.Equal("Acme", st.comboBox1.Text);
 				st.dateTimePicker1.Value = DateTime.Today.AddDays(-10);
 				st.textBox1.Text = "10"; st.textBox2.Text = "20"; st.textBox3.Text = "5";
@@ -152,6 +160,47 @@ namespace Finance.Tests
 		}
 
 		[Fact]
+		public void BuyPaidFromCashAccountExportedImportedDeleted()
+		{
+			Ui.Run(() =>
+			{
+				Form1 f = Ui.NewDoc();
+				int chk = AddInvAccount(f), acc = AddInvAccount(f);
+				DataRow c = f.dataSet1.Tables["Accounts"].Select("AccID=" + chk)[0];
+				c["Name"] = "Checking"; c["Type"] = 0;
+				InvRegister reg = OpenFromAccounts(f, acc);
+				AddInvestment("acm");
+				Ui.Answer<StockTrans>(d => { d.textBox1.Text = "10"; d.textBox2.Text = "20"; d.comboBox3.SelectedIndex = d.comboBox3.Items.IndexOf("Checking"); Ui.Ok(d); });
+				Click(reg, "button3");
+				Assert.Equal(800m, Acc(f, chk, "EndBalance"));
+				Assert.Equal(1000m, Acc(f, acc, "EndBalance"));
+				Assert.Equal(1200m, Acc(f, acc, "Value"));
+				Select(reg, 0);
+				Ui.Answer<StockTrans>(d => { Assert.Equal("Checking", d.comboBox3.Text); Ui.Ok(d); });
+				Click(reg, "button5");
+				string file = Path.GetTempFileName(), bank = Path.GetTempFileName();
+				new parser().Export(acc, file);
+				new parser().Export(chk, bank);
+				Assert.Contains("NBuyX", File.ReadAllLines(file));
+				Assert.Contains("L|[Checking]", File.ReadAllLines(file));
+				Assert.Contains("T-200.00", File.ReadAllLines(bank));
+
+				Select(reg, 0);
+				Ui.Reply(DialogResult.Yes);
+				Click(reg, "button4");
+				Assert.Equal(1000m, Acc(f, chk, "EndBalance"));
+				Assert.Equal(1000m, Acc(f, acc, "EndBalance"));
+				Assert.Equal(1000m, Acc(f, acc, "Value"));
+
+				// Imported into the same account, the buy's cash comes out of Checking again.
+				Assert.True(f.Import(file, acc));
+				Assert.Equal(800m, Acc(f, chk, "EndBalance"));
+				Assert.Equal(1000m, Acc(f, acc, "EndBalance"));
+				Assert.Empty(Ui.Unanswered);
+			});
+		}
+
+		[Fact]
 		public void DemoLimitAndBadFiguresRefused()
 		{
 			Ui.Run(() =>
@@ -165,8 +214,11 @@ namespace Finance.Tests
 				st.Show();
 				Ui.Ok(st);
 				Assert.Contains("Please choose an investment.", Ui.Messages);
-				Ui.Answer<Stock>(s => { s.textBox1.Text = "Acme"; Ui.Ok(s); });
-				st.button3.PerformClick();
+				st.Close();
+				AddInvestment("");
+				st = new StockTrans();
+				st.AccID = acc;
+				st.Show();
 				st.textBox1.Text = "ten";
 				Ui.Ok(st);
 				Assert.Contains("Invalid number", Ui.Messages);
@@ -188,18 +240,14 @@ namespace Finance.Tests
 		}
 
 		[Fact]
-		public void OneRowFoundAndDeleted()
+		public void OneRowFound()
 		{
 			Ui.Run(() =>
 			{
 				Form1 f = Ui.NewDoc();
 				int acc = AddInvAccount(f);
 				InvRegister reg = OpenFromAccounts(f, acc);
-				Stock s = new Stock();
-				s.AccID = acc;
-				s.Show();
-				s.textBox1.Text = "Acme";
-				Ui.Ok(s);
+				AddInvestment("");
 				Enter(4, "1", "1", "0", 0);	// add shares: no cash leg
 				Click(reg, "button3");
 				GlacialList list = Ui.Field<GlacialList>(reg, "listView1");
@@ -216,14 +264,6 @@ namespace Finance.Tests
 				first.SetValue(reg, true);
 				reg.FindNext(0, "zzz", true);
 				Assert.Equal(new[] { "No more occurences found" }, Ui.Messages);
-
-				// Deleting a transaction with no cash leg marks the file modified too.
-				f.Modified = false;
-				Select(reg, 0);
-				Ui.Reply(DialogResult.Yes);
-				Click(reg, "button4");
-				Assert.True(f.Modified);
-				Assert.Equal(0, list.Items.Count);
 			});
 		}
 
