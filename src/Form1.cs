@@ -303,6 +303,15 @@ namespace finance
 				foreach(MenuItem o in menuFile.MenuItems)
 					if(m.Text==o.Text)
 						m.Enabled=o.Enabled;
+			// The copy is made once: its recent files are replaced by those listed now.
+			if(sender!=menuFile)
+			{
+				Menu.MenuItemCollection shown=((MenuItem)sender).MenuItems;
+				while(shown[8].Text!="-")
+					shown.RemoveAt(8);
+				for(int i=8;i<menuItem3.Index;i++)
+					shown.Add(i,menuFile.MenuItems[i].CloneMenu());
+			}
 		}
 
 		private void ViewPopup(object sender, EventArgs e)
