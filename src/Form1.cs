@@ -347,16 +347,17 @@ namespace finance
 		public bool OpenFile(string path)
 		{
 			DataSet d=new DataSet();
+			string pw;
 			try
 			{
 				d.ReadXml(path,XmlReadMode.ReadSchema);
+				pw=Encrypt((string)d.Tables["AppDat"].Rows[1]["DataStr"]);
 			}
 			catch(Exception ex)
 			{
 				MessageBox.Show("The file "+path+" cannot be opened.\n"+ex.Message,"Ralnoria",MessageBoxButtons.OK,MessageBoxIcon.Warning);
 				return false;
 			}
-			string pw=Encrypt((string)d.Tables["AppDat"].Rows[1]["DataStr"]);
 			if(pw!="")
 			{
 				Password p=new Password();

@@ -134,6 +134,21 @@ namespace Finance.Tests
 		}
 
 		[Fact]
+		public void OtherXmlFileIsRefused()
+		{
+			Ui.Run(() =>
+			{
+				Form1 f = Ui.NewDoc();
+				string file = TempFile();
+				File.WriteAllText(file, "<Settings><Item>1</Item></Settings>");
+				Assert.False(f.OpenFile(file));
+				Assert.StartsWith("The file " + file + " cannot be opened.", Assert.Single(Ui.Messages));
+				Assert.NotNull(f.dataSet1);
+				File.Delete(file);
+			});
+		}
+
+		[Fact]
 		public void SavingsCalculator()
 		{
 			Ui.Run(() =>
