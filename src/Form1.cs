@@ -790,6 +790,8 @@ namespace finance
 			dataSet1.AcceptChanges();
 			foreach(DataRow a in dataSet1.Tables["Accounts"].Select())
 				UpdateBalance((int)a["AccID"],0);
+			if(myreg!=null && !myreg.IsDisposed)
+				myreg.RegisterFill();
 			return true;
 		}
 

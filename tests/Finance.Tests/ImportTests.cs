@@ -1,6 +1,9 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using GlacialComponents.Controls;
 using finance;
 using Xunit;
 
@@ -242,6 +245,28 @@ namespace Finance.Tests
 				Assert.True(Form1.FMain.Import(file, sav));
 				Assert.Equal(2, Rows(sav).Length);
 				Assert.Equal(41, Rows(chk).Length);
+			});
+		}
+
+		[Fact]
+		public void ImportRefreshesTheOpenRegister()
+		{
+			Ui.Run(() =>
+			{
+				Form1 f = Ui.NewDoc();
+				int sav = Acc("Savings", 0, 10m);
+				f.ShowAccounts();
+				Home h = Ui.Field<Home>(f, "home");
+				foreach (GLItem i in Ui.Field<GlacialList>(h, "accview").Items)
+					if (i.SubItems[4].Text == sav.ToString())
+						typeof(Home).GetField("clickitem", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(h, i);
+				Ui.Field<Button>(h, "button4").PerformClick();
+				Assert.Equal(0, f.myreg.Transview.Items.Count);
+				string file = Temp(".ofx");
+				File.WriteAllText(file, "<OFX><BANKTRANLIST><STMTTRN><TRNTYPE>CREDIT</TRNTYPE><DTPOSTED>20240116</DTPOSTED><TRNAMT>100.00</TRNAMT><NAME>Employer</NAME></STMTTRN></BANKTRANLIST></OFX>");
+				Assert.True(f.Import(file, sav));
+				Assert.Equal(1, f.myreg.Transview.Items.Count);
+				Assert.EndsWith("Ending Balance:   110.00", Ui.Field<Label>(f.myreg, "label10").Text);
 			});
 		}
 	}
