@@ -837,8 +837,8 @@ namespace finance
       type=1;
      }
      // Category text that matches no entry exactly is inserted as a new category of the current
-     // type. cat and sub are filled through ref.
-     if(IndexAt==-1)
+     // type, unless a split overrides it. cat and sub are filled through ref.
+     if(IndexAt==-1 && !split)
      {
       string name=comboBox1.Text.Trim();
       TransDiag.InsertCategory(ref cat,ref sub,name,type);

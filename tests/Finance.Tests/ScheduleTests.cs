@@ -138,6 +138,8 @@ namespace Finance.Tests
 				});
 				Assert.Equal(DialogResult.OK, sd.DialogResult);
 				sd.Close();
+				// The split adds no category of its own.
+				Assert.Equal(2, f.dataSet1.Tables["Category"].Rows.Count);
 				Schedule s = Bills(f);
 				Assert.Equal(FormWindowState.Maximized, s.WindowState);
 				Assert.Same(f, s.MdiParent);
