@@ -285,8 +285,8 @@ namespace finance
 					if(r["NextDate"]!=Convert.DBNull)
 					{
 					next=(DateTime)r["NextDate"];
-					// Catches up on every date up to today, but never past the deadline.
-					while (next<=DateTime.Today.Date && next<=(DateTime)r["Deadline"])
+					// Catches up on every date up to today, but never past the deadline or the demo limit.
+					while (next<=DateTime.Today.Date && next<=(DateTime)r["Deadline"] && !Form1.FMain.DemoFull((int)r["AccID"]))
 					{
 					remain=(decimal)r["Amount"]-(decimal)r["Current"];
 					con=(decimal)r["SchAmount"];

@@ -312,5 +312,29 @@ namespace Finance.Tests
 				Assert.Equal(0m, f.dataSet1.Tables["SGoals"].Rows[0]["Current"]);
 			});
 		}
+
+		[Fact]
+		public void ReopeningStopsContributionsAtTheDemoLimit()
+		{
+			Ui.Run(() =>
+			{
+				Form1 f = Ui.NewDoc();
+				int acc = Account(f, "Checking", 1000m);
+				int goal = Goal(f, acc, 5000m, 0m);
+				DataRow g = f.dataSet1.Tables["SGoals"].Rows[0];
+				g["SchAmount"] = 100m;
+				g["NextDate"] = DateTime.Today.AddMonths(-5);
+				for (int i = 0; i < 41; i++)
+					f.dataSet1.Tables["Transactions"].Rows.Add(new object[] { null, acc, DateTime.Today, "", "Shop", null, null, -1, -1m, 0, 0, null, null, null, 0 });
+				string file = Path.Combine(Path.GetTempPath(), "ralnoria-" + Guid.NewGuid().ToString("N") + ".fin");
+				f.FileName = file;
+				Assert.True(f.Save());
+				Assert.True(f.CloseFile());
+				Assert.True(f.OpenFile(file));
+				Assert.Empty(Transfers(f, goal));
+				Assert.Contains("Sorry! In demo version you cannot have more than 40 transactions per account", Ui.Messages);
+				File.Delete(file);
+			});
+		}
 	}
 }
