@@ -690,7 +690,7 @@ namespace finance
 			ssel.Text="Select Account";
 			foreach(DataRow r in rows)
 				ssel.listBox1.Items.Add((string)r["Name"]);
-			if(ssel.ShowDialog(this)!=DialogResult.OK || ssel.listBox1.SelectedIndex<0)
+			if(ssel.ShowDialog(this)!=DialogResult.OK)
 				return -1;
 			return (int)rows[ssel.listBox1.SelectedIndex]["AccID"];
 		}
@@ -842,8 +842,6 @@ namespace finance
 
 		private void BackupClick(object sender, EventArgs e)
 		{
-			if(Modified && MessageBox.Show("The backup is made from the saved file. Save your changes first?","Ralnoria",MessageBoxButtons.YesNo,MessageBoxIcon.Question)==DialogResult.Yes)
-				Save();
 			MessageBox.Show("Your file has been backed up to "+Backup(FileName),"Ralnoria");
 		}
 

@@ -6,7 +6,7 @@ using Microsoft.Win32;
 namespace LORRITEC
 {
 	/// <summary>
-	/// Recent-files list on a menu, kept in the registry as "max" and "File1".."FileN".
+	/// Recent-files list on a menu, kept in the registry as "File1".."FileN".
 	/// The entries are submenu items of recentFileMenuItem; MruMenuInline puts them inline.
 	/// </summary>
 	public class MruMenu
@@ -134,7 +134,6 @@ namespace LORRITEC
 			if(registryKeyName==null)
 				return;
 			RegistryKey key=Registry.CurrentUser.CreateSubKey(registryKeyName);
-			key.SetValue("max",maxEntries);
 			for(int i=1;i<=maxEntries;i++)
 			{
 				if(i<=numEntries)
