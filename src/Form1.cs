@@ -303,6 +303,15 @@ namespace finance
 				foreach(MenuItem o in menuFile.MenuItems)
 					if(m.Text==o.Text)
 						m.Enabled=o.Enabled;
+			// The copy is made once: its recent files are replaced by those listed now.
+			if(sender!=menuFile)
+			{
+				Menu.MenuItemCollection shown=((MenuItem)sender).MenuItems;
+				while(shown[8].Text!="-")
+					shown.RemoveAt(8);
+				for(int i=8;i<menuItem3.Index;i++)
+					shown.Add(i,menuFile.MenuItems[i].CloneMenu());
+			}
 		}
 
 		private void ViewPopup(object sender, EventArgs e)
@@ -338,16 +347,17 @@ namespace finance
 		public bool OpenFile(string path)
 		{
 			DataSet d=new DataSet();
+			string pw;
 			try
 			{
 				d.ReadXml(path,XmlReadMode.ReadSchema);
+				pw=Encrypt((string)d.Tables["AppDat"].Rows[1]["DataStr"]);
 			}
 			catch(Exception ex)
 			{
 				MessageBox.Show("The file "+path+" cannot be opened.\n"+ex.Message,"Ralnoria",MessageBoxButtons.OK,MessageBoxIcon.Warning);
 				return false;
 			}
-			string pw=Encrypt((string)d.Tables["AppDat"].Rows[1]["DataStr"]);
 			if(pw!="")
 			{
 				Password p=new Password();
@@ -680,7 +690,7 @@ namespace finance
 			ssel.Text="Select Account";
 			foreach(DataRow r in rows)
 				ssel.listBox1.Items.Add((string)r["Name"]);
-			if(ssel.ShowDialog(this)!=DialogResult.OK || ssel.listBox1.SelectedIndex<0)
+			if(ssel.ShowDialog(this)!=DialogResult.OK)
 				return -1;
 			return (int)rows[ssel.listBox1.SelectedIndex]["AccID"];
 		}
@@ -782,6 +792,8 @@ namespace finance
 			dataSet1.AcceptChanges();
 			foreach(DataRow a in dataSet1.Tables["Accounts"].Select())
 				UpdateBalance((int)a["AccID"],0);
+			if(myreg!=null && !myreg.IsDisposed)
+				myreg.RegisterFill();
 			return true;
 		}
 
@@ -832,8 +844,6 @@ namespace finance
 
 		private void BackupClick(object sender, EventArgs e)
 		{
-			if(Modified && MessageBox.Show("The backup is made from the saved file. Save your changes first?","Ralnoria",MessageBoxButtons.YesNo,MessageBoxIcon.Question)==DialogResult.Yes)
-				Save();
 			MessageBox.Show("Your file has been backed up to "+Backup(FileName),"Ralnoria");
 		}
 
