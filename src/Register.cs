@@ -896,8 +896,14 @@ namespace finance
 			DataRow row=Transtable.NewRow();
 			// Every column except column 0 is copied from the source row. The copy starts
 			// unreconciled in the chosen account, and only that account's balance changes.
+			// A copied transfer half becomes a plain row, not linked to the original's partner.
 			for (int i=1;i<Transtable.Columns.Count;i++)
 				row[i]=Rows2[0][i];
+			if ((int)row["Type"]>1)
+			{
+				row["Type"]=(int)row["Type"]-2;
+				row["TransLink"]=System.Convert.DBNull;
+			}
 			row["State"]=0;
 			row["AccID"]=hp;
 			decimal Amount=(decimal)row["Amount"];
@@ -941,11 +947,13 @@ namespace finance
 			Transtable.AcceptChanges();
             Form1.FMain.UpdateBalance(hp, Amount);
             // After the refill the same index is reselected. If the moved row was last, the
-            // previous row is selected instead.
+            // previous row is selected instead; an empty list has nothing to select.
             int h1 = (int)Transview.SelectedIndicies[0];
             RegisterFill();
             if (Transview.Items.Count == h1)
                 h1--;
+            if (h1 < 0)
+                return;
             Transview.Items[h1].Selected = true;
             Transview.EnsureVisible(h1);
 

@@ -530,5 +530,37 @@ namespace Finance.Tests
 				Assert.Empty(Rows(visa));
 			});
 		}
+
+		[Fact]
+		public void CopiedTransferHalfIsUnlinkedAndMovingTheOnlyRowLeavesAnEmptyList()
+		{
+			Ui.Run(() =>
+			{
+				Doc();
+				int chk = NewAccount("Checking", 0, 139, "1000");
+				int sav = NewAccount("Savings", 0, 139, "0");
+				int wal = NewAccount("Wallet", 2, 139, "0");
+				Register r = Open(chk);
+				Transfer(r, "Wallet", "50");
+				Select(r, 0);
+				Ui.Answer<SingleSel>(s => { s.listBox1.SelectedIndex = 0; Ui.Ok(s); });
+				Call(r, "CopyClick");
+
+				// Deleting the copy in Savings leaves both halves of the transfer.
+				r = Open(sav);
+				Select(r, 0);
+				Ui.Reply(DialogResult.Yes);
+				Call(r, "Delete");
+				Assert.Single(Rows(wal));
+				Assert.Equal(50m, Acc(wal)["EndBalance"]);
+
+				Enter(r, 0, "Grocer", "Food", "5");
+				Select(r, 0);
+				Ui.Answer<SingleSel>(s => { s.listBox1.SelectedIndex = 0; Ui.Ok(s); });
+				Call(r, "MoveClick");
+				Assert.Empty(r.Transview.Items);
+				Assert.Equal(2, Rows(chk).Length);
+			});
+		}
 	}
 }
