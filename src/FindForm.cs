@@ -61,6 +61,7 @@ namespace finance
 			textBox1.Size=new Size(192,20);
 			textBox1.TabIndex=1;
 			textBox1.Text="";
+			textBox1.TextChanged+=new EventHandler(Restart);
 
 			label2.Location=new Point(16,51);
 			label2.Name="label2";
@@ -74,6 +75,7 @@ namespace finance
 			comboBox1.Name="comboBox1";
 			comboBox1.Size=new Size(192,21);
 			comboBox1.TabIndex=3;
+			comboBox1.SelectedIndexChanged+=new EventHandler(Restart);
 
 			radioButton1.Location=new Point(16,16);
 			radioButton1.Name="radioButton1";
@@ -161,6 +163,13 @@ namespace finance
 			}
 			else if(Form1.FMain.myreg!=null)
 				Form1.FMain.myreg.FindNext(comboBox1.SelectedIndex,textBox1.Text,radioButton1.Checked);
+		}
+
+		/// <summary>A new text or field makes the cash register start its search over from the current row.</summary>
+		private void Restart(object sender, EventArgs e)
+		{
+			if(Type==2 && Form1.FMain.myreg!=null)
+				Form1.FMain.myreg.findRestart=true;
 		}
 
 		private void button2_Click(object sender, EventArgs e)

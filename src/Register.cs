@@ -18,7 +18,7 @@ namespace finance
 		public decimal mBalance;
 		public static int acctype;
 		private bool appevent;
-		private bool findRestart;
+		public bool findRestart;
 		private SteepValley.Windows.Forms.XPCaption xpCaption1;
 		private SteepValley.Windows.Forms.ThemedControls.XPTaskPanel xpTaskPanel1;
 		private System.Windows.Forms.CheckBox checkBox2;
@@ -126,8 +126,8 @@ namespace finance
 						i=0;
 					if (i==StartRow)
 					{
-						// findRestart is false by now, so reaching StartRow always ends the search
-						// after one full cycle.
+						// With nothing selected findRestart is still set on the first pass, so StartRow
+						// is searched once; otherwise reaching StartRow ends the search after one full cycle.
 						if (!findRestart)
 							break; 
 						findRestart=false;
@@ -143,6 +143,8 @@ namespace finance
 			else
 			{
 				int i=mFoundrec-step;
+				if (i<0)
+					i=Transview.Items.Count-1;
 				while (i>=0)
 				{
 					if (i==StartRow)

@@ -562,5 +562,33 @@ namespace Finance.Tests
 				Assert.Equal(2, Rows(chk).Length);
 			});
 		}
+
+		[Fact]
+		public void FindRestartsOnANewTextAndWrapsUpward()
+		{
+			Ui.Run(() =>
+			{
+				Doc();
+				int chk = NewAccount("Checking", 0, 139, "1000");
+				Register r = Open(chk);
+				Enter(r, 0, "Alpha", "Food", "1", -2);
+				Enter(r, 0, "Dining", "Food", "1", -1);
+				Enter(r, 0, "Alpha", "Food", "1");
+				r.button1_Click_1(null, null);
+				FindForm f = F<FindForm>(r, "findfrm");
+				F<TextBox>(f, "textBox1").Text = "dining";
+				F<Button>(f, "button1").PerformClick();
+				Assert.True(r.Transview.Items[1].Selected);
+				// A new text searches from the found row, upward to row 0, then wraps to the last row.
+				F<RadioButton>(f, "radioButton1").Checked = true;
+				F<TextBox>(f, "textBox1").Text = "alpha";
+				F<Button>(f, "button1").PerformClick();
+				Assert.True(r.Transview.Items[0].Selected);
+				F<Button>(f, "button1").PerformClick();
+				Assert.True(r.Transview.Items[2].Selected);
+				Assert.Empty(Ui.Messages);
+				f.Close();
+			});
+		}
 	}
 }
