@@ -598,6 +598,11 @@ namespace finance
 							break;
 						}
 					}
+					// Each amount is loaded from the leg that holds it: From from the type 2 row, To from
+					// the type 3 row.
+					DataRow[] link = dt.Select("TransID='"+ d[0]["TransLink"].ToString()+ "'");
+					textBox5.Text = Math.Abs((decimal)(type == 2 ? d : link)[0]["Amount"]).ToString();
+					textBox1.Text = Math.Abs((decimal)(type == 3 ? d : link)[0]["Amount"]).ToString("N");
 
 					return;
 				}

@@ -590,5 +590,23 @@ namespace Finance.Tests
 				f.Close();
 			});
 		}
+
+		[Fact]
+		public void EditingTheIncomingLegOfATransferBetweenCurrenciesKeepsBothAmounts()
+		{
+			Ui.Run(() =>
+			{
+				Doc();
+				int chk = NewAccount("Checking", 0, Eur, "1000");
+				int usd = NewAccount("Dollars", 0, 139, "0");
+				Transfer(Open(chk), "Dollars", "100");
+				Register r = Open(usd);
+				Select(r, 0);
+				Ui.Answer<TransDiag>(d => Ui.Ok(d));
+				Call(r, "Edit");
+				Assert.Equal(-100m, Rows(chk)[0]["Amount"]);
+				Assert.Equal(200m, Rows(usd)[0]["Amount"]);
+			});
+		}
 	}
 }
