@@ -255,7 +255,8 @@ namespace finance
 			SplitEntry sp = new SplitEntry();
 
 			populateCategories(sp.comboBox1,theType);
-			sp.comboBox1.SelectedIndex=0;
+			if (sp.comboBox1.Items.Count>0)
+				sp.comboBox1.SelectedIndex=0;
 
 			if (sp.ShowDialog() == DialogResult.OK)
 			{

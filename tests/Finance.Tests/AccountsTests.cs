@@ -608,5 +608,23 @@ namespace Finance.Tests
 				Assert.Equal(200m, Rows(usd)[0]["Amount"]);
 			});
 		}
+
+		[Fact]
+		public void SplitOfADepositWithNoIncomeCategoryOpensTheEntry()
+		{
+			Ui.Run(() =>
+			{
+				Doc();
+				// The split form as TransDiag opens it for a deposit.
+				SplitForm s = new SplitForm();
+				s.theType = 1;
+				s.Show();
+				Ui.Answer<SplitEntry>(e => e.CancelButton.PerformClick());
+				F<Button>(s, "button1").PerformClick();
+				Assert.Empty(Ui.Unanswered);
+				Assert.Empty(s.splitview.Items);
+				s.Close();
+			});
+		}
 	}
 }
