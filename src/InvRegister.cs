@@ -362,7 +362,7 @@ namespace finance
          this.button2.FlatStyle = System.Windows.Forms.FlatStyle.System;
          this.button2.Location = new System.Drawing.Point(296, 32);
          this.button2.Name = "button2";
-         this.button2.Size = new System.Drawing.Size(104, 19);
+         this.button2.Size = new System.Drawing.Size(104, 23);
          this.button2.TabIndex = 11;
          this.button2.Text = "Cash transactions";
          this.button2.Click += new System.EventHandler(this.button2_Click);
@@ -373,7 +373,7 @@ namespace finance
          this.button1.FlatStyle = System.Windows.Forms.FlatStyle.System;
          this.button1.Location = new System.Drawing.Point(224, 33);
          this.button1.Name = "button1";
-         this.button1.Size = new System.Drawing.Size(64, 19);
+         this.button1.Size = new System.Drawing.Size(64, 23);
          this.button1.TabIndex = 10;
          this.button1.Text = "Find Next...";
          this.button1.Click += new System.EventHandler(this.button1_Click);
@@ -396,7 +396,7 @@ namespace finance
          this.button5.FlatStyle = System.Windows.Forms.FlatStyle.System;
          this.button5.Location = new System.Drawing.Point(161, 33);
          this.button5.Name = "button5";
-         this.button5.Size = new System.Drawing.Size(56, 19);
+         this.button5.Size = new System.Drawing.Size(56, 23);
          this.button5.TabIndex = 2;
          this.button5.Text = "Edit...";
          this.button5.Click += new System.EventHandler(this.button5_Click);
@@ -407,7 +407,7 @@ namespace finance
          this.button4.FlatStyle = System.Windows.Forms.FlatStyle.System;
          this.button4.Location = new System.Drawing.Point(99, 33);
          this.button4.Name = "button4";
-         this.button4.Size = new System.Drawing.Size(60, 19);
+         this.button4.Size = new System.Drawing.Size(60, 23);
          this.button4.TabIndex = 1;
          this.button4.Text = "Del...";
          this.button4.Click += new System.EventHandler(this.button4_Click);
@@ -418,7 +418,7 @@ namespace finance
          this.button3.FlatStyle = System.Windows.Forms.FlatStyle.System;
          this.button3.Location = new System.Drawing.Point(40, 33);
          this.button3.Name = "button3";
-         this.button3.Size = new System.Drawing.Size(56, 19);
+         this.button3.Size = new System.Drawing.Size(56, 23);
          this.button3.TabIndex = 0;
          this.button3.Text = "Add...";
          this.button3.Click += new System.EventHandler(this.button3_Click);
