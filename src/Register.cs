@@ -18,7 +18,7 @@ namespace finance
 		public decimal mBalance;
 		public static int acctype;
 		private bool appevent;
-		private bool findRestart;
+		public bool findRestart;
 		private SteepValley.Windows.Forms.XPCaption xpCaption1;
 		private SteepValley.Windows.Forms.ThemedControls.XPTaskPanel xpTaskPanel1;
 		private System.Windows.Forms.CheckBox checkBox2;
@@ -126,8 +126,8 @@ namespace finance
 						i=0;
 					if (i==StartRow)
 					{
-						// findRestart is false by now, so reaching StartRow always ends the search
-						// after one full cycle.
+						// With nothing selected findRestart is still set on the first pass, so StartRow
+						// is searched once; otherwise reaching StartRow ends the search after one full cycle.
 						if (!findRestart)
 							break; 
 						findRestart=false;
@@ -143,6 +143,8 @@ namespace finance
 			else
 			{
 				int i=mFoundrec-step;
+				if (i<0)
+					i=Transview.Items.Count-1;
 				while (i>=0)
 				{
 					if (i==StartRow)
@@ -464,9 +466,9 @@ namespace finance
 			this.label10.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.button1.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
 			this.button1.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.button1.Location = new System.Drawing.Point(320, 34);
+			this.button1.Location = new System.Drawing.Point(320, 32);
 			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(64, 19);
+			this.button1.Size = new System.Drawing.Size(64, 23);
 			this.button1.TabIndex = 8;
 			this.button1.Text = "&Find...";
 			this.button1.Click += new System.EventHandler(this.button1_Click_1);
@@ -480,33 +482,33 @@ namespace finance
 			this.checkBox2.CheckedChanged += new System.EventHandler(this.CheckBox_CheckedChanged);
 			this.button6.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
 			this.button6.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.button6.Location = new System.Drawing.Point(128, 34);
+			this.button6.Location = new System.Drawing.Point(128, 32);
 			this.button6.Name = "button6";
-			this.button6.Size = new System.Drawing.Size(72, 19);
+			this.button6.Size = new System.Drawing.Size(72, 23);
 			this.button6.TabIndex = 3;
 			this.button6.Text = "Reconcile...";
 			this.button6.Click += new System.EventHandler(this.reconcileClick);
 			this.button5.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
 			this.button5.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.button5.Location = new System.Drawing.Point(88, 34);
+			this.button5.Location = new System.Drawing.Point(88, 32);
 			this.button5.Name = "button5";
-			this.button5.Size = new System.Drawing.Size(37, 19);
+			this.button5.Size = new System.Drawing.Size(37, 23);
 			this.button5.TabIndex = 2;
 			this.button5.Text = "Edit...";
 			this.button5.Click += new System.EventHandler(this.Edit);
 			this.button4.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
 			this.button4.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.button4.Location = new System.Drawing.Point(48, 34);
+			this.button4.Location = new System.Drawing.Point(48, 32);
 			this.button4.Name = "button4";
-			this.button4.Size = new System.Drawing.Size(37, 19);
+			this.button4.Size = new System.Drawing.Size(37, 23);
 			this.button4.TabIndex = 1;
 			this.button4.Text = "Del...";
 			this.button4.Click += new System.EventHandler(this.Delete);
 			this.button3.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
 			this.button3.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.button3.Location = new System.Drawing.Point(8, 34);
+			this.button3.Location = new System.Drawing.Point(8, 32);
 			this.button3.Name = "button3";
-			this.button3.Size = new System.Drawing.Size(37, 19);
+			this.button3.Size = new System.Drawing.Size(37, 23);
 			this.button3.TabIndex = 0;
 			this.button3.Text = "Add...";
 			this.button3.Click += new System.EventHandler(this.NewTransClick);
@@ -896,8 +898,14 @@ namespace finance
 			DataRow row=Transtable.NewRow();
 			// Every column except column 0 is copied from the source row. The copy starts
 			// unreconciled in the chosen account, and only that account's balance changes.
+			// A copied transfer half becomes a plain row, not linked to the original's partner.
 			for (int i=1;i<Transtable.Columns.Count;i++)
 				row[i]=Rows2[0][i];
+			if ((int)row["Type"]>1)
+			{
+				row["Type"]=(int)row["Type"]-2;
+				row["TransLink"]=System.Convert.DBNull;
+			}
 			row["State"]=0;
 			row["AccID"]=hp;
 			decimal Amount=(decimal)row["Amount"];
@@ -941,11 +949,13 @@ namespace finance
 			Transtable.AcceptChanges();
             Form1.FMain.UpdateBalance(hp, Amount);
             // After the refill the same index is reselected. If the moved row was last, the
-            // previous row is selected instead.
+            // previous row is selected instead; an empty list has nothing to select.
             int h1 = (int)Transview.SelectedIndicies[0];
             RegisterFill();
             if (Transview.Items.Count == h1)
                 h1--;
+            if (h1 < 0)
+                return;
             Transview.Items[h1].Selected = true;
             Transview.EnsureVisible(h1);
 

@@ -520,5 +520,101 @@ namespace Finance.Tests
 				Assert.Empty(Rows(visa));
 			});
 		}
+
+		[Fact]
+		public void CopiedTransferHalfIsUnlinkedAndMovingTheOnlyRowLeavesAnEmptyList()
+		{
+			Ui.Run(() =>
+			{
+				Doc();
+				int chk = NewAccount("Checking", 0, 139, "1000");
+				int sav = NewAccount("Savings", 0, 139, "0");
+				int wal = NewAccount("Wallet", 2, 139, "0");
+				Register r = Open(chk);
+				Transfer(r, "Wallet", "50");
+				Select(r, 0);
+				Ui.Answer<SingleSel>(s => { s.listBox1.SelectedIndex = 0; Ui.Ok(s); });
+				Call(r, "CopyClick");
+
+				// Deleting the copy in Savings leaves both halves of the transfer.
+				r = Open(sav);
+				Select(r, 0);
+				Ui.Reply(DialogResult.Yes);
+				Call(r, "Delete");
+				Assert.Single(Rows(wal));
+				Assert.Equal(50m, Acc(wal)["EndBalance"]);
+
+				Enter(r, 0, "Grocer", "Food", "5");
+				Select(r, 0);
+				Ui.Answer<SingleSel>(s => { s.listBox1.SelectedIndex = 0; Ui.Ok(s); });
+				Call(r, "MoveClick");
+				Assert.Empty(r.Transview.Items);
+				Assert.Equal(2, Rows(chk).Length);
+			});
+		}
+
+		[Fact]
+		public void FindRestartsOnANewTextAndWrapsUpward()
+		{
+			Ui.Run(() =>
+			{
+				Doc();
+				int chk = NewAccount("Checking", 0, 139, "1000");
+				Register r = Open(chk);
+				Enter(r, 0, "Alpha", "Food", "1", -2);
+				Enter(r, 0, "Dining", "Food", "1", -1);
+				Enter(r, 0, "Alpha", "Food", "1");
+				r.button1_Click_1(null, null);
+				FindForm f = F<FindForm>(r, "findfrm");
+				F<TextBox>(f, "textBox1").Text = "dining";
+				F<Button>(f, "button1").PerformClick();
+				Assert.True(r.Transview.Items[1].Selected);
+				// A new text searches from the found row, upward to row 0, then wraps to the last row.
+				F<RadioButton>(f, "radioButton1").Checked = true;
+				F<TextBox>(f, "textBox1").Text = "alpha";
+				F<Button>(f, "button1").PerformClick();
+				Assert.True(r.Transview.Items[0].Selected);
+				F<Button>(f, "button1").PerformClick();
+				Assert.True(r.Transview.Items[2].Selected);
+				Assert.Empty(Ui.Messages);
+				f.Close();
+			});
+		}
+
+		[Fact]
+		public void EditingTheIncomingLegOfATransferBetweenCurrenciesKeepsBothAmounts()
+		{
+			Ui.Run(() =>
+			{
+				Doc();
+				int chk = NewAccount("Checking", 0, Eur, "1000");
+				int usd = NewAccount("Dollars", 0, 139, "0");
+				Transfer(Open(chk), "Dollars", "100");
+				Register r = Open(usd);
+				Select(r, 0);
+				Ui.Answer<TransDiag>(d => Ui.Ok(d));
+				Call(r, "Edit");
+				Assert.Equal(-100m, Rows(chk)[0]["Amount"]);
+				Assert.Equal(200m, Rows(usd)[0]["Amount"]);
+			});
+		}
+
+		[Fact]
+		public void SplitOfADepositWithNoIncomeCategoryOpensTheEntry()
+		{
+			Ui.Run(() =>
+			{
+				Doc();
+				// The split form as TransDiag opens it for a deposit.
+				SplitForm s = new SplitForm();
+				s.theType = 1;
+				s.Show();
+				Ui.Answer<SplitEntry>(e => e.CancelButton.PerformClick());
+				F<Button>(s, "button1").PerformClick();
+				Assert.Empty(Ui.Unanswered);
+				Assert.Empty(s.splitview.Items);
+				s.Close();
+			});
+		}
 	}
 }
