@@ -165,10 +165,15 @@ namespace finance
 				Form1.FMain.myreg.FindNext(comboBox1.SelectedIndex,textBox1.Text,radioButton1.Checked);
 		}
 
-		/// <summary>A new text or field makes the cash register start its search over from the current row.</summary>
+		/// <summary>A new text or field makes the register start its search over from the current row.</summary>
 		private void Restart(object sender, EventArgs e)
 		{
-			if(Type==2 && Form1.FMain.myreg!=null)
+			if(Type==1)
+			{
+				if(Form1.FMain.ireg!=null)
+					Form1.FMain.ireg.firsttime=true;
+			}
+			else if(Form1.FMain.myreg!=null)
 				Form1.FMain.myreg.findRestart=true;
 		}
 

@@ -15,7 +15,7 @@ namespace finance
 	{
 		private int FoundItem = 0;
 		private int OldFindItem = 0;
-		private bool firsttime = false;
+		public bool firsttime = false;
 		private FindForm findform  = null;
 		public string theAcctName;
 		public int CurrentAcct;
@@ -127,6 +127,8 @@ namespace finance
 			else
 			{
 				int i = FoundItem - add;
+				if (i < 0)
+					i = listView1.Items.Count - 1;
 				while (i >= 0)
 				{
 					if (i == OldFindItem)

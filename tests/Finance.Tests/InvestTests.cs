@@ -268,6 +268,35 @@ namespace Finance.Tests
 		}
 
 		[Fact]
+		public void FindRestartsOnANewTextAndWrapsUpward()
+		{
+			Ui.Run(() =>
+			{
+				Form1 f = Ui.NewDoc();
+				InvRegister reg = OpenFromAccounts(f, AddInvAccount(f));
+				AddInvestment("");
+				Enter(4, "2", "1", "0", 3); Click(reg, "button3");
+				Enter(5, "1", "1", "0", 2); Click(reg, "button3");
+				Enter(4, "1", "1", "0", 1); Click(reg, "button3");
+				GlacialList list = Ui.Field<GlacialList>(reg, "listView1");
+				reg.button1_Click(null, null);
+				FindForm find = Ui.Field<FindForm>(reg, "findform");
+				Ui.Field<TextBox>(find, "textBox1").Text = "remove";
+				Click(find, "button1");
+				Assert.True(list.Items[1].Selected);
+				// A new text searches from the found row, upward to row 0, then wraps to the last row.
+				Ui.Field<RadioButton>(find, "radioButton1").Checked = true;
+				Ui.Field<TextBox>(find, "textBox1").Text = "add";
+				Click(find, "button1");
+				Assert.True(list.Items[0].Selected);
+				Click(find, "button1");
+				Assert.True(list.Items[2].Selected);
+				Assert.Empty(Ui.Messages);
+				find.Close();
+			});
+		}
+
+		[Fact]
 		public void BackupRestoreAndExitPrompt()
 		{
 			Ui.Run(() =>
