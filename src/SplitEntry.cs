@@ -127,6 +127,11 @@ namespace finance
 
 		private void button3_Click(object sender, EventArgs e)
 		{
+			if(comboBox1.SelectedIndex<0)
+			{
+				MessageBox.Show("No category selected","Ralnoria",MessageBoxButtons.OK,MessageBoxIcon.Warning);
+				return;
+			}
 			try
 			{
 				decimal.Parse(textBox2.Text);

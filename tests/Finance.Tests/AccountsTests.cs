@@ -609,8 +609,10 @@ namespace Finance.Tests
 				SplitForm s = new SplitForm();
 				s.theType = 1;
 				s.Show();
-				Ui.Answer<SplitEntry>(e => e.CancelButton.PerformClick());
+				// With no category to choose, OK is refused rather than adding a line without one.
+				Ui.Answer<SplitEntry>(e => { e.textBox2.Text = "10"; Ui.Ok(e); if (e.DialogResult != DialogResult.OK) e.CancelButton.PerformClick(); });
 				F<Button>(s, "button1").PerformClick();
+				Assert.Equal(new[] { "No category selected" }, Ui.Messages.ToArray());
 				Assert.Empty(Ui.Unanswered);
 				Assert.Empty(s.splitview.Items);
 				s.Close();
