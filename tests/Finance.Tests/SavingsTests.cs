@@ -79,6 +79,17 @@ namespace Finance.Tests
 			d.Close();
 		}
 
+		// Saves the document to a new file, closes it and opens it again, as a user reopening it; returns the file.
+		static string Reopen(Form1 f)
+		{
+			string file = Path.Combine(Path.GetTempPath(), "ralnoria-" + Guid.NewGuid().ToString("N") + ".fin");
+			f.FileName = file;
+			Assert.True(f.Save());
+			Assert.True(f.CloseFile());
+			Assert.True(f.OpenFile(file));
+			return file;
+		}
+
 		static DataRow[] Transfers(Form1 f, int goal)
 		{
 			return f.dataSet1.Tables["Transactions"].Select("Flag=10 AND TransLink=" + goal, "TransID ASC");
@@ -277,11 +288,7 @@ namespace Finance.Tests
 				DataRow g = f.dataSet1.Tables["SGoals"].Rows[0];
 				g["SchAmount"] = 100m;
 				g["NextDate"] = DateTime.Today.AddMonths(-2);
-				string file = Path.Combine(Path.GetTempPath(), "ralnoria-" + Guid.NewGuid().ToString("N") + ".fin");
-				f.FileName = file;
-				Assert.True(f.Save());
-				Assert.True(f.CloseFile());
-				Assert.True(f.OpenFile(file));
+				string file = Reopen(f);
 
 				DataRow[] t = Transfers(f, goal);
 				Assert.Equal(new[] { -100m, -100m, -50m }, new[] { (decimal)t[0]["Amount"], (decimal)t[1]["Amount"], (decimal)t[2]["Amount"] });
@@ -326,11 +333,7 @@ namespace Finance.Tests
 				g["NextDate"] = DateTime.Today.AddMonths(-5);
 				for (int i = 0; i < 41; i++)
 					f.dataSet1.Tables["Transactions"].Rows.Add(new object[] { null, acc, DateTime.Today, "", "Shop", null, null, -1, -1m, 0, 0, null, null, null, 0 });
-				string file = Path.Combine(Path.GetTempPath(), "ralnoria-" + Guid.NewGuid().ToString("N") + ".fin");
-				f.FileName = file;
-				Assert.True(f.Save());
-				Assert.True(f.CloseFile());
-				Assert.True(f.OpenFile(file));
+				string file = Reopen(f);
 				Assert.Empty(Transfers(f, goal));
 				Assert.Contains("Sorry! In demo version you cannot have more than 40 transactions per account", Ui.Messages);
 				File.Delete(file);
