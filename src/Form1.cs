@@ -307,9 +307,10 @@ namespace finance
 			if(sender!=menuFile)
 			{
 				Menu.MenuItemCollection shown=((MenuItem)sender).MenuItems;
-				while(shown[8].Text!="-")
-					shown.RemoveAt(8);
-				for(int i=8;i<menuItem3.Index;i++)
+				int first=menuItem2.Index+1;	// the recent files stand between menuItem2 and menuItem3
+				while(shown[first].Text!="-")
+					shown.RemoveAt(first);
+				for(int i=first;i<menuItem3.Index;i++)
 					shown.Add(i,menuFile.MenuItems[i].CloneMenu());
 			}
 		}
