@@ -48,7 +48,7 @@ namespace finance
 			
 			label3.Location = new Point(0, 91);
 			label3.Name = "label3";
-			label3.Size = new Size(65, 13);
+			label3.Size = new Size(64, 14);
 			label3.TabIndex = 25;
 			label3.Text = "Amount";
 			label3.TextAlign = ContentAlignment.MiddleRight;
@@ -67,7 +67,7 @@ namespace finance
 
 			label1.Location = new Point(0, 56);
 			label1.Name = "label1";
-			label1.Size = new Size(65, 13);
+			label1.Size = new Size(64, 14);
 			label1.TabIndex = 23;
 			label1.Text = "Description";
 			label1.TextAlign = ContentAlignment.MiddleRight;
@@ -80,7 +80,7 @@ namespace finance
 
 			label4.Location = new Point(16, 24);
 			label4.Name = "label4";
-			label4.Size = new Size(56, 13);
+			label4.Size = new Size(56, 14);
 			label4.TabIndex = 21;
 			label4.Text = "Category";
 			
