@@ -201,12 +201,7 @@ namespace Finance.Tests
 			{
 				Doc();
 				int chk = NewAccount("Checking", 0, 139, "0");
-				for (int i = 0; i < 41; i++)
-				{
-					DataRow s = T("Transactions").NewRow();
-					s["AccID"] = chk; s["Amount"] = 1m; s["Date"] = DateTime.Today; s["State"] = 0; s["Num"] = ""; s["Payee"] = "p";
-					T("Transactions").Rows.Add(s);
-				}
+				Ui.PastDemoLimit(chk);
 				Register r = Open(chk);
 				Call(r, "NewTransClick");
 				Assert.Contains("Sorry! In demo version you cannot have more than 40 transactions per account", Ui.Messages);

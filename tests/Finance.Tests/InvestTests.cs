@@ -225,13 +225,7 @@ namespace Finance.Tests
 				Assert.Equal(0, f.dataSet1.Tables["InvTrans"].Rows.Count);
 				st.Close();
 
-				DataTable cash = f.dataSet1.Tables["Transactions"];
-				for (int i = 0; i < 41; i++)
-				{
-					DataRow r = cash.NewRow();
-					r["AccID"] = acc; r["Date"] = DateTime.Today; r["Amount"] = 1m; r["State"] = 0;
-					cash.Rows.Add(r);
-				}
+				Ui.PastDemoLimit(acc);
 				Ui.Messages.Clear();
 				Click(reg, "button3");
 				Assert.Equal(new[] { "Sorry! In demo version you cannot have more than 40 transactions per account" }, Ui.Messages);

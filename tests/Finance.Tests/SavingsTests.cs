@@ -310,9 +310,7 @@ namespace Finance.Tests
 				Form1 f = Ui.NewDoc();
 				int acc = Account(f, "Checking", 1000m);
 				int goal = Goal(f, acc, 500m, 0m);
-				DataTable t = f.dataSet1.Tables["Transactions"];
-				for (int i = 0; i < 41; i++)
-					t.Rows.Add(new object[] { null, acc, DateTime.Today, "", "Shop", null, null, -1, -1m, 0, 0, null, null, null, 0 });
+				Ui.PastDemoLimit(acc);
 				Direct(goal, acc, "10");
 				Assert.Contains("Sorry! In demo version you cannot have more than 40 transactions per account", Ui.Messages);
 				Assert.Empty(Transfers(f, goal));
@@ -331,8 +329,7 @@ namespace Finance.Tests
 				DataRow g = f.dataSet1.Tables["SGoals"].Rows[0];
 				g["SchAmount"] = 100m;
 				g["NextDate"] = DateTime.Today.AddMonths(-5);
-				for (int i = 0; i < 41; i++)
-					f.dataSet1.Tables["Transactions"].Rows.Add(new object[] { null, acc, DateTime.Today, "", "Shop", null, null, -1, -1m, 0, 0, null, null, null, 0 });
+				Ui.PastDemoLimit(acc);
 				string file = Reopen(f);
 				Assert.Empty(Transfers(f, goal));
 				Assert.Contains("Sorry! In demo version you cannot have more than 40 transactions per account", Ui.Messages);

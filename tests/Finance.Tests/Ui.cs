@@ -141,6 +141,13 @@ namespace Finance.Tests
 			return server;
 		}
 
+		/// <summary>Adds 41 payments to the account, one more than the demo version allows.</summary>
+		public static void PastDemoLimit(int acc)
+		{
+			for (int i = 0; i < 41; i++)
+				Form1.FMain.dataSet1.Tables["Transactions"].Rows.Add(new object[] { null, acc, DateTime.Today, "", "Shop", null, null, -1, -1m, 0, 0, null, null, null, 0 });
+		}
+
 		/// <summary>A new document through File > New, with the default currency and the given password.</summary>
 		public static Form1 NewDoc(string password = "")
 		{
