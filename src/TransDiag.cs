@@ -1370,8 +1370,9 @@ namespace finance
 				label11.Text = round.ToString();
 			}
 			// This converts the From amount into the To currency. With the same currency the rate
-			// is 1.
-			decimal amt = decimal.Parse(textBox5.Text);
+			// is 1. An empty or invalid amount converts as 0, and OK reports it.
+			decimal amt;
+			decimal.TryParse(textBox5.Text, out amt);
 			amt = amt * exrate;
 			textBox1.Text = amt.ToString("N");
 			

@@ -314,10 +314,13 @@ namespace Finance.Tests
 				Assert.Equal(990m, Acc(chk)["EndBalance"]);
 
 				// Transfer, then back to Payment: the payee list holds payees only, and picking
-				// one does not fail.
+				// one does not fail; nor does picking an account with the amount emptied.
 				Ui.Answer<TransDiag>(d =>
 				{
 					F<RadioButton>(d, "radioButton2").Checked = true;
+					F<TextBox>(d, "textBox5").Text = "";
+					F<ComboBox>(d, "comboBox4").SelectedIndex = 1;
+					Assert.Equal("0.00", F<TextBox>(d, "textBox1").Text);
 					d.radioButton1.Checked = true;
 					ComboBox p = F<ComboBox>(d, "comboBox4");
 					Assert.Equal(new object[] { "Grocer" }, p.Items.Cast<object>().ToArray());
