@@ -910,6 +910,16 @@ namespace finance
 			row["AccID"]=hp;
 			decimal Amount=(decimal)row["Amount"];
 			Transtable.Rows.Add(row);
+			// A copied split takes copies of the original's split lines.
+			DataTable split=Form1.FMain.dataSet1.Tables["SplitTable"];
+			foreach (DataRow r in split.Select("TransID="+tr))
+			{
+				DataRow nr=split.NewRow();
+				nr.ItemArray=r.ItemArray;
+				nr["TransID"]=row["TransID"];
+				split.Rows.Add(nr);
+			}
+			split.AcceptChanges();
 			Transtable.AcceptChanges();
 			Form1.FMain.UpdateBalance(hp,Amount);
 		}

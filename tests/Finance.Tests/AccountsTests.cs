@@ -272,6 +272,14 @@ namespace Finance.Tests
 				Assert.Empty(T("SplitTable").Select("TransID=" + gone));
 				Assert.Equal(2, T("SplitTable").Select().Length);
 				Assert.Equal(950m, Acc(chk)["EndBalance"]);
+
+				// A copy in another account takes copies of the split lines.
+				int sav = NewAccount("Savings", 0, 139, "0");
+				Select(r, 2);
+				Ui.Answer<SingleSel>(s => { s.listBox1.SelectedIndex = 0; Ui.Ok(s); });
+				Call(r, "CopyClick");
+				Assert.Equal(new[] { -15m, -15m }, T("SplitTable").Select("TransID=" + Rows(sav)[0]["TransID"]).Select(l => (decimal)l["Amount"]));
+				Assert.Equal(4, T("SplitTable").Select().Length);
 			});
 		}
 
