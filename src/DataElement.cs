@@ -29,6 +29,7 @@ namespace finance {
 				// Throws on any non-blank text that is not a decimal.
 				fnum = decimal.Parse(tmp);
 				if (fnum < 0m) {
+					myBrush.Dispose();
 					myBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Red);
 					if (CStyle) {
 						// Accounting style: -1234.5 becomes "(1,234.50)" in the current culture.
@@ -51,9 +52,12 @@ namespace finance {
 			if (val == 6) {
 				System.Drawing.Font tmpfont = new System.Drawing.Font("Arial", itsFont.Size, System.Drawing.FontStyle.Bold);
 				g.DrawString(tmp, tmpfont, myBrush, rFrame.X, rFrame.Y);
+				tmpfont.Dispose();
 			} else {
 				g.DrawString(tmp, itsFont, myBrush, rFrame, stringFormat);
 			}
+			myBrush.Dispose();
+			stringFormat.Dispose();
 		}
 	}
 }
