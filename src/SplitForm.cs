@@ -280,6 +280,7 @@ namespace finance
 				splitview.Show();
 
 			}
+			sp.Dispose();
 			splitview.Update();
 		}
 
@@ -358,6 +359,7 @@ namespace finance
 
 				splitview.Update();
 			}
+			sp.Dispose();
 			splitview.Focus();
 			splitview.Show();
 			splitview.Update();
