@@ -272,6 +272,14 @@ namespace Finance.Tests
 				Assert.Empty(T("SplitTable").Select("TransID=" + gone));
 				Assert.Equal(2, T("SplitTable").Select().Length);
 				Assert.Equal(950m, Acc(chk)["EndBalance"]);
+
+				// A copy in another account takes copies of the split lines.
+				int sav = NewAccount("Savings", 0, 139, "0");
+				Select(r, 2);
+				Ui.Answer<SingleSel>(s => { s.listBox1.SelectedIndex = 0; Ui.Ok(s); });
+				Call(r, "CopyClick");
+				Assert.Equal(new[] { -15m, -15m }, T("SplitTable").Select("TransID=" + Rows(sav)[0]["TransID"]).Select(l => (decimal)l["Amount"]));
+				Assert.Equal(4, T("SplitTable").Select().Length);
 			});
 		}
 
@@ -314,10 +322,13 @@ namespace Finance.Tests
 				Assert.Equal(990m, Acc(chk)["EndBalance"]);
 
 				// Transfer, then back to Payment: the payee list holds payees only, and picking
-				// one does not fail.
+				// one does not fail; nor does picking an account with the amount emptied.
 				Ui.Answer<TransDiag>(d =>
 				{
 					F<RadioButton>(d, "radioButton2").Checked = true;
+					F<TextBox>(d, "textBox5").Text = "";
+					F<ComboBox>(d, "comboBox4").SelectedIndex = 1;
+					Assert.Equal("0.00", F<TextBox>(d, "textBox1").Text);
 					d.radioButton1.Checked = true;
 					ComboBox p = F<ComboBox>(d, "comboBox4");
 					Assert.Equal(new object[] { "Grocer" }, p.Items.Cast<object>().ToArray());
