@@ -955,6 +955,9 @@ namespace finance
 			// amount is added to that account's balance.
 			Rows2[0]["State"]=0;
 			Rows2[0]["AccID"]=hp;
+			// The other half of a moved transfer names the chosen account.
+			if (Rows2[0]["TransLink"]!=System.Convert.DBNull)
+				Transtable.Select("TransID="+Rows2[0]["TransLink"].ToString())[0]["TransAcct"]=hp;
 			decimal Amount=(decimal)Rows2[0]["Amount"];
 			Transtable.AcceptChanges();
             Form1.FMain.UpdateBalance(hp, Amount);

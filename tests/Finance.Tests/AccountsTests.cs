@@ -556,6 +556,13 @@ namespace Finance.Tests
 				Call(r, "MoveClick");
 				Assert.Empty(r.Transview.Items);
 				Assert.Equal(2, Rows(chk).Length);
+
+				// Moving a transfer half: the other half names the account it now comes from.
+				r = Open(wal);
+				Select(r, 0);
+				Ui.Answer<SingleSel>(s => { s.listBox1.SelectedIndex = 1; Ui.Ok(s); });
+				Call(r, "MoveClick");
+				Assert.Equal(sav, T("Transactions").Select("AccID=" + chk + " AND Type=2")[0]["TransAcct"]);
 			});
 		}
 
