@@ -198,7 +198,8 @@ namespace finance
 
       // Spending is compared as a magnitude, so an expense stored as a negative amount still
       // counts against a positive limit. The window ends on its last day; GetCatTotal's end is exclusive.
-      spent = Math.Abs(GetCatTotal( pCatID , pSubID , from , to.AddDays(1) , false ));
+      // A SubID below zero budgets the whole category, so its subcategories count too.
+      spent = Math.Abs(GetCatTotal( pCatID , pSubID , from , to.AddDays(1) , pSubID < 0 ));
 
       if(spent > limit)
       {
@@ -645,7 +646,8 @@ namespace finance
 
         GetRange ( ref from , ref to , comboBox1.SelectedIndex);
 
-        GActual = GetCatTotal( c , s , from , to , false );
+        // A budget with SubID below zero covers the whole category, subcategories included.
+        GActual = GetCatTotal( c , s , from , to , s < 0 );
         item = new GLItem();
         item.Text = "   " + est;
         item.SubItems.Add("");

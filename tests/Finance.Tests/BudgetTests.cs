@@ -140,7 +140,8 @@ namespace Finance.Tests
 				int sub;
 				int usd = Acc("Bank", 140, "USD", 0), eur = Acc("Euro", 45, "EUR", 0);
 				T("Currency").Select("CurrID=45")[0]["Rate"] = 2m; // 2 USD per EUR
-				int food = Cat("Food", 0, out sub), other = Cat("Other", 0, out sub), rent = Cat("Rent", 0, out sub), pay = Cat("Salary", 1, out sub);
+				int food = Cat("Food", 0, out sub), other = Cat("Other", 0, out sub), rent = Cat("Rent", 0, out sub), pay = Cat("Salary", 1, out sub), groceries;
+				Cat("Food:Groceries", 0, out groceries);
 				decimal[] byMonth = new decimal[12], flat = new decimal[12];
 				for (int i = 0; i < 12; i++) { byMonth[i] = (i + 1) * 100; flat[i] = 3100; }
 				Budget(0, food, -1, true, 300, 3, null);
@@ -148,7 +149,7 @@ namespace Finance.Tests
 				Budget(1, pay, -1, false, 0, 3, byMonth);
 				DateTime today = DateTime.Today;
 				Trans(usd, today, -50, food, -1);
-				Trans(eur, today, -20, food, -1);
+				Trans(eur, today, -20, food, groceries); // the Food budget (SubID -1) covers its subcategories
 				Trans(usd, today, -70, 0, 0, food, -30m, other, -40m);
 				Trans(usd, today.AddYears(-1), -100, 0, 0, food, -100m); // outside every period but last year
 				Trans(usd, today, 1000, pay, -1);
@@ -208,7 +209,8 @@ namespace Finance.Tests
 			Ui.Run(() =>
 			{
 				Ui.NewDoc();
-				int sub, acc = Acc("Bank", 140, "USD", 500), food = Cat("Food", 0, out sub), fuel = Cat("Fuel", 0, out sub);
+				int sub, acc = Acc("Bank", 140, "USD", 500), food = Cat("Food", 0, out sub), fuel = Cat("Fuel", 0, out sub), gas;
+				Cat("Fuel:Gas", 0, out gas);
 				Budget(0, food, -1, true, 20, 0, null, true, 1); // daily 20
 				string notice = null;
 				Ui.Answer<Notify>(n => { notice = n.label1.Text + " / " + n.label2.Text; n.DialogResult = DialogResult.OK; });
@@ -223,13 +225,14 @@ namespace Finance.Tests
 				Assert.Equal("You've exceeded your budgeted amount for Food /" +
 					" You budgeted 20.00 for  daily  but you have spent 25.00", notice);
 
-				// Monthly limit of 50 (NotType 0), passed by spending on the month's last day; no notice below it.
+				// Monthly limit of 50 (NotType 0) for the whole of Fuel, passed by spending in its subcategory on the
+				// month's last day; no notice below it.
 				DateTime last = new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.DaysInMonth(DateTime.Today.Year, DateTime.Today.Month));
 				Budget(0, fuel, -1, true, 80, 3, null, true, 0, 50);
 				Trans(acc, last, -40, fuel, -1);
 				BudgetScreen.CheckNotify(fuel, -1, last);
 				Assert.Empty(Ui.Unanswered);
-				Trans(acc, last, -20, fuel, -1);
+				Trans(acc, last, -20, fuel, gas);
 				Ui.Answer<Notify>(n => { notice = n.label1.Text; n.DialogResult = DialogResult.OK; });
 				BudgetScreen.CheckNotify(fuel, -1, last);
 				Assert.Equal("You've exceeded your spending limit for Fuel", notice);
