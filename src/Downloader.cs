@@ -149,11 +149,11 @@ namespace finance
 					str = sr.ReadLine();
 					sr.Close();
 					sa = str.Split(',');
-					// A reply with fewer fields changes nothing and adds no report row, but the
-					// progress bar still advances.
-					if(sa.Length > 1)
+					// A reply with fewer fields, or with no number for the rate (an unavailable
+					// quote), changes nothing and adds no report row, but the progress bar still
+					// advances.
+					if(sa.Length > 1 && decimal.TryParse(sa[1], out dd))
 					{
-						dd = decimal.Parse(sa[1]);
 						dr[0]["Rate"] = dd;
                         dr[0]["Type"] = 1;
 						liv.SubItems[1].Text = dd.ToString();
@@ -214,10 +214,10 @@ namespace finance
                     str = sr.ReadLine();
                     sr.Close();
                     sa = str.Split(',');
-                    if (sa.Length > 2)
+                    // A price field that is not a number (an unavailable quote) is skipped.
+                    if (sa.Length > 2 && decimal.TryParse(sa[2], out dd))
                     {
                         dt = System.DateTime.Today;
-                        dd = Convert.ToDecimal(sa[2]);
                         Stock.UpdatePrice(dd, iID, dt, 0);
                         liv.SubItems[1].Text = dd.ToString("N");
                         report.rep1.Items.Add(liv);

@@ -285,7 +285,7 @@ namespace Finance.Tests
 		[Fact]
 		public void RatesDownloadedFromTheStandIn()
 		{
-			Process server = Ui.QuoteServer("\"USDEUR=X\",0.5\n\"USDGBP=X\",0.8\n");
+			Process server = Ui.QuoteServer("\"USDEUR=X\",0.5\n\"USDGBP=X\",0.8\n\"USDJPY=X\",N/A\n");
 			try
 			{
 				Ui.Run(() =>
@@ -295,6 +295,7 @@ namespace Finance.Tests
 					Acc("Euro", 45, "EUR", 100);
 					Acc("Pound", 139, "GBP", 100);
 					Acc("Afghani", 1, "AFN", 100); // unknown to the service: unchanged
+					Acc("Yen", 66, "JPY", 0); // no rate from the service: unchanged
 					f.ShowAccounts();
 					int updated = -1;
 					Ui.Answer<Downloader>(d =>
@@ -312,6 +313,7 @@ namespace Finance.Tests
 					Assert.Equal(2m, FExRate.GetRate(0, 45));
 					Assert.Equal(0.8m, FExRate.GetRate(1, 139));
 					Assert.Equal(1m, FExRate.GetRate(0, 1));
+					Assert.Equal(1m, FExRate.GetRate(0, 66));
 					Assert.Equal("525.00 USD", Ui.Field<Label>(home, "label1").Text);
 
 					// From View > Exchange Rates...: the download is stored at once, so Cancel still refills the Accounts window.
