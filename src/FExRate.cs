@@ -374,7 +374,8 @@ namespace finance
 			DataTable tbl=Form1.FMain.dataSet1.Tables["Currency"];
 			DataRow[] rows=tbl.Select("CurrID="+id.ToString());
 			decimal rate=(decimal)rows[0]["Rate"];
-			int type=(int)rows[0]["Type"];
+			// A null Type is read as 0, as in the load.
+			int type=rows[0]["Type"]==System.Convert.DBNull ? 0 : (int)rows[0]["Type"];
 			if (style==type)
 			{
 				return rate;

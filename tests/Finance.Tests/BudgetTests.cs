@@ -265,6 +265,7 @@ namespace Finance.Tests
 				Form1 f = Ui.NewDoc();
 				Acc("Bank", 140, "USD", 100);
 				Acc("Euro", 45, "EUR", 100);
+				T("Currency").Select("CurrID=45")[0]["Type"] = DBNull.Value; // read as 0, as the dialog reads it
 				f.ShowAccounts();
 				Label total = Ui.Field<Label>(Ui.Field<Home>(f, "home"), "label1");
 				Assert.Equal("200.00 USD", total.Text);
