@@ -392,7 +392,8 @@ namespace finance
 
 		private void textBox1_Leave(object sender, System.EventArgs e)
 		{
-			// Leaving the box blank changes nothing, so the item keeps its previous rate.
+			// Leaving the box blank, or an invalid number after its message, changes nothing, so the
+			// item keeps its previous rate.
 			if (this.textBox1.Text.Trim()=="") return;
 			decimal value=0;
 			try
@@ -402,6 +403,7 @@ namespace finance
 			catch(FormatException)
 			{
 				MessageBox.Show("Invalid number","Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+				return;
 			}
 			value=System.Math.Abs(value);
 			GlacialComponents.Controls.GLItem si=(GlacialComponents.Controls.GLItem)this.CList.SelectedItems[0];

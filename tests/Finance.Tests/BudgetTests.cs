@@ -280,6 +280,9 @@ namespace Finance.Tests
 				EditRate(f, "EUR", 0, "0.8", "0.5"); // EUR per USD
 				Assert.Equal(2m, FExRate.GetRate(0, 45));
 				Assert.Equal("300.00 USD", total.Text);
+				EditRate(f, "EUR", 0, "0.5", "abc"); // refused: the rate stays
+				Assert.Equal(new[] { "Invalid number" }, Ui.Messages.ToArray());
+				Assert.Equal(2m, FExRate.GetRate(0, 45));
 			});
 		}
 
