@@ -151,8 +151,8 @@ namespace finance
 					sa = str.Split(',');
 					// A reply with fewer fields, or with no number for the rate (an unavailable
 					// quote), changes nothing and adds no report row, but the progress bar still
-					// advances.
-					if(sa.Length > 1 && decimal.TryParse(sa[1], out dd))
+					// advances. The service writes numbers with a decimal point in any locale.
+					if(sa.Length > 1 && decimal.TryParse(sa[1], System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out dd))
 					{
 						dr[0]["Rate"] = dd;
                         dr[0]["Type"] = 1;
@@ -214,8 +214,9 @@ namespace finance
                     str = sr.ReadLine();
                     sr.Close();
                     sa = str.Split(',');
-                    // A price field that is not a number (an unavailable quote) is skipped.
-                    if (sa.Length > 2 && decimal.TryParse(sa[2], out dd))
+                    // A price field that is not a number (an unavailable quote) is skipped. The
+                    // service writes numbers with a decimal point in any locale.
+                    if (sa.Length > 2 && decimal.TryParse(sa[2], System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out dd))
                     {
                         dt = System.DateTime.Today;
                         Stock.UpdatePrice(dd, iID, dt, 0);

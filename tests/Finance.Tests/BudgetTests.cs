@@ -1,7 +1,9 @@
 using System;
 using System.Data;
 using System.Diagnostics;
+using System.Globalization;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using finance;
 using GlacialComponents.Controls;
@@ -302,6 +304,8 @@ namespace Finance.Tests
 					Acc("Yen", 66, "JPY", 0); // no rate from the service: unchanged
 					f.ShowAccounts();
 					int updated = -1;
+					CultureInfo was = Thread.CurrentThread.CurrentCulture, de = new CultureInfo("de-DE");
+					Thread.CurrentThread.CurrentCulture = de; // the service's "0.5" is a half in any locale
 					Ui.Answer<Downloader>(d =>
 					{
 						Assert.False(d.first);
@@ -310,7 +314,8 @@ namespace Finance.Tests
 					});
 					Ui.Answer<DReport>(r => r.DialogResult = DialogResult.OK);
 					Home home = Ui.Field<Home>(f, "home");
-					typeof(Home).GetMethod("DownloadRatesClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(home, new object[] { null, null });
+					try { typeof(Home).GetMethod("DownloadRatesClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(home, new object[] { null, null }); }
+					finally { Thread.CurrentThread.CurrentCulture = was; }
 					Assert.Empty(Ui.Messages);
 					Assert.Empty(Ui.Unanswered);
 					Assert.Equal(2, updated);
@@ -318,7 +323,7 @@ namespace Finance.Tests
 					Assert.Equal(0.8m, FExRate.GetRate(1, 139));
 					Assert.Equal(1m, FExRate.GetRate(0, 1));
 					Assert.Equal(1m, FExRate.GetRate(0, 66));
-					Assert.Equal("525.00 USD", Ui.Field<Label>(home, "label1").Text);
+					Assert.Equal(525m.ToString("N", de) + " USD", Ui.Field<Label>(home, "label1").Text);
 
 					// From View > Exchange Rates...: the download is stored at once, so Cancel still refills the Accounts window.
 					T("Currency").Select("CurrID=45")[0]["Rate"] = 1m;
