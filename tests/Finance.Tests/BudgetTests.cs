@@ -1,7 +1,9 @@
 using System;
 using System.Data;
 using System.Diagnostics;
+using System.Globalization;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using finance;
 using GlacialComponents.Controls;
@@ -140,7 +142,8 @@ namespace Finance.Tests
 				int sub;
 				int usd = Acc("Bank", 140, "USD", 0), eur = Acc("Euro", 45, "EUR", 0);
 				T("Currency").Select("CurrID=45")[0]["Rate"] = 2m; // 2 USD per EUR
-				int food = Cat("Food", 0, out sub), other = Cat("Other", 0, out sub), rent = Cat("Rent", 0, out sub), pay = Cat("Salary", 1, out sub);
+				int food = Cat("Food", 0, out sub), other = Cat("Other", 0, out sub), rent = Cat("Rent", 0, out sub), pay = Cat("Salary", 1, out sub), groceries;
+				Cat("Food:Groceries", 0, out groceries);
 				decimal[] byMonth = new decimal[12], flat = new decimal[12];
 				for (int i = 0; i < 12; i++) { byMonth[i] = (i + 1) * 100; flat[i] = 3100; }
 				Budget(0, food, -1, true, 300, 3, null);
@@ -148,7 +151,7 @@ namespace Finance.Tests
 				Budget(1, pay, -1, false, 0, 3, byMonth);
 				DateTime today = DateTime.Today;
 				Trans(usd, today, -50, food, -1);
-				Trans(eur, today, -20, food, -1);
+				Trans(eur, today, -20, food, groceries); // the Food budget (SubID -1) covers its subcategories
 				Trans(usd, today, -70, 0, 0, food, -30m, other, -40m);
 				Trans(usd, today.AddYears(-1), -100, 0, 0, food, -100m); // outside every period but last year
 				Trans(usd, today, 1000, pay, -1);
@@ -208,7 +211,8 @@ namespace Finance.Tests
 			Ui.Run(() =>
 			{
 				Ui.NewDoc();
-				int sub, acc = Acc("Bank", 140, "USD", 500), food = Cat("Food", 0, out sub), fuel = Cat("Fuel", 0, out sub);
+				int sub, acc = Acc("Bank", 140, "USD", 500), food = Cat("Food", 0, out sub), fuel = Cat("Fuel", 0, out sub), gas;
+				Cat("Fuel:Gas", 0, out gas);
 				Budget(0, food, -1, true, 20, 0, null, true, 1); // daily 20
 				string notice = null;
 				Ui.Answer<Notify>(n => { notice = n.label1.Text + " / " + n.label2.Text; n.DialogResult = DialogResult.OK; });
@@ -223,13 +227,14 @@ namespace Finance.Tests
 				Assert.Equal("You've exceeded your budgeted amount for Food /" +
 					" You budgeted 20.00 for  daily  but you have spent 25.00", notice);
 
-				// Monthly limit of 50 (NotType 0), passed by spending on the month's last day; no notice below it.
+				// Monthly limit of 50 (NotType 0) for the whole of Fuel, passed by spending in its subcategory on the
+				// month's last day; no notice below it.
 				DateTime last = new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.DaysInMonth(DateTime.Today.Year, DateTime.Today.Month));
 				Budget(0, fuel, -1, true, 80, 3, null, true, 0, 50);
 				Trans(acc, last, -40, fuel, -1);
 				BudgetScreen.CheckNotify(fuel, -1, last);
 				Assert.Empty(Ui.Unanswered);
-				Trans(acc, last, -20, fuel, -1);
+				Trans(acc, last, -20, fuel, gas);
 				Ui.Answer<Notify>(n => { notice = n.label1.Text; n.DialogResult = DialogResult.OK; });
 				BudgetScreen.CheckNotify(fuel, -1, last);
 				Assert.Equal("You've exceeded your spending limit for Fuel", notice);
@@ -262,6 +267,7 @@ namespace Finance.Tests
 				Form1 f = Ui.NewDoc();
 				Acc("Bank", 140, "USD", 100);
 				Acc("Euro", 45, "EUR", 100);
+				T("Currency").Select("CurrID=45")[0]["Type"] = DBNull.Value; // read as 0, as the dialog reads it
 				f.ShowAccounts();
 				Label total = Ui.Field<Label>(Ui.Field<Home>(f, "home"), "label1");
 				Assert.Equal("200.00 USD", total.Text);
@@ -276,13 +282,16 @@ namespace Finance.Tests
 				EditRate(f, "EUR", 0, "0.8", "0.5"); // EUR per USD
 				Assert.Equal(2m, FExRate.GetRate(0, 45));
 				Assert.Equal("300.00 USD", total.Text);
+				EditRate(f, "EUR", 0, "0.5", "abc"); // refused: the rate stays
+				Assert.Equal(new[] { "Invalid number" }, Ui.Messages.ToArray());
+				Assert.Equal(2m, FExRate.GetRate(0, 45));
 			});
 		}
 
 		[Fact]
 		public void RatesDownloadedFromTheStandIn()
 		{
-			Process server = Ui.QuoteServer("\"USDEUR=X\",0.5\n\"USDGBP=X\",0.8\n");
+			Process server = Ui.QuoteServer("\"USDEUR=X\",0.5\n\"USDGBP=X\",0.8\n\"USDJPY=X\",N/A\n");
 			try
 			{
 				Ui.Run(() =>
@@ -292,8 +301,11 @@ namespace Finance.Tests
 					Acc("Euro", 45, "EUR", 100);
 					Acc("Pound", 139, "GBP", 100);
 					Acc("Afghani", 1, "AFN", 100); // unknown to the service: unchanged
+					Acc("Yen", 66, "JPY", 0); // no rate from the service: unchanged
 					f.ShowAccounts();
 					int updated = -1;
+					CultureInfo was = Thread.CurrentThread.CurrentCulture, de = new CultureInfo("de-DE");
+					Thread.CurrentThread.CurrentCulture = de; // the service's "0.5" is a half in any locale
 					Ui.Answer<Downloader>(d =>
 					{
 						Assert.False(d.first);
@@ -302,14 +314,16 @@ namespace Finance.Tests
 					});
 					Ui.Answer<DReport>(r => r.DialogResult = DialogResult.OK);
 					Home home = Ui.Field<Home>(f, "home");
-					typeof(Home).GetMethod("DownloadRatesClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(home, new object[] { null, null });
+					try { typeof(Home).GetMethod("DownloadRatesClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(home, new object[] { null, null }); }
+					finally { Thread.CurrentThread.CurrentCulture = was; }
 					Assert.Empty(Ui.Messages);
 					Assert.Empty(Ui.Unanswered);
 					Assert.Equal(2, updated);
 					Assert.Equal(2m, FExRate.GetRate(0, 45));
 					Assert.Equal(0.8m, FExRate.GetRate(1, 139));
 					Assert.Equal(1m, FExRate.GetRate(0, 1));
-					Assert.Equal("525.00 USD", Ui.Field<Label>(home, "label1").Text);
+					Assert.Equal(1m, FExRate.GetRate(0, 66));
+					Assert.Equal(525m.ToString("N", de) + " USD", Ui.Field<Label>(home, "label1").Text);
 
 					// From View > Exchange Rates...: the download is stored at once, so Cancel still refills the Accounts window.
 					T("Currency").Select("CurrID=45")[0]["Rate"] = 1m;
