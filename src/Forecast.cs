@@ -449,8 +449,9 @@ namespace finance {
                         continue;
                     }
                     // Key layout payee+CatID+SubID+AccID+Type. The trend step splits on '+' and
-                    // reads the parts by position, so the order must stay the same.
-                    string history1 = (string)timet2["Payee"] + "+" + ((int)timet2["CatID"]).ToString() + "+" + ((int)timet2["SubID"]).ToString() + "+" + acc1.AccID.ToString() + "+" + ((int)timet2["Type"]).ToString();
+                    // reads the parts by position, so the order must stay the same. A row with no
+                    // SubID counts as SubID -1, no subcategory.
+                    string history1 = (string)timet2["Payee"] + "+" + ((int)timet2["CatID"]).ToString() + "+" + (timet2["SubID"] == System.Convert.DBNull ? -1 : (int)timet2["SubID"]).ToString() + "+" + acc1.AccID.ToString() + "+" + ((int)timet2["Type"]).ToString();
                     if (!bud1.Contains(history1)) {
                         TrendData trend1 = new TrendData();
                         trend1.StartDate = (DateTime)timet2["Date"];

@@ -323,6 +323,8 @@ namespace Finance.Tests
 				Press(fc, "Budget item: Food", "button5");
 				Assert.Equal("(80.00)", Line(fc, "Budget item: Food").SubItems[3].Text);
 				Assert.Equal("590.00", Ending(fc));
+				// A row with no subcategory makes the same trend.
+				f.dataSet1.Tables["Transactions"].Select("Payee='Bakery'")[0]["SubID"] = DBNull.Value;
 				// Trends instead of budgets, no schedules: Bakery's -60 over 30 days gives -60 a month.
 				Ui.Answer<ForcCustom>(d =>
 				{
