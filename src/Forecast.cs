@@ -651,15 +651,17 @@ namespace finance {
                     // A trend is only made from payee/category/account/type groups that have at
                     // least three past transactions.
                     if (((TrendData)bud1[s1]).Count >= 3) {
+                        // The four numbers are read from the end, since a payee may hold a '+'.
                         string[] parta = s1.Split('+');
-                        string payee = parta[0];
-                        int cat = int.Parse(parta[1]);
-                        int acct = int.Parse(parta[3]);
-                        int type = int.Parse(parta[4]);
+                        int n = parta.Length;
+                        string payee = String.Join("+", parta, 0, n - 4);
+                        int cat = int.Parse(parta[n - 4]);
+                        int acct = int.Parse(parta[n - 2]);
+                        int type = int.Parse(parta[n - 1]);
                         string history = "";
                         DataRow[] cat9 = category.Select("CatID=" + cat.ToString());
                         history = history + (string)cat9[0]["name"];
-                        int subcat = int.Parse(parta[2]);
+                        int subcat = int.Parse(parta[n - 3]);
                         if (subcat > 0) {
                             cat9 = subcats.Select("SubID=" + subcat.ToString());
                             history = history + ":" + (string)cat9[0]["name"];

@@ -323,9 +323,12 @@ namespace Finance.Tests
 				Press(fc, "Budget item: Food", "button5");
 				Assert.Equal("(80.00)", Line(fc, "Budget item: Food").SubItems[3].Text);
 				Assert.Equal("590.00", Ending(fc));
-				// A row with no subcategory makes the same trend.
-				f.dataSet1.Tables["Transactions"].Select("Payee='Bakery'")[0]["SubID"] = DBNull.Value;
-				// Trends instead of budgets, no schedules: Bakery's -60 over 30 days gives -60 a month.
+				// A payee with a plus sign, and a row with no subcategory, make the same trend.
+				DataRow[] bakery = f.dataSet1.Tables["Transactions"].Select("Payee='Bakery'");
+				foreach (DataRow r in bakery)
+					r["Payee"] = "Bread+Co";
+				bakery[0]["SubID"] = DBNull.Value;
+				// Trends instead of budgets, no schedules: the bakery's -60 over 30 days gives -60 a month.
 				Ui.Answer<ForcCustom>(d =>
 				{
 					d.checkBox1.Checked = false;
@@ -339,6 +342,7 @@ namespace Finance.Tests
 				Assert.Null(Line(fc, "Landlord"));
 				Assert.Null(Line(fc, "Budget item"));
 				Assert.Equal("(60.00)", Line(fc, "Trended Item: Food").SubItems[3].Text);
+				Assert.Equal("Bread+Co", FCast(f).Select("Type=4")[0]["DumPayee"]);
 				Assert.Equal("810.00", Ending(fc));
 				fc.Close();
 			});
