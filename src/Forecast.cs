@@ -382,6 +382,7 @@ namespace finance {
         private Splitter splitter1;
         private FormEndDate FEday;
         private bool eday;
+        private string printed;
         private Panel panel1;
         private Label label4;
         private Button button3;
@@ -477,6 +478,8 @@ namespace finance {
             DataTable subcats = Form1.FMain.dataSet1.Tables["Subcats"];
             FCast = Form1.FMain.dataSet2.Tables[0];
             FCast.AcceptChanges();
+            // The callers deleted the posted rows too: print() makes them again.
+            printed = null;
             if (Form1.FMain.WithSch) {
                 DataTable sched = Form1.FMain.dataSet1.Tables["Schedules"];
                 index = -1;
@@ -983,11 +986,22 @@ namespace finance {
         }
         /// <summary>
         /// Replaces the posted-transaction rows (Type 3) with the actual transactions in the range
-        /// for each active account.
+        /// for each active account. For the same range and accounts as the last call it keeps them,
+        /// so that a posted row hidden, deleted or edited stays so when the list is redrawn.
         /// </summary>
         private void print() {
             ArrayList done = new ArrayList();
             DataTable trans = Form1.FMain.dataSet1.Tables["Transactions"];
+            string key = sdate.ToString() + edate.ToString();
+            foreach (accdata acc in accs) {
+                if (acc.Active) {
+                    key = key + "+" + acc.AccID.ToString();
+                }
+            }
+            if (key == printed) {
+                return;
+            }
+            printed = key;
             DataRow[] oldrows = FCast.Select("Type=3");
             foreach (DataRow oldrow in oldrows) {
                 oldrow.Delete();

@@ -304,6 +304,14 @@ namespace Finance.Tests
 				Press(fc, "Transfer to Savings", "button2");
 				Assert.Empty(FCast(f).Select("Type=2"));
 				Assert.Equal("620.00", Ending(fc));
+				// A posted row stays hidden, then deleted, through the redraw.
+				Press(fc, "Market", "button3");
+				Assert.Equal(Color.Silver, Line(fc, "Market").ForeColor);
+				Assert.Equal("650.00", Ending(fc));
+				Ui.Reply(DialogResult.Yes);
+				Press(fc, "Market", "button2");
+				Assert.Null(Line(fc, "Market"));
+				Assert.Equal("650.00", Ending(fc));
 				fc.Close();
 			});
 		}
