@@ -1059,12 +1059,14 @@ namespace finance
       type=1;
      }
      accdata to=(accdata) comboBox3.SelectedItem;
+     // A split item whose category box still shows the split label set at load stays a split.
+     split=comboBox1.Text.Trim()=="---Split";
 
      //normal CATEGORY transaction
      string select="'"+comboBox4.Text.Replace("'","''")+"   ---- ["+comboBox1.Text.Replace("'","''")+"]'";
      trans.Select("AccID="+to.AccID.ToString()+
       " AND Payee="+select+" And Freq="+comboBox5.SelectedIndex.ToString());
-     if(IndexAt==-1)
+     if(IndexAt==-1 && !split)
      {
       string name=comboBox1.Text.Trim();
       TransDiag.InsertCategory(ref cat,ref sub,name,type);
@@ -1080,7 +1082,12 @@ namespace finance
       tab.Rows.Add(r2);
      }
 
-     if(IndexAt!=-1) 
+     if(split)
+     {
+      cat=-1;
+      sub=-5; //split
+     }
+     else if(IndexAt!=-1) 
      {
       yawdata res=(yawdata)comboBox1.Items[IndexAt];
       cat=res.CatID;

@@ -252,6 +252,8 @@ namespace Finance.Tests
 			Ui.Run(() =>
 			{
 				Form1 f = Doc();
+				DataRow rent = f.dataSet1.Tables["Schedules"].Rows[0];
+				rent["CatID"] = DBNull.Value; rent["SubID"] = -5;
 				Forecast fc = Open(f);
 				DateTime t = DateTime.Today.AddDays(1);
 				Ui.Answer<ScheduleDiag>(d =>
@@ -312,6 +314,12 @@ namespace Finance.Tests
 				Press(fc, "Market", "button2");
 				Assert.Null(Line(fc, "Market"));
 				Assert.Equal("650.00", Ending(fc));
+				// A split item saved as it is stays a split and adds no category.
+				Ui.Answer<ScheduleDiag>(d => Ui.Ok(d));
+				Press(fc, "Landlord", "button5");
+				Assert.Empty(Ui.Unanswered);
+				Assert.Equal(-5, FCast(f).Select("DumPayee='Landlord'")[0]["SubID"]);
+				Assert.Single(f.dataSet1.Tables["Category"].Rows);
 				fc.Close();
 			});
 		}
