@@ -292,6 +292,8 @@ namespace Finance.Tests
 				DataRow[] legs = FCast(f).Select("Type=2", "Amount");
 				Assert.Equal(2, legs.Length);
 				Assert.Equal(-40m, (decimal)legs[0]["Amount"]);
+				// The amount typed before Transfer was chosen reaches the other leg too (same currency).
+				Assert.Equal(40m, (decimal)legs[1]["Amount"]);
 				Assert.Equal(legs[1]["ID"], legs[0]["TheOther"]);
 				Assert.Equal(legs[0]["ID"], legs[1]["TheOther"]);
 				Assert.Equal("(40.00)", Line(fc, "Transfer to Savings").SubItems[3].Text);
