@@ -479,8 +479,9 @@ namespace finance
  {
   DataTable tab=Form1.FMain.dataSet1.Tables["Payee"];
   comboBox4.DropDownStyle=ComboBoxStyle.DropDown; 
-  // PayeeID > -1 keeps payees with a negative ID out of the list. Items are added, never cleared,
-  // so each call appends.
+  // PayeeID > -1 keeps payees with a negative ID out of the list. The list is cleared first, so that
+  // no account items of a transfer, nor payees of an earlier call, stay in it.
+  comboBox4.Items.Clear();
   DataRow[] rs=tab.Select("PayeeID>-1","Name ASC");
   foreach(DataRow rrw in rs)
   {
