@@ -1073,7 +1073,7 @@ namespace finance
       TransDiag.InsertCategory(ref cat,ref sub,name,type);
      }
      DataRow[] rps=tab.Select("Name ='"+comboBox4.Text.Replace("'","''")+"'");
-     if(rps.Length==0)
+     if(rps.Length==0 && comboBox4.Text!="")
      {
       DataRow r2=tab.NewRow();
       r2["Name"]=comboBox4.Text;
