@@ -1370,6 +1370,9 @@ namespace finance
   decimal val=0;
   try
   {
+   // Empty text leaves the converted amount as it is, as in TransDiag; OK reports it.
+   if(textBox5.Text.Trim()=="")
+    return;
    val=decimal.Parse(textBox5.Text);
   }
   catch(FormatException )
