@@ -1201,6 +1201,7 @@ namespace finance {
                     one();
                 else all();
             }
+            sd.Dispose();
         }
         private void Delete_Click(Object sender, System.EventArgs eventArgs) {
             if (FList.SelectedItems.Count == 0) {
@@ -1278,6 +1279,7 @@ namespace finance {
                         one();
                     else all();
                 }
+                sc.Dispose();
             }
             else if (type == 1) {
                 ForeBudEdit b = new ForeBudEdit();
@@ -1286,6 +1288,7 @@ namespace finance {
                     if (comboBox1.SelectedIndex > 1) one();
                     else all();
                 }
+                b.Dispose();
             }
         }
         private void button6_Click(object sender, System.EventArgs e) {
@@ -1341,6 +1344,7 @@ namespace finance {
                 ForeHelper();
                 TimePeriodChange(sender, eventArgs);
             }
+            forc.Dispose();
         }
         private void progall(System.Object sender,
                              System.EventArgs e) {
@@ -1380,6 +1384,8 @@ namespace finance {
                     all();
                 }
             } catch (SEHException) {
+            } finally {
+                f.Dispose();
             }
         }
         private void ProgAll(object sender, ElapsedEventArgs e) {
