@@ -552,7 +552,9 @@ namespace finance {
                             otherrow["TransType"] = testrow["Type"];
                             otherrow["AccID"] = (int)testrow["TransAcct"];
                             otherrow["Payee"] = newpayee;
-                            otherrow["Amount"] = (decimal)testrow["Amount"];
+                            // The receiving account gets CAmount, in its own currency, as a posted
+                            // schedule gives it.
+                            otherrow["Amount"] = (decimal)testrow["CAmount"];
                             if (testrow["CatID"] != System.Convert.DBNull) {
                                 otherrow["CatID"] = (int)testrow["CatID"];
                             }

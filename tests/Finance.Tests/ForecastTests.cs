@@ -327,6 +327,29 @@ namespace Finance.Tests
 		}
 
 		[Fact]
+		public void ScheduleTransferBetweenCurrencies()
+		{
+			Ui.Run(() =>
+			{
+				// A monthly bill moves 100 dollars from Checking to Euro at 1 USD = 0.5 EUR.
+				Form1 f = Ui.NewDoc();
+				DataRow eur = f.dataSet1.Tables["Currency"].Select("CurrID=45")[0];
+				eur["Rate"] = 0.5m; eur["Type"] = 1;
+				int chk = Account(f, "Checking", 0m);
+				int euro = Account(f, "Euro", 0m);
+				f.dataSet1.Tables["Accounts"].Rows[1]["Currency"] = 45;
+				DataRow s = f.dataSet1.Tables["Schedules"].NewRow();
+				s["AccID"] = chk; s["TransAcct"] = euro; s["Date"] = DateTime.Today.AddDays(1); s["Frequency"] = 4; s["Auto"] = false; s["Type"] = 2;
+				s["Num"] = ""; s["Payee"] = "Checking^Euro"; s["Amount"] = 100m; s["CAmount"] = 50m; s["State"] = 0; s["Comment"] = "";
+				f.dataSet1.Tables["Schedules"].Rows.Add(s);
+				Forecast fc = Open(f);
+				Ui.Field<ComboBox>(fc, "comboBox1").SelectedIndex = 3;
+				Assert.Equal("50.00", Line(fc, "Transfer from Checking").SubItems[3].Text);
+				fc.Close();
+			});
+		}
+
+		[Fact]
 		public void BudgetItemEditedAndSourcesCustomised()
 		{
 			Ui.Run(() =>
