@@ -684,6 +684,8 @@ namespace finance
      // negative amount names the account shown as "To" in comboBox4. The other row names the
      // "From" account in comboBox3.
      if((decimal)rw[0]["Amount"]<0) ID=(int)rs[0]["AccID"]; //To account
+     // The amount shown is that of the "From" row, which OK saves as the first amount.
+     if((decimal)rw[0]["Amount"]<0) textBox5.Text=Math.Abs((decimal)rw[0]["Amount"]).ToString();
      for(int i=0;i<comboBox4.Items.Count;i++)
      {
       accdata acc=(accdata)comboBox4.Items[i];

@@ -327,7 +327,7 @@ namespace Finance.Tests
 		}
 
 		[Fact]
-		public void ScheduleTransferBetweenCurrencies()
+		public void ScheduleTransferBetweenCurrenciesEditedFromItsReceivingLeg()
 		{
 			Ui.Run(() =>
 			{
@@ -345,6 +345,12 @@ namespace Finance.Tests
 				Forecast fc = Open(f);
 				Ui.Field<ComboBox>(fc, "comboBox1").SelectedIndex = 3;
 				Assert.Equal("50.00", Line(fc, "Transfer from Checking").SubItems[3].Text);
+				// Saved unchanged from the Euro leg, the transfer keeps both amounts.
+				Ui.Answer<ScheduleDiag>(d => Ui.Ok(d));
+				Press(fc, "Transfer from Checking", "button5");
+				Assert.Empty(Ui.Unanswered);
+				Assert.Equal(-100m, (decimal)FCast(f).Select("AccID=" + chk)[0]["Amount"]);
+				Assert.Equal(50m, (decimal)FCast(f).Select("AccID=" + euro)[0]["Amount"]);
 				fc.Close();
 			});
 		}
