@@ -1102,6 +1102,9 @@ namespace finance
      {
       DataRow[] rr=trans.Select("ID="+ForcID.ToString());
       rr[0].Delete();
+      // A transfer saved as a withdrawal or deposit loses its other leg as well.
+      rr=trans.Select("ID="+TheOther.ToString());
+      if(rr.Length>0) rr[0].Delete();
      }
      DataRow newdr=trans.NewRow();
 

@@ -322,6 +322,16 @@ namespace Finance.Tests
 				Assert.Empty(Ui.Unanswered);
 				Assert.Equal(-5, FCast(f).Select("DumPayee='Landlord'")[0]["SubID"]);
 				Assert.Single(f.dataSet1.Tables["Category"].Rows);
+				// A posted transfer saved as a withdrawal leaves no leg in Savings.
+				Ui.Answer<ScheduleDiag>(d =>
+				{
+					Ui.Field<RadioButton>(d, "radioButton1").Checked = true;
+					Ui.Field<ComboBox>(d, "comboBox1").Text = "Food";
+					Ui.Ok(d);
+				});
+				Press(fc, "Transfer To: Savings", "button5");
+				Assert.Empty(Ui.Unanswered);
+				Assert.Empty(FCast(f).Select("Payee='Transfer From: Checking'"));
 				fc.Close();
 			});
 		}
