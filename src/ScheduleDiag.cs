@@ -795,6 +795,9 @@ namespace finance
      {
       DataRow[] rr=trans.Select("SchID='"+SchID.ToString()+"'");
       rr[0].Delete();
+      // A split bill saved as a transfer loses its split lines, which a later bill given this SchID
+      // would otherwise take as its own.
+      foreach(DataRow l in Form1.FMain.dataSet1.Tables["Schsplit"].Select("SchID='"+SchID.ToString()+"'")) l.Delete();
      }
      DataRow newdr=trans.NewRow();
      newdr["AccID"]=to.AccID;

@@ -174,6 +174,12 @@ namespace Finance.Tests
 				Press(s, "Deposit to Checking", "button3");
 				Assert.Equal(500m, (decimal)f.dataSet1.Tables["Transactions"].Select("Type=1")[0]["Amount"]);
 				Assert.Equal(400m, (decimal)f.dataSet1.Tables["Accounts"].Select("Name='Checking'")[0]["EndBalance"]);
+
+				// Saved as a transfer, the split bill keeps none of its split lines.
+				Answer(2, "Checking", null, "Euro", "100", 4, DateTime.Today);
+				Press(s, "Withdrawal from Checking", "button2");
+				Assert.NotNull(Row(s, "Transfer from Checking to Euro"));
+				Assert.Empty(f.dataSet1.Tables["Schsplit"].Select());
 			});
 		}
 
