@@ -382,6 +382,7 @@ namespace finance {
         private Splitter splitter1;
         private FormEndDate FEday;
         private bool eday;
+        private string printed;
         private Panel panel1;
         private Label label4;
         private Button button3;
@@ -449,8 +450,9 @@ namespace finance {
                         continue;
                     }
                     // Key layout payee+CatID+SubID+AccID+Type. The trend step splits on '+' and
-                    // reads the parts by position, so the order must stay the same.
-                    string history1 = (string)timet2["Payee"] + "+" + ((int)timet2["CatID"]).ToString() + "+" + ((int)timet2["SubID"]).ToString() + "+" + acc1.AccID.ToString() + "+" + ((int)timet2["Type"]).ToString();
+                    // reads the parts by position, so the order must stay the same. A row with no
+                    // SubID counts as SubID -1, no subcategory.
+                    string history1 = (string)timet2["Payee"] + "+" + ((int)timet2["CatID"]).ToString() + "+" + (timet2["SubID"] == System.Convert.DBNull ? -1 : (int)timet2["SubID"]).ToString() + "+" + acc1.AccID.ToString() + "+" + ((int)timet2["Type"]).ToString();
                     if (!bud1.Contains(history1)) {
                         TrendData trend1 = new TrendData();
                         trend1.StartDate = (DateTime)timet2["Date"];
@@ -476,6 +478,8 @@ namespace finance {
             DataTable subcats = Form1.FMain.dataSet1.Tables["Subcats"];
             FCast = Form1.FMain.dataSet2.Tables[0];
             FCast.AcceptChanges();
+            // The callers deleted the posted rows too: print() makes them again.
+            printed = null;
             if (Form1.FMain.WithSch) {
                 DataTable sched = Form1.FMain.dataSet1.Tables["Schedules"];
                 index = -1;
@@ -548,7 +552,9 @@ namespace finance {
                             otherrow["TransType"] = testrow["Type"];
                             otherrow["AccID"] = (int)testrow["TransAcct"];
                             otherrow["Payee"] = newpayee;
-                            otherrow["Amount"] = (decimal)testrow["Amount"];
+                            // The receiving account gets CAmount, in its own currency, as a posted
+                            // schedule gives it.
+                            otherrow["Amount"] = (decimal)testrow["CAmount"];
                             if (testrow["CatID"] != System.Convert.DBNull) {
                                 otherrow["CatID"] = (int)testrow["CatID"];
                             }
@@ -650,15 +656,17 @@ namespace finance {
                     // A trend is only made from payee/category/account/type groups that have at
                     // least three past transactions.
                     if (((TrendData)bud1[s1]).Count >= 3) {
+                        // The four numbers are read from the end, since a payee may hold a '+'.
                         string[] parta = s1.Split('+');
-                        string payee = parta[0];
-                        int cat = int.Parse(parta[1]);
-                        int acct = int.Parse(parta[3]);
-                        int type = int.Parse(parta[4]);
+                        int n = parta.Length;
+                        string payee = String.Join("+", parta, 0, n - 4);
+                        int cat = int.Parse(parta[n - 4]);
+                        int acct = int.Parse(parta[n - 2]);
+                        int type = int.Parse(parta[n - 1]);
                         string history = "";
                         DataRow[] cat9 = category.Select("CatID=" + cat.ToString());
                         history = history + (string)cat9[0]["name"];
-                        int subcat = int.Parse(parta[2]);
+                        int subcat = int.Parse(parta[n - 3]);
                         if (subcat > 0) {
                             cat9 = subcats.Select("SubID=" + subcat.ToString());
                             history = history + ":" + (string)cat9[0]["name"];
@@ -980,11 +988,22 @@ namespace finance {
         }
         /// <summary>
         /// Replaces the posted-transaction rows (Type 3) with the actual transactions in the range
-        /// for each active account.
+        /// for each active account. For the same range and accounts as the last call it keeps them,
+        /// so that a posted row hidden, deleted or edited stays so when the list is redrawn.
         /// </summary>
         private void print() {
             ArrayList done = new ArrayList();
             DataTable trans = Form1.FMain.dataSet1.Tables["Transactions"];
+            string key = sdate.ToString() + edate.ToString();
+            foreach (accdata acc in accs) {
+                if (acc.Active) {
+                    key = key + "+" + acc.AccID.ToString();
+                }
+            }
+            if (key == printed) {
+                return;
+            }
+            printed = key;
             DataRow[] oldrows = FCast.Select("Type=3");
             foreach (DataRow oldrow in oldrows) {
                 oldrow.Delete();
@@ -1184,6 +1203,7 @@ namespace finance {
                     one();
                 else all();
             }
+            sd.Dispose();
         }
         private void Delete_Click(Object sender, System.EventArgs eventArgs) {
             if (FList.SelectedItems.Count == 0) {
@@ -1261,6 +1281,7 @@ namespace finance {
                         one();
                     else all();
                 }
+                sc.Dispose();
             }
             else if (type == 1) {
                 ForeBudEdit b = new ForeBudEdit();
@@ -1269,6 +1290,7 @@ namespace finance {
                     if (comboBox1.SelectedIndex > 1) one();
                     else all();
                 }
+                b.Dispose();
             }
         }
         private void button6_Click(object sender, System.EventArgs e) {
@@ -1324,6 +1346,7 @@ namespace finance {
                 ForeHelper();
                 TimePeriodChange(sender, eventArgs);
             }
+            forc.Dispose();
         }
         private void progall(System.Object sender,
                              System.EventArgs e) {
@@ -1363,6 +1386,8 @@ namespace finance {
                     all();
                 }
             } catch (SEHException) {
+            } finally {
+                f.Dispose();
             }
         }
         private void ProgAll(object sender, ElapsedEventArgs e) {

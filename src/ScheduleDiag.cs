@@ -479,8 +479,9 @@ namespace finance
  {
   DataTable tab=Form1.FMain.dataSet1.Tables["Payee"];
   comboBox4.DropDownStyle=ComboBoxStyle.DropDown; 
-  // PayeeID > -1 keeps payees with a negative ID out of the list. Items are added, never cleared,
-  // so each call appends.
+  // PayeeID > -1 keeps payees with a negative ID out of the list. The list is cleared first, so that
+  // no account items of a transfer, nor payees of an earlier call, stay in it.
+  comboBox4.Items.Clear();
   DataRow[] rs=tab.Select("PayeeID>-1","Name ASC");
   foreach(DataRow rrw in rs)
   {
@@ -683,6 +684,8 @@ namespace finance
      // negative amount names the account shown as "To" in comboBox4. The other row names the
      // "From" account in comboBox3.
      if((decimal)rw[0]["Amount"]<0) ID=(int)rs[0]["AccID"]; //To account
+     // The amount shown is that of the "From" row, which OK saves as the first amount.
+     if((decimal)rw[0]["Amount"]<0) textBox5.Text=Math.Abs((decimal)rw[0]["Amount"]).ToString();
      for(int i=0;i<comboBox4.Items.Count;i++)
      {
       accdata acc=(accdata)comboBox4.Items[i];
@@ -792,6 +795,9 @@ namespace finance
      {
       DataRow[] rr=trans.Select("SchID='"+SchID.ToString()+"'");
       rr[0].Delete();
+      // A split bill saved as a transfer loses its split lines, which a later bill given this SchID
+      // would otherwise take as its own.
+      foreach(DataRow l in Form1.FMain.dataSet1.Tables["Schsplit"].Select("SchID='"+SchID.ToString()+"'")) l.Delete();
      }
      DataRow newdr=trans.NewRow();
      newdr["AccID"]=to.AccID;
@@ -1059,18 +1065,20 @@ namespace finance
       type=1;
      }
      accdata to=(accdata) comboBox3.SelectedItem;
+     // A split item whose category box still shows the split label set at load stays a split.
+     split=comboBox1.Text.Trim()=="---Split";
 
      //normal CATEGORY transaction
      string select="'"+comboBox4.Text.Replace("'","''")+"   ---- ["+comboBox1.Text.Replace("'","''")+"]'";
      trans.Select("AccID="+to.AccID.ToString()+
       " AND Payee="+select+" And Freq="+comboBox5.SelectedIndex.ToString());
-     if(IndexAt==-1)
+     if(IndexAt==-1 && !split)
      {
       string name=comboBox1.Text.Trim();
       TransDiag.InsertCategory(ref cat,ref sub,name,type);
      }
      DataRow[] rps=tab.Select("Name ='"+comboBox4.Text.Replace("'","''")+"'");
-     if(rps.Length==0)
+     if(rps.Length==0 && comboBox4.Text!="")
      {
       DataRow r2=tab.NewRow();
       r2["Name"]=comboBox4.Text;
@@ -1080,7 +1088,12 @@ namespace finance
       tab.Rows.Add(r2);
      }
 
-     if(IndexAt!=-1) 
+     if(split)
+     {
+      cat=-1;
+      sub=-5; //split
+     }
+     else if(IndexAt!=-1) 
      {
       yawdata res=(yawdata)comboBox1.Items[IndexAt];
       cat=res.CatID;
@@ -1092,6 +1105,9 @@ namespace finance
      {
       DataRow[] rr=trans.Select("ID="+ForcID.ToString());
       rr[0].Delete();
+      // A transfer saved as a withdrawal or deposit loses its other leg as well.
+      rr=trans.Select("ID="+TheOther.ToString());
+      if(rr.Length>0) rr[0].Delete();
      }
      DataRow newdr=trans.NewRow();
 
@@ -1362,6 +1378,9 @@ namespace finance
   decimal val=0;
   try
   {
+   // Empty text leaves the converted amount as it is, as in TransDiag; OK reports it.
+   if(textBox5.Text.Trim()=="")
+    return;
    val=decimal.Parse(textBox5.Text);
   }
   catch(FormatException )

@@ -252,6 +252,8 @@ namespace Finance.Tests
 			Ui.Run(() =>
 			{
 				Form1 f = Doc();
+				DataRow rent = f.dataSet1.Tables["Schedules"].Rows[0];
+				rent["CatID"] = DBNull.Value; rent["SubID"] = -5;
 				Forecast fc = Open(f);
 				DateTime t = DateTime.Today.AddDays(1);
 				Ui.Answer<ScheduleDiag>(d =>
@@ -290,6 +292,8 @@ namespace Finance.Tests
 				DataRow[] legs = FCast(f).Select("Type=2", "Amount");
 				Assert.Equal(2, legs.Length);
 				Assert.Equal(-40m, (decimal)legs[0]["Amount"]);
+				// The amount typed before Transfer was chosen reaches the other leg too (same currency).
+				Assert.Equal(40m, (decimal)legs[1]["Amount"]);
 				Assert.Equal(legs[1]["ID"], legs[0]["TheOther"]);
 				Assert.Equal(legs[0]["ID"], legs[1]["TheOther"]);
 				Assert.Equal("(40.00)", Line(fc, "Transfer to Savings").SubItems[3].Text);
@@ -304,6 +308,59 @@ namespace Finance.Tests
 				Press(fc, "Transfer to Savings", "button2");
 				Assert.Empty(FCast(f).Select("Type=2"));
 				Assert.Equal("620.00", Ending(fc));
+				// A posted row stays hidden, then deleted, through the redraw.
+				Press(fc, "Market", "button3");
+				Assert.Equal(Color.Silver, Line(fc, "Market").ForeColor);
+				Assert.Equal("650.00", Ending(fc));
+				Ui.Reply(DialogResult.Yes);
+				Press(fc, "Market", "button2");
+				Assert.Null(Line(fc, "Market"));
+				Assert.Equal("650.00", Ending(fc));
+				// A split item saved as it is stays a split and adds no category.
+				Ui.Answer<ScheduleDiag>(d => Ui.Ok(d));
+				Press(fc, "Landlord", "button5");
+				Assert.Empty(Ui.Unanswered);
+				Assert.Equal(-5, FCast(f).Select("DumPayee='Landlord'")[0]["SubID"]);
+				Assert.Single(f.dataSet1.Tables["Category"].Rows);
+				// A posted transfer saved as a withdrawal leaves no leg in Savings.
+				Ui.Answer<ScheduleDiag>(d =>
+				{
+					Ui.Field<RadioButton>(d, "radioButton1").Checked = true;
+					Ui.Field<ComboBox>(d, "comboBox1").Text = "Food";
+					Ui.Ok(d);
+				});
+				Press(fc, "Transfer To: Savings", "button5");
+				Assert.Empty(Ui.Unanswered);
+				Assert.Empty(FCast(f).Select("Payee='Transfer From: Checking'"));
+				fc.Close();
+			});
+		}
+
+		[Fact]
+		public void ScheduleTransferBetweenCurrenciesEditedFromItsReceivingLeg()
+		{
+			Ui.Run(() =>
+			{
+				// A monthly bill moves 100 dollars from Checking to Euro at 1 USD = 0.5 EUR.
+				Form1 f = Ui.NewDoc();
+				DataRow eur = f.dataSet1.Tables["Currency"].Select("CurrID=45")[0];
+				eur["Rate"] = 0.5m; eur["Type"] = 1;
+				int chk = Account(f, "Checking", 0m);
+				int euro = Account(f, "Euro", 0m);
+				f.dataSet1.Tables["Accounts"].Rows[1]["Currency"] = 45;
+				DataRow s = f.dataSet1.Tables["Schedules"].NewRow();
+				s["AccID"] = chk; s["TransAcct"] = euro; s["Date"] = DateTime.Today.AddDays(1); s["Frequency"] = 4; s["Auto"] = false; s["Type"] = 2;
+				s["Num"] = ""; s["Payee"] = "Checking^Euro"; s["Amount"] = 100m; s["CAmount"] = 50m; s["State"] = 0; s["Comment"] = "";
+				f.dataSet1.Tables["Schedules"].Rows.Add(s);
+				Forecast fc = Open(f);
+				Ui.Field<ComboBox>(fc, "comboBox1").SelectedIndex = 3;
+				Assert.Equal("50.00", Line(fc, "Transfer from Checking").SubItems[3].Text);
+				// Saved unchanged from the Euro leg, the transfer keeps both amounts.
+				Ui.Answer<ScheduleDiag>(d => Ui.Ok(d));
+				Press(fc, "Transfer from Checking", "button5");
+				Assert.Empty(Ui.Unanswered);
+				Assert.Equal(-100m, (decimal)FCast(f).Select("AccID=" + chk)[0]["Amount"]);
+				Assert.Equal(50m, (decimal)FCast(f).Select("AccID=" + euro)[0]["Amount"]);
 				fc.Close();
 			});
 		}
@@ -323,7 +380,12 @@ namespace Finance.Tests
 				Press(fc, "Budget item: Food", "button5");
 				Assert.Equal("(80.00)", Line(fc, "Budget item: Food").SubItems[3].Text);
 				Assert.Equal("590.00", Ending(fc));
-				// Trends instead of budgets, no schedules: Bakery's -60 over 30 days gives -60 a month.
+				// A payee with a plus sign, and a row with no subcategory, make the same trend.
+				DataRow[] bakery = f.dataSet1.Tables["Transactions"].Select("Payee='Bakery'");
+				foreach (DataRow r in bakery)
+					r["Payee"] = "Bread+Co";
+				bakery[0]["SubID"] = DBNull.Value;
+				// Trends instead of budgets, no schedules: the bakery's -60 over 30 days gives -60 a month.
 				Ui.Answer<ForcCustom>(d =>
 				{
 					d.checkBox1.Checked = false;
@@ -337,6 +399,7 @@ namespace Finance.Tests
 				Assert.Null(Line(fc, "Landlord"));
 				Assert.Null(Line(fc, "Budget item"));
 				Assert.Equal("(60.00)", Line(fc, "Trended Item: Food").SubItems[3].Text);
+				Assert.Equal("Bread+Co", FCast(f).Select("Type=4")[0]["DumPayee"]);
 				Assert.Equal("810.00", Ending(fc));
 				fc.Close();
 			});
