@@ -1108,7 +1108,8 @@ namespace finance {
                 DataRow[] rows = currency.Select("CurrID=" +
                                     accs[counter].Currency.ToString());
                 accs[counter].Rate = (decimal)rows[0]["Rate"];
-                accs[counter].Type = (int)rows[0]["Type"];
+                // A null Type is read as 0, as in FExRate.
+                accs[counter].Type = rows[0]["Type"] == System.Convert.DBNull ? 0 : (int)rows[0]["Type"];
                 accs[counter].Active = false;
                 counter++;
             }

@@ -124,6 +124,7 @@ namespace Finance.Tests
 			Ui.Run(() =>
 			{
 				Form1 f = Doc();
+				f.dataSet1.Tables["Currency"].Select("CurrID=140")[0]["Type"] = DBNull.Value; // read as 0
 				Forecast fc = Open(f);
 				Assert.Same(f, fc.MdiParent);
 				// Checking, next 7 days: budget -50 today, Market -30, transfer out -100, Landlord -200.
