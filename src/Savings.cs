@@ -335,13 +335,14 @@ namespace finance
 				return;
 			try
 			{
-				// All four values are parsed before the list is cleared. A FormatException
-				// therefore leaves the previous schedule in place.
+				// All four values are parsed, and the last date checked, before the list is cleared.
+				// A bad or too large number therefore leaves the previous schedule in place.
 				double initial = double.Parse(initialBalanceText.Text);
 				// Turns the annual percentage into a monthly fraction. For example, 6 becomes 6 /
 				// 1200 = 0.005.
 				float rate = float.Parse(rateText.Text) / 1200f;
 				int months = int.Parse(monthsText.Text);
+				startDatePicker.Value.AddMonths(Math.Max(months, 0));
 				double deposit = double.Parse(monthlySavingsText.Text);
 				int c;
 				DateTime date;
@@ -385,7 +386,7 @@ namespace finance
                 totalText.Text = amount.ToString("N");
 
             }
-			catch(System.FormatException)
+			catch(System.Exception ex) when (ex is System.FormatException || ex is System.OverflowException || ex is System.ArgumentOutOfRangeException)
 			{
                 System.Windows.Forms.MessageBox.Show("Invalid number", "Error",
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
