@@ -305,6 +305,9 @@ namespace finance
 				string Val;
 				string curr = "";
 				while((str = sr.ReadLine()) != null) {
+					// A blank line, such as a trailing one, holds no code and is skipped.
+					if(str.Length == 0)
+						continue;
 					if(str[0] == '!') {
 						// Headers are compared in lower case, so "!Type:Bank" and "!TYPE:BANK" are
 						// treated alike.

@@ -79,6 +79,7 @@ namespace Finance.Tests
 				new parser().Export(chk, file);
 				// Both halves of a transfer name the other account.
 				Assert.Equal(2, Array.FindAll(File.ReadAllLines(file), s => s == "L[Savings]").Length);
+				File.AppendAllText(file, Environment.NewLine);	// a trailing blank line, as an editor may leave
 
 				Ui.NewDoc();
 				int chk2 = Acc("Main", 0, 0m), sav2 = Acc("Savings", 0, 0m);
