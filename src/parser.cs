@@ -233,7 +233,7 @@ namespace finance
 					xml = new XmlTextReader(Str);
 				}
 				else {
-					xml = new XmlTextReader(Str);
+					xml = new XmlTextReader(new StringReader(Str));
 				}
 				xml.WhitespaceHandling = WhitespaceHandling.None;
 				// DTDs are ignored and no resolver is set, so no external entities are loaded.

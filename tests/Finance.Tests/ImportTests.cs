@@ -193,11 +193,16 @@ namespace Finance.Tests
 				Ui.NewDoc();
 				int chk = Acc("Checking", 0, 10m);
 				string file = Temp(".ofx");
-				File.WriteAllText(file, "<?xml version=\"1.0\"?><OFX><BANKMSGSRSV1><STMTTRNRS><STMTRS><BANKTRANLIST>"
+				string ofx = "<?xml version=\"1.0\"?><OFX><BANKMSGSRSV1><STMTTRNRS><STMTRS><BANKTRANLIST>"
 					+ "<STMTTRN><TRNTYPE>DEBIT</TRNTYPE><DTPOSTED>20240115120000</DTPOSTED><TRNAMT>-12.50</TRNAMT><CHECKNUM>77</CHECKNUM><NAME>Cafe</NAME><MEMO>lunch</MEMO></STMTTRN>"
 					+ "<STMTTRN><TRNTYPE>CREDIT</TRNTYPE><DTPOSTED>20240116</DTPOSTED><TRNAMT>100.00</TRNAMT><NAME>Employer</NAME></STMTTRN>"
-					+ "</BANKTRANLIST></STMTRS></STMTTRNRS></BANKMSGSRSV1></OFX>");
+					+ "</BANKTRANLIST></STMTRS></STMTTRNRS></BANKMSGSRSV1></OFX>";
+				File.WriteAllText(file, ofx);
 				Assert.True(Form1.FMain.Import(file, chk));
+				// The same statement given as text, not as a file, is read as well.
+				parser p = new parser();
+				p.OFXParse(ofx, false);
+				Assert.Equal(2, p.list.Count);
 				DataRow[] rows = Rows(chk);
 				Assert.Equal(2, rows.Length);
 				Assert.Equal(new DateTime(2024, 1, 15), rows[0]["Date"]);
