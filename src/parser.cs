@@ -281,7 +281,8 @@ namespace finance
 							break;
 					}
 				}
-			}catch (XmlException) {
+				xml.Close();
+			}catch (Exception) {
 				MessageBox.Show("An unknown error occured while parsing file!", "Ralnoria", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				xml.Close();
 				Error = true;

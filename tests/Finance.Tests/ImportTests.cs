@@ -219,13 +219,14 @@ namespace Finance.Tests
 			{
 				Ui.NewDoc();
 				int chk = Acc("Checking", 0, 10m);
-				string bad = Temp(".qif"), broken = Temp(".qif"), ofx = Temp(".ofx");
+				string bad = Temp(".qif"), broken = Temp(".qif"), ofx = Temp(".ofx"), amount = Temp(".ofx");
 				File.WriteAllLines(bad, new[] { "!Type:Bogus", "D1/1/2024", "T5", "^" });
 				File.WriteAllLines(broken, new[] { "!Type:Bank", "POpening Balance", "T99", "^", "Tlots", "^" });
 				File.WriteAllText(ofx, "<OFX><STMTTRN><TRNAMT>5</TRNAMT></OFX>");
-				foreach (string f in new[] { bad, broken, ofx })
+				File.WriteAllText(amount, "<OFX><STMTTRN><TRNAMT>lots</TRNAMT></STMTTRN></OFX>");
+				foreach (string f in new[] { bad, broken, ofx, amount })
 					Assert.False(Form1.FMain.Import(f, chk));
-				Assert.Equal(3, Ui.Messages.Count);
+				Assert.Equal(4, Ui.Messages.Count);
 				Assert.Equal("The file is not a QIF file that can be imported.", Ui.Messages[0]);
 				Assert.Empty(Rows(chk));
 				Assert.Equal(10m, (decimal)Table("Accounts").Select("AccID=" + chk)[0]["StartBalance"]);
