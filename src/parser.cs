@@ -299,8 +299,9 @@ namespace finance
 			P = ParseState.PNone;
 			Ptrans p = new Ptrans();
 			int ret = -1;
+			StreamReader sr = null;
 			try {
-				StreamReader sr = File.OpenText(FileName);
+				sr = File.OpenText(FileName);
 				string str;
 				char type;
 				string Val;
@@ -329,7 +330,7 @@ namespace finance
 							case "type:class": { P = ParseState.PClass; break;}
 							case "security": { P = ParseState.PSecurity; break;}
 							// An unrecognised header stops parsing and returns -1.
-							default: {ret = -1; return ret;}
+							default: {ret = -1; sr.Close(); return ret;}
 						}
 					}
 					else {
@@ -382,6 +383,8 @@ namespace finance
 				sr.Close();
 			}catch(Exception) {
 				MessageBox.Show("An unknown error occured while parsing file!", "Ralnoria", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				if(sr != null)
+					sr.Close();
 				Error = true;
 			}
 			return 1;
