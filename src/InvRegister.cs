@@ -98,8 +98,8 @@ namespace finance
 					OldFindItem = 0; // firsttime stays set, so item 0 is examined too
 				FoundItem = OldFindItem;
 				// With no selection, an upward search starts from item 1 so that its first
-				// step looks at item 0.
-				if (up && firsttime) FoundItem = 1;
+				// step looks at item 0; on an empty list it has nothing to look at.
+				if (up && firsttime && listView1.Items.Count > 0) FoundItem = 1;
 			}
 
 			if (!up)
@@ -161,6 +161,8 @@ namespace finance
 		public void RegisterFill()
 		{
 			listView1.Items.Clear();
+			// The rows are new, so the next search starts over instead of going on from an old row number.
+			firsttime = true;
 
 			DataTable invs  = Form1.FMain.dataSet1.Tables[ "Investments"];
 			DataTable trans = Form1.FMain.dataSet1.Tables[ "InvTrans"  ];

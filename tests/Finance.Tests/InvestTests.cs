@@ -286,6 +286,14 @@ namespace Finance.Tests
 				Click(find, "button1");
 				Assert.True(list.Items[2].Selected);
 				Assert.Empty(Ui.Messages);
+				Select(reg, 0);
+				Ui.Field<TextBox>(find, "textBox1").Text = "Add";
+				Click(find, "button1");
+				Assert.True(list.Items[2].Selected);
+				// The window refilled for an account with no rows searches none, not from row 2 of the old list.
+				OpenFromAccounts(f, AddInvAccount(f));
+				Click(find, "button1");
+				Assert.Equal(new[] { "No more occurences found" }, Ui.Messages);
 				find.Close();
 			});
 		}
