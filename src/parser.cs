@@ -233,7 +233,7 @@ namespace finance
 					xml = new XmlTextReader(Str);
 				}
 				else {
-					xml = new XmlTextReader(Str);
+					xml = new XmlTextReader(new StringReader(Str));
 				}
 				xml.WhitespaceHandling = WhitespaceHandling.None;
 				// DTDs are ignored and no resolver is set, so no external entities are loaded.
@@ -281,7 +281,8 @@ namespace finance
 							break;
 					}
 				}
-			}catch (XmlException) {
+				xml.Close();
+			}catch (Exception) {
 				MessageBox.Show("An unknown error occured while parsing file!", "Ralnoria", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				xml.Close();
 				Error = true;
@@ -298,13 +299,17 @@ namespace finance
 			P = ParseState.PNone;
 			Ptrans p = new Ptrans();
 			int ret = -1;
+			StreamReader sr = null;
 			try {
-				StreamReader sr = File.OpenText(FileName);
+				sr = File.OpenText(FileName);
 				string str;
 				char type;
 				string Val;
 				string curr = "";
 				while((str = sr.ReadLine()) != null) {
+					// A blank line, such as a trailing one, holds no code and is skipped.
+					if(str.Length == 0)
+						continue;
 					if(str[0] == '!') {
 						// Headers are compared in lower case, so "!Type:Bank" and "!TYPE:BANK" are
 						// treated alike.
@@ -325,7 +330,7 @@ namespace finance
 							case "type:class": { P = ParseState.PClass; break;}
 							case "security": { P = ParseState.PSecurity; break;}
 							// An unrecognised header stops parsing and returns -1.
-							default: {ret = -1; return ret;}
+							default: {ret = -1; sr.Close(); return ret;}
 						}
 					}
 					else {
@@ -378,6 +383,8 @@ namespace finance
 				sr.Close();
 			}catch(Exception) {
 				MessageBox.Show("An unknown error occured while parsing file!", "Ralnoria", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				if(sr != null)
+					sr.Close();
 				Error = true;
 			}
 			return 1;

@@ -79,6 +79,7 @@ namespace Finance.Tests
 				new parser().Export(chk, file);
 				// Both halves of a transfer name the other account.
 				Assert.Equal(2, Array.FindAll(File.ReadAllLines(file), s => s == "L[Savings]").Length);
+				File.AppendAllText(file, Environment.NewLine);	// a trailing blank line, as an editor may leave
 
 				Ui.NewDoc();
 				int chk2 = Acc("Main", 0, 0m), sav2 = Acc("Savings", 0, 0m);
@@ -192,11 +193,16 @@ namespace Finance.Tests
 				Ui.NewDoc();
 				int chk = Acc("Checking", 0, 10m);
 				string file = Temp(".ofx");
-				File.WriteAllText(file, "<?xml version=\"1.0\"?><OFX><BANKMSGSRSV1><STMTTRNRS><STMTRS><BANKTRANLIST>"
+				string ofx = "<?xml version=\"1.0\"?><OFX><BANKMSGSRSV1><STMTTRNRS><STMTRS><BANKTRANLIST>"
 					+ "<STMTTRN><TRNTYPE>DEBIT</TRNTYPE><DTPOSTED>20240115120000</DTPOSTED><TRNAMT>-12.50</TRNAMT><CHECKNUM>77</CHECKNUM><NAME>Cafe</NAME><MEMO>lunch</MEMO></STMTTRN>"
 					+ "<STMTTRN><TRNTYPE>CREDIT</TRNTYPE><DTPOSTED>20240116</DTPOSTED><TRNAMT>100.00</TRNAMT><NAME>Employer</NAME></STMTTRN>"
-					+ "</BANKTRANLIST></STMTRS></STMTTRNRS></BANKMSGSRSV1></OFX>");
+					+ "</BANKTRANLIST></STMTRS></STMTTRNRS></BANKMSGSRSV1></OFX>";
+				File.WriteAllText(file, ofx);
 				Assert.True(Form1.FMain.Import(file, chk));
+				// The same statement given as text, not as a file, is read as well.
+				parser p = new parser();
+				p.OFXParse(ofx, false);
+				Assert.Equal(2, p.list.Count);
 				DataRow[] rows = Rows(chk);
 				Assert.Equal(2, rows.Length);
 				Assert.Equal(new DateTime(2024, 1, 15), rows[0]["Date"]);
@@ -213,13 +219,14 @@ namespace Finance.Tests
 			{
 				Ui.NewDoc();
 				int chk = Acc("Checking", 0, 10m);
-				string bad = Temp(".qif"), broken = Temp(".qif"), ofx = Temp(".ofx");
+				string bad = Temp(".qif"), broken = Temp(".qif"), ofx = Temp(".ofx"), amount = Temp(".ofx");
 				File.WriteAllLines(bad, new[] { "!Type:Bogus", "D1/1/2024", "T5", "^" });
 				File.WriteAllLines(broken, new[] { "!Type:Bank", "POpening Balance", "T99", "^", "Tlots", "^" });
 				File.WriteAllText(ofx, "<OFX><STMTTRN><TRNAMT>5</TRNAMT></OFX>");
-				foreach (string f in new[] { bad, broken, ofx })
+				File.WriteAllText(amount, "<OFX><STMTTRN><TRNAMT>lots</TRNAMT></STMTTRN></OFX>");
+				foreach (string f in new[] { bad, broken, ofx, amount })
 					Assert.False(Form1.FMain.Import(f, chk));
-				Assert.Equal(3, Ui.Messages.Count);
+				Assert.Equal(4, Ui.Messages.Count);
 				Assert.Equal("The file is not a QIF file that can be imported.", Ui.Messages[0]);
 				Assert.Empty(Rows(chk));
 				Assert.Equal(10m, (decimal)Table("Accounts").Select("AccID=" + chk)[0]["StartBalance"]);
