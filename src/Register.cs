@@ -197,6 +197,8 @@ namespace finance
 		{
 			xpCaption1.Text=theAcctName;
 			Transview.Items.Clear();
+			// The rows are new, so the next search starts over instead of going on from an old row number.
+			findRestart=true;
 			DataTable Category=Form1.FMain.dataSet1.Tables["Category"];
 			DataTable Subcats=Form1.FMain.dataSet1.Tables["Subcats"];
 			DataTable Accounts=Form1.FMain.dataSet1.Tables["Accounts"];

@@ -590,6 +590,16 @@ namespace Finance.Tests
 				F<Button>(f, "button1").PerformClick();
 				Assert.True(r.Transview.Items[2].Selected);
 				Assert.Empty(Ui.Messages);
+				// Refilled for an account with no rows, it searches none, not from row 2 of the old list.
+				Select(r, 0);
+				F<RadioButton>(f, "radioButton2").Checked = true;
+				F<TextBox>(f, "textBox1").Text = "alph";
+				F<Button>(f, "button1").PerformClick();
+				Assert.True(r.Transview.Items[2].Selected);
+				Open(NewAccount("Savings", 0, 139, "0"));
+				F<RadioButton>(f, "radioButton1").Checked = true;
+				F<Button>(f, "button1").PerformClick();
+				Assert.Equal(new[] { "No more occurences found" }, Ui.Messages);
 				f.Close();
 			});
 		}
