@@ -165,6 +165,13 @@ namespace Finance.Tests
 
 				Ui.Field<TextBox>(s, "rateText").Text = "  ";
 				Assert.Empty(Ui.Messages);
+
+				// Past the year 9999, then past what an int holds: the schedule of 12 months stays.
+				Ui.Field<TextBox>(s, "rateText").Text = "6";
+				foreach (string months in new[] { "100000", "99999999999" })
+					Ui.Field<TextBox>(s, "monthsText").Text = months;
+				Assert.Equal(new[] { "Invalid number", "Invalid number" }, Ui.Messages);
+				Assert.Equal(13, Ui.Field<ListView>(s, "scheduleList").Items.Count);
 				s.Close();
 			});
 		}

@@ -336,23 +336,5 @@ namespace Finance.Tests
 				File.Delete(file);
 			});
 		}
-
-		[Fact]
-		public void CalculatorRefusesAMonthCountPastTheLastDate()
-		{
-			Ui.Run(() =>
-			{
-				Savings s = new Savings();
-				s.Show();
-				Ui.Field<TextBox>(s, "initialBalanceText").Text = "1000";
-				Ui.Field<TextBox>(s, "monthsText").Text = "12";
-				// Past the year 9999, then past what an int holds: the schedule of 12 months stays.
-				foreach (string months in new[] { "100000", "99999999999" })
-					Ui.Field<TextBox>(s, "monthsText").Text = months;
-				Assert.Equal(new[] { "Invalid number", "Invalid number" }, Ui.Messages);
-				Assert.Equal(13, Ui.Field<ListView>(s, "scheduleList").Items.Count);
-				s.Close();
-			});
-		}
 	}
 }
